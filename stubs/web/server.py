@@ -9,7 +9,8 @@ URL and are dispatched by host; requests made to it directly are dispatched by t
 of their path. Each module in sites/ declares
     HOSTS = [...]     host names it serves as a proxy
     PATHS = [...]     path prefixes it serves directly ("/ConfigService.asmx", ...)
-    def handle(req)   -> Response, or None for 404
+    def handle(req)   -> Response, or None to pass to the next module (404 at the end)
+Several modules may share a path (one SOAP service, several method sets).
 State lives in each module's memory; seeds are read from data/<name>.json by load_seed().
 """
 import base64
@@ -155,16 +156,12 @@ def load_modules():
             PATHS.append((prefix.lower(), module))
     PATHS.sort(key=lambda p: -len(p[0]))
 
-def find_module(req):
-    if req.host in HOSTS:
-        return HOSTS[req.host]
-    for host, module in HOSTS.items():
-        if host.startswith("*.") and req.host.endswith(host[1:]):
-            return module
-    for prefix, module in PATHS:
-        if req.path.lower().startswith(prefix):
-            return module
-    return None
+def find_modules(req):
+    """The modules that may answer req, the host's first; each may pass (None) to the next."""
+    found = [m for h, m in HOSTS.items()
+             if h == req.host or (h.startswith("*.") and req.host.endswith(h[1:]))]
+    return found + [m for prefix, m in PATHS if req.path.lower().startswith(prefix)]
+
 
 class Handler(BaseHTTPRequestHandler):
     protocol_version = "HTTP/1.1"
@@ -178,10 +175,11 @@ class Handler(BaseHTTPRequestHandler):
         body = self.rfile.read(length) if length else b""
         url = self.path if "://" in self.path else "http://127.0.0.1" + self.path
         req = Request(self.command, url, self.headers, body)
-        module = find_module(req)
+        resp = None
         try:
             with LOCK:
-                resp = module.handle(req) if module else None
+                for module in find_modules(req):
+                    resp = resp or module.handle(req)
         except Exception as exc:  # a fault in a module answers 500 with its text
             import traceback
             traceback.print_exc()
