@@ -7,6 +7,7 @@ using System.IO;
 using System.Configuration;
 using MELVITIA.Housing.Core;
 using MELVITIA.Housing.Core.Interface;
+using MELVITIA.Housing.Core.Methods;
 
 
 namespace HouseExtract

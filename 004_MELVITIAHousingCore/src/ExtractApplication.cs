@@ -14,6 +14,7 @@ using System.Configuration;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
+using MELVITIA.Housing.Core.Methods;
 
 
 #endregion

@@ -9,6 +9,7 @@ using System;
 using System.Text;
 using System.Data;
 using System.Text.RegularExpressions;
+using MELVITIA.Housing.Core.Methods;
 
 namespace MELVITIA.Housing.Core.Recruitment
 {

@@ -11,6 +11,7 @@ using System.Text;
 using System.Data;
 using System.Web;
 using System.Text.RegularExpressions;
+using MELVITIA.Housing.Core.Methods;
 
 namespace MELVITIA.Housing.Core.Recruitment
 {

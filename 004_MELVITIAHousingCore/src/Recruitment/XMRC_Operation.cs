@@ -8,6 +8,7 @@
  */
 using System;
 using MELVITIA.HM.Contract;
+using MELVITIA.Housing.Core.Methods;
 
 //厦门人才网操作
 namespace MELVITIA.Housing.Core.Recruitment

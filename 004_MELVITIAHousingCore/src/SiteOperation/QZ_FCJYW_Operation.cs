@@ -18,6 +18,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Web;
 using MELVITIA.Housing.Core.Interface;
+using MELVITIA.Housing.Core.Methods;
 #endregion
 
 namespace MELVITIA.Housing.Core.SiteOperation

@@ -7,6 +7,7 @@ using MELVITIA.Housing.Core.Interface;
 using MELVITIA.Housing.Core.PropertiesClass;
 using System.Web;
 using MELVITIA.HM.Contract.Publish;
+using MELVITIA.Housing.Core.Methods;
 
 namespace MELVITIA.Housing.Core.SiteOperation
 {

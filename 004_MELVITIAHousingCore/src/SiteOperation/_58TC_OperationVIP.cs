@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using MELVITIA.Housing.Core.Methods;
 
 namespace MELVITIA.Housing.Core.SiteOperation
 {

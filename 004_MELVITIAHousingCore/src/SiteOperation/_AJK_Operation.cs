@@ -11,6 +11,7 @@ using System.Collections.Specialized;
 using System.IO;
 using MELVITIA.HM.Contract;
 using System.Text.RegularExpressions;
+using MELVITIA.Housing.Core.Methods;
 
 namespace MELVITIA.Housing.Core.SiteOperation
 {

@@ -11,7 +11,6 @@ using MELVITIA.HM.Contract.Publish;
 using MELVITIA.Housing.Core.Interface;
 using MELVITIA.Housing.Core.Methods;
 using MELVITIA.Housing.Core.PropertiesClass;
-using MELVITIA.Housing.Core.Foundation;
 
 namespace MELVITIA.Housing.Core.SiteOperation
 {

@@ -13,7 +13,6 @@ using System.IO;
 using System.Collections.Specialized;
 using System.Web;
 using System.Net;
-using mshtml;
 
 namespace MELVITIA.Housing.Core.SiteOperation
 {

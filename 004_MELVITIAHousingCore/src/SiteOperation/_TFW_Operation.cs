@@ -12,7 +12,6 @@ using System.Collections.Specialized;
 using System.Windows.Forms;
 
 using MELVITIA.Housing.Core.PropertiesClass;
-using MELVITIA.Housing.Core.Parser;
 using MELVITIA.Housing.Core.Interface;
 
 
