@@ -106,6 +106,11 @@ namespace MELVITIA.Housing.Core.Recruitment
         }
         #endregion
 
+        public string Publish(string siteId, string loginUrl, string userName, string passWord)
+        {
+            throw new NotSupportedException();
+        }
+
         #region 刷新方法Refresh
         /// <summary>
         /// 刷新方法

@@ -17,6 +17,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             return "未实现该接口";
         }
+        public bool IsIllegalityByPhoneNumber(string Url)
+        {
+            return false;
+        }
         HttpHelper httphelper = new HttpHelper();
         const string m_encoding = "GB2312";
         const string SITE_ID = "QZ_FCZX";

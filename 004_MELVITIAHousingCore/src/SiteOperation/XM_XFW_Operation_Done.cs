@@ -104,6 +104,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
             return "厦房网无法删除";
         }
 
+        public string ExtractHouseRes(System.Data.DataTable sourceDt, System.Data.DataTable dt)
+        {
+            return "厦房网无法采集";
+        }
+
        
         public string LoginManageCenter(WebBrowser web, string userName, string passWord)
         {

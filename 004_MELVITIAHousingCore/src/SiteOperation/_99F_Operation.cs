@@ -153,6 +153,16 @@ namespace MELVITIA.Housing.Core.SiteOperation
             return "99房不支持刷新";
         }
 
+        public string ExtractHouseRes(System.Data.DataTable sourceDt, System.Data.DataTable dt)
+        {
+            return "99房不支持采集";
+        }
+
+        public bool IsIllegalityByPhoneNumber(string Url)
+        {
+            throw new NotSupportedException();
+        }
+
         public string VerifyLogin(string userName, string passWord,IHouseResEvent events)
         {
             try

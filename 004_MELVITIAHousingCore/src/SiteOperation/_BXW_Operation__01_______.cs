@@ -823,6 +823,16 @@ namespace MELVITIA.Housing.Core.SiteOperation
             return "百姓网无法删除";
         }
 
+        public string RefreshHouseRes(string userName, string passWord, IHouseResEvent events)
+        {
+            return "百姓网无法刷新";
+        }
+
+        public string SyncHouseRes(string userName, string passWord, HouseResInfo houseRes, IHouseResEvent events)
+        {
+            return "百姓网无法同步";
+        }
+
         #endregion
 
         #region 32个站点 固定语句

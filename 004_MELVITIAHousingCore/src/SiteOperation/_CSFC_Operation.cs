@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using MELVITIA.HM.Contract;
 using MELVITIA.HM.Contract.Publish;
 using MELVITIA.Housing.Core.Interface;
+using MELVITIA.Housing.Core.Methods;
 using System.Windows.Forms;
 using System.Web;
 
@@ -61,6 +62,60 @@ namespace MELVITIA.Housing.Core.SiteOperation
         public string DeleteHouseRes(string userName, string passWord, List<HouseResInfo> houseResList)
         {
             return "城市房产无法删除";
+        }
+
+        public string ExtractHouseRes(System.Data.DataTable sourceDt, System.Data.DataTable dt)
+        {
+            return "城市房产无法采集";
+        }
+
+        public bool IsIllegalityByPhoneNumber(string Url)
+        {
+            return false;
+        }
+
+        public string PublishHouseRes(string userName, string passWord, List<HouseResInfo> houseResList, IHouseResEvent events)
+        {
+            return "城市房产无法发布";
+        }
+
+        public string RefreshHouseRes(string userName, string passWord, IHouseResEvent events)
+        {
+            return "城市房产无法刷新";
+        }
+
+        public string SyncHouseRes(string userName, string passWord, HouseResInfo houseRes, IHouseResEvent events)
+        {
+            return "城市房产无法同步";
+        }
+
+        /// <summary>
+        /// 登录管理中心：登录后把会话的Cookie交给浏览器，打开登录回复所指的管理页
+        /// </summary>
+        public string LoginManageCenter(WebBrowser web, string userName, string passWord)
+        {
+            try
+            {
+                if (VerifyLogin(userName, passWord, null) == "成功")
+                {
+                    foreach (System.Net.Cookie c in Common.GetAllCookies(hh.HttpCookieContainer))
+                    {
+                        Common.InternetSetCookie("http://qz.cityhouse.cn", c.Name, c.Value);
+                    }
+                    web.Navigate("http://qz.cityhouse.cn/backend.php/manage/index");
+                    return "成功";
+                }
+                return "登录失败";
+            }
+            catch (Exception ex)
+            {
+                return "失败：" + ex.Message;
+            }
+        }
+
+        public string FinePublish(WebBrowser web, string UserName, string Phone, HouseResInfo HouseRes)
+        {
+            return "城市房产无法精细发布";
         }
     }
 }
