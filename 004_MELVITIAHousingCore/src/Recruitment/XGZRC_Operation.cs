@@ -11,6 +11,7 @@ using System.Text;
 using System.Data;
 using System.Web;
 using System.Text.RegularExpressions;
+using MELVITIA.Housing.Core.Methods;
 
 namespace MELVITIA.Housing.Core.Recruitment
 {
@@ -104,6 +105,11 @@ namespace MELVITIA.Housing.Core.Recruitment
             return "采集成功";
         }
         #endregion
+
+        public string Publish(string siteId, string loginUrl, string userName, string passWord)
+        {
+            throw new NotSupportedException();
+        }
 
         #region 刷新方法Refresh
         /// <summary>

@@ -7,6 +7,7 @@ using MELVITIA.Housing.Core.Interface;
 using MELVITIA.Housing.Core.PropertiesClass;
 using System.Web;
 using MELVITIA.HM.Contract.Publish;
+using MELVITIA.Housing.Core.Methods;
 
 namespace MELVITIA.Housing.Core.SiteOperation
 {
@@ -15,6 +16,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
         public string ExtractHouseRes(System.Data.DataTable sourceDt, System.Data.DataTable dt)
         {
             return "未实现该接口";
+        }
+        public bool IsIllegalityByPhoneNumber(string Url)
+        {
+            return false;
         }
         HttpHelper httphelper = new HttpHelper();
         const string m_encoding = "GB2312";
