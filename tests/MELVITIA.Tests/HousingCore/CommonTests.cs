@@ -8,6 +8,8 @@ using Xunit;
 
 namespace MELVITIA.Tests.HousingCore
 {
+    using Common = MELVITIA.Housing.Core.Methods.Common;
+
     /// <summary>
     /// The rules of Common that the site classes rest on, and HouseConfigManage's lookups.
     /// </summary>
