@@ -93,9 +93,8 @@ namespace MELVITIA.Tests.HousingCore
         [Fact]
         public void AgencyPhoneAndBannedWordsComeFromTheConfigFile()
         {
-            Directory.CreateDirectory(Common.ConfigDir);
-            File.WriteAllText(Path.Combine(Common.ConfigDir, "Common_Config.xml"), Xml);
-            Assert.True(Common.IsAgencyPhone(" 138-0000-1111 "));
+            // the shipped Config/Common_Config.xml
+            Assert.True(Common.IsAgencyPhone(" 138-1234-5678 "));
             Assert.False(Common.IsAgencyPhone("13800002222"));
             Assert.True(Common.IsIllegality("<li>湖里 两房 中介勿扰</li>"));
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Threading;
 using MELVITIA.SMS;
 using Xunit;
@@ -8,13 +9,18 @@ namespace MELVITIA.Tests.SMS
     /// <summary>
     /// Message against the SMS stand-in (accounts from stubs/web/data/sms.json).
     /// </summary>
-    public class MessageTests : IClassFixture<SmsServiceFixture>
+    [Collection("web")]
+    public class MessageTests
     {
-        private readonly SmsServiceFixture service;
+        private readonly WebStandIn service;
 
-        public MessageTests(SmsServiceFixture service)
+        public MessageTests(WebStandIn service)
         {
             this.service = service;
+            // the service URL, as a host program's config sets it
+            SettingsBase settings = (SettingsBase)typeof(Message).Assembly
+                .GetType("MELVITIA.SMS.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings["PR_SMS_SMSService_SMSManage"] = service.Url + "/SMSManage.asmx";
         }
 
         [Fact]
