@@ -12,6 +12,7 @@ of their path. Each module in sites/ declares
     def handle(req)   -> Response, or None to pass to the next module (404 at the end)
 Several modules may share a path (one SOAP service, several method sets).
 State lives in each module's memory; seeds are read from data/<name>.json by load_seed().
+A module's STATE dict, if it has one, is shown as JSON at /_state/<module name> (for the tests).
 """
 import base64
 import glob
@@ -27,7 +28,7 @@ import urllib.parse
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 HERE = os.path.dirname(os.path.abspath(__file__))
-HOSTS, PATHS = {}, []
+HOSTS, PATHS, MODULES = {}, [], {}
 LOCK = threading.RLock()
 
 def load_seed(name):
@@ -150,6 +151,7 @@ def load_modules():
         spec = importlib.util.spec_from_file_location("sites." + name, path)
         module = importlib.util.module_from_spec(spec)
         spec.loader.exec_module(module)
+        MODULES[name] = module
         for host in getattr(module, "HOSTS", []):
             HOSTS[host.lower()] = module
         for prefix in getattr(module, "PATHS", []):
@@ -176,9 +178,12 @@ class Handler(BaseHTTPRequestHandler):
         url = self.path if "://" in self.path else "http://127.0.0.1" + self.path
         req = Request(self.command, url, self.headers, body)
         resp = None
+        if req.path.startswith("/_state/") and req.path[8:] in MODULES:
+            state = json.dumps(getattr(MODULES[req.path[8:]], "STATE", {}), ensure_ascii=False, default=str)
+            resp = Response(state.encode("utf-8"), ctype="application/json; charset=utf-8")
         try:
             with LOCK:
-                for module in find_modules(req):
+                for module in ([] if resp else find_modules(req)):
                     resp = resp or module.handle(req)
         except Exception as exc:  # a fault in a module answers 500 with its text
             import traceback
