@@ -120,8 +120,13 @@ namespace MELVITIA.Housing.Core.Methods
             return (int)Math.Floor(p);
         }
 
+        /// <summary>
+        /// 房源的价格：出租的为月租金（元），其他为出售总价（万元）
+        /// </summary>
         public static int SetPrice(HouseResInfo hri)
         {
+            if (hri.PublishType == "出租")
+                return SetRentPrice(hri.Price, hri.Units, hri.BuildingArea);
             return SetPrice(hri.Price, hri.Units, hri.BuildingArea);
         }
 

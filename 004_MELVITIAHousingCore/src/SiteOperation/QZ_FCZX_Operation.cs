@@ -173,7 +173,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     {
                         MELVITIA.HM.Contract.Publish.PublishSiteInfo info = new MELVITIA.HM.Contract.Publish.PublishSiteInfo();
                         info.PublishResult = strResult;
-                        info.PublishedUrl = "http://www.qzpp.com/user/";
+                        info.PublishedUrl = resInfo.PublishType == "出租" ? "http://www.qzfangchan.com/MyRents.aspx" : "http://www.qzfangchan.com/MySells.aspx";
                         info.SiteId = SITE_ID;
                         events.InsertPublishSucceed(resInfo.ID, info);
                     }
