@@ -47,13 +47,13 @@ def handle(req):
             return page('<ul class="errorlist"><li>%s</li></ul>' % error)
         lid = str(STATE["next"])
         STATE["next"] += 1
-        STATE["listings"][lid] = {"user": session["user"], "city": req.query().get("city"), "title": form["title"],
-                                  "community": form.get("community_name"), "rent_fee": form["rent_fee"],
-                                  "phone": form["phone"], "pictures": keys}
+        STATE["listings"][lid] = {"id": lid, "user": session["user"], "city": req.query().get("city"),
+                                  "title": form["title"], "community": form.get("community_name"),
+                                  "rent_fee": form["rent_fee"], "phone": form["phone"], "pictures": keys}
         return page('<p>恭喜您，房源发布成功啦！</p><a href="http://vip.99fang.com/agency/publish_list/">管理已发布房源</a>'
                     '<a href="/rent/i%s/">查看房源</a>' % lid)
-    lid = req.path[len("/agency/ajax/delete/zhengzu/"):]
     if req.path.startswith("/agency/ajax/delete/zhengzu/"):
+        lid = req.path[len("/agency/ajax/delete/zhengzu/"):]
         if STATE["listings"].get(lid, {}).get("user") != session["user"]:
             return answer({"result": 0, "error": "房源不存在"})
         del STATE["listings"][lid]

@@ -22,7 +22,7 @@ def viewstate(path):
 def form_page(path, inner, script=""):
     return page('<html><body><form name="form1" method="post" action="%s" id="form1">'
                 '<input type="hidden" name="__VIEWSTATE" value="%s" />%s</form>%s</body></html>'
-                % (path.lstrip("/"), viewstate(path), inner, script), "gb2312")
+                % (path.lstrip("/"), viewstate(path.lower()), inner, script), "gb2312")
 
 
 def handle(req):
@@ -35,7 +35,7 @@ def handle(req):
             STATE["sessions"][sid] = form["tbacc"]
             return page("<script>alert('登录成功');location.href='UserCenter.aspx';</script>", "gb2312").set_cookie("qzfc", sid)
         alert = "<script>alert('用户名或密码错误');</script>" if req.method == "POST" else ""
-        return form_page(path, '<input name="tbacc" /><input name="tbpwd" type="password" />', alert)
+        return form_page(req.path, '<input name="tbacc" /><input name="tbpwd" type="password" />', alert)
     user = STATE["sessions"].get(req.cookies.get("qzfc"))
     if path not in KINDS:
         return None
@@ -55,7 +55,7 @@ def handle(req):
                 return page("<script>alert('信息发布成功');location.href='UserCenter.aspx';</script>", "gb2312")
         script = "".join('<script src="%s"></script>' % s for s in SCRIPTS) + \
             '<script>document.form1["__MAGICAJAX_SCRIPT_FINGERPRINTS"].value="%s";</script>' % FINGERPRINTS
-        return form_page(path, '<input type="hidden" name="__MAGICAJAX_SCRIPT_FINGERPRINTS" value="" />'
+        return form_page(req.path, '<input type="hidden" name="__MAGICAJAX_SCRIPT_FINGERPRINTS" value="" />'
                          '<table><tr><td class="msgtip">%s</td></tr></table><input name="tbtitle" />'
                          '<input type="submit" name="btnOK" onclick=\'return confirm("您确定提交房源吗？")\' />' % tip, script)
     mine = [l for l in STATE["listings"] if l["user"] == user and l["kind"] == kind]
@@ -65,5 +65,5 @@ def handle(req):
                 listing["refreshed"] = time.strftime("%Y-%m-%d %H:%M:%S")
     rows = "".join('<tr><td><input id="dgUsers_ctl%02d_chkSelect" type="checkbox" name="dgUsers$ctl%02d$chkSelect" /></td>'
                    '<td>%s</td><td>%s</td></tr>' % (i + 2, i + 2, l["title"], l["refreshed"] or "") for i, l in enumerate(mine))
-    return form_page(path, '<table id="dgUsers">%s</table><input id="chkSelectAll" type="checkbox" name="chkSelectAll" />'
+    return form_page(req.path, '<table id="dgUsers">%s</table><input id="chkSelectAll" type="checkbox" name="chkSelectAll" />'
                      '<input type="submit" name="Button1" value="批量刷新选中的房源" />' % rows)
