@@ -125,7 +125,7 @@ namespace MELVITIA.Housing.Core.Recruitment
             string ms = VerifyLogin(LoginUrl, userName, passWord);
             if (ms != "成功")
                 return "登录失败";
-            string html = httphelper.GetDataFromUrl("http://www.xmrc.com.cn/net/enterprise/RecruitS.aspx");
+            string html = httphelper.GetDataFromUrl("http://www.xgzrc.com/net/enterprise/RecruitS.aspx");
             // The view state comes from the listing page and is reused unchanged for every post in
             // the loop.
             string viewState = Common.GetHtmlString(html, "id=\"__VIEWSTATE\" value=\"", "\"");
@@ -144,7 +144,7 @@ namespace MELVITIA.Housing.Core.Recruitment
                                + intro + "&Data2=&Action=Update&pager_input=1&pager1_input=1&ISValidateCode=1&ValidateCode=" + System.Web.HttpUtility.UrlEncode("请输入验证码", System.Text.Encoding.GetEncoding("GB2312"));
                 // The reply is not inspected, and the method returns success even when no job
                 // matched.
-                string d= httphelper.PostDataToUrl(postData, "http://www.xmrc.com.cn/net/enterprise/RecruitS.aspx");
+                string d= httphelper.PostDataToUrl(postData, "http://www.xgzrc.com/net/enterprise/RecruitS.aspx");
             }
 
             return "刷新成功";
