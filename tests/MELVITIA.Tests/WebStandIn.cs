@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -46,9 +47,9 @@ namespace MELVITIA.Tests
             server.BeginOutputReadLine();
             listening.WaitOne(10000); // "stand-in listening on ..."
             WebRequest.DefaultWebProxy = new WebProxy(Url, true);
-            // HousingMaster.exe.config beside the tests names the stand-in's port (8088) too.
+            // HousingMaster.exe.config beside the tests names the stand-in's port too.
             string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HousingMaster.exe.config");
-            File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8088", "127.0.0.1:" + Port));
+            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), @"127\.0\.0\.1:\d+", "127.0.0.1:" + Port));
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using MELVITIA.Data;
 using Xunit;
 
@@ -34,7 +35,7 @@ namespace MELVITIA.Tests.Start
             foreach (string file in Directory.GetFiles(Path.Combine(bin, "Config")))
                 File.Copy(file, Path.Combine(appDir, "Config", Path.GetFileName(file)));
             string config = Path.Combine(appDir, "HousingMaster.exe.config");
-            File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8088", "127.0.0.1:" + web.Port));
+            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), @"127\.0\.0\.1:\d+", "127.0.0.1:" + web.Port));
             string db = Path.Combine(appDir, "HouseRes.mdb");
             File.Delete(db);
             System.Data.SQLite.SQLiteConnection.CreateFile(db);
