@@ -22,6 +22,7 @@ from email.policy import HTTP
 import importlib.util
 import json
 import os
+import ssl
 import sys
 import threading
 import urllib.parse
@@ -175,7 +176,7 @@ class Handler(BaseHTTPRequestHandler):
     def do_any(self):
         length = int(self.headers.get("Content-Length") or 0)
         body = self.rfile.read(length) if length else b""
-        url = self.path if "://" in self.path else "http://127.0.0.1" + self.path
+        url = self.path if "://" in self.path else getattr(self, "tunnel", "http://127.0.0.1") + self.path
         req = Request(self.command, url, self.headers, body)
         resp = None
         if req.path.startswith("/_state/") and req.path[8:] in MODULES:
@@ -200,6 +201,18 @@ class Handler(BaseHTTPRequestHandler):
             self.wfile.write(resp.body)
 
     do_GET = do_POST = do_HEAD = do_PUT = do_DELETE = do_any
+
+    def do_CONNECT(self):
+        """An https tunnel: TLS with the host's certificate from the local CA (ca/<host>.pem, made
+        by make-ca.sh); the requests inside are dispatched as https://<host>/..."""
+        host = self.path.split(":")[0].lower()
+        context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+        context.load_cert_chain(os.path.join(HERE, "ca", host + ".pem"))
+        self.send_response(200, "Connection Established")
+        self.end_headers()
+        self.connection = context.wrap_socket(self.connection, server_side=True)
+        self.rfile, self.wfile = self.connection.makefile("rb"), self.connection.makefile("wb")
+        self.tunnel = "https://" + host
 
 def main():
     port = int(sys.argv[1]) if len(sys.argv) > 1 else 8088
