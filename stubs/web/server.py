@@ -7,7 +7,8 @@ configuration service, the SOAP services and the update downloads. One local HTT
 Requests that come through it as an HTTP proxy (http_proxy=http://127.0.0.1:PORT) carry the full
 URL and are dispatched by host; requests made to it directly are dispatched by the first segment
 of their path; https ones (CONNECT host:443) are answered over TLS with the host's certificate from
-the local CA that make-ca.sh makes at setup, and dispatched by host the same way. Each module in sites/ declares
+the local CA that make-ca.sh makes at setup, and dispatched by host the same way.
+Each module in sites/ declares
     HOSTS = [...]     host names it serves as a proxy
     PATHS = [...]     path prefixes it serves directly ("/ConfigService.asmx", ...)
     def handle(req)   -> Response, or None to pass to the next module (404 at the end)
