@@ -288,9 +288,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             String __EVENTVALIDATION = Common.GetHtmlString(sHtml, "id=\"__EVENTVALIDATION\" value=\"", "\"");
             //用途
             string YoungTo = "5";
-            // 用途 is 2 only when PublishType contains 别墅. Otherwise it stays 5. The routing in
-            // PublishHouseRes uses SuiteType for the same word.
-            if (hri.PublishType.Contains("别墅")) YoungTo = "2";
+            // 用途 is 2 only when SuiteType contains 别墅. Otherwise it stays 5.
+            if (hri.SuiteType.Contains("别墅")) YoungTo = "2";
             // The key order follows the form, and GetcbkDevice appends its checkbox keys part-way
             // through the list.
             NameValueCollection nvc = new NameValueCollection();
@@ -493,7 +492,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             //行政区
             string AreaAddress = hcm.GetValueByName("区域", hri.AreaAddress);
             //实际面积
-            string UsableArea = hri.UsableArea.Length < 3 ? "" : hri.BuildingArea;
+            string UsableArea = hri.UsableArea.Length < 3 ? "" : hri.UsableArea;
             //价格
             int Price = Common.SetPrice(hri.Price, hri.Units, hri.BuildingArea);
             //楼层
@@ -512,8 +511,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             // 1985 become 不详, and 1995 is sent as is. A non-numeric or empty BuildingTime makes
             // int.Parse throw, which aborts the whole batch in PublishHouseRes.
             if (int.Parse(hri.BuildingTime) > 2009 || int.Parse(hri.BuildingTime) < 1989) BuildingTime = "不详";
-            // 用途 becomes 2 only when PublishType contains 别墅.
-            if (hri.PublishType.Contains("别墅")) YoungTo = "2";
+            // 用途 becomes 2 only when SuiteType contains 别墅.
+            if (hri.SuiteType.Contains("别墅")) YoungTo = "2";
             // Build the sale form's field set in the same pattern as the other posting methods.
             NameValueCollection nvc = new NameValueCollection();
             nvc.Add("__EVENTTARGET", "");
@@ -532,8 +531,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             nvc.Add("行政区", AreaAddress);
             nvc.Add("详细地址", hri.DetialAddress);
             nvc.Add("建筑面积", hri.BuildingArea);
-            // UsableArea was set above to the building area when hri.UsableArea has at least three
-            // characters, and to an empty string otherwise.
+            // UsableArea was set above to hri.UsableArea when it has at least three characters, and
+            // to an empty string otherwise.
             nvc.Add("实际面积", UsableArea);
             nvc.Add("户型室", hri.BedRoomNum);
             nvc.Add("户型厅", hri.LivingRoomNum);
@@ -1007,7 +1006,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             //指定用途
             string YoungTo = "用途_1";
             // Picks the 用途 radio by id, _2 for 别墅 and _1 otherwise.
-            if (HouseRes.PublishType.Contains("别墅")) YoungTo = "用途_2";
+            if (HouseRes.SuiteType.Contains("别墅")) YoungTo = "用途_2";
             web.Document.GetElementById(YoungTo).SetAttribute("checked", "true");
             //指定房屋朝向
             HtmlElementCollection hec = web.Document.GetElementsByTagName("label");
@@ -1054,7 +1053,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             web.Document.GetElementById("户型卫").SetAttribute("value", HouseRes.BathRoomNum);
             //指定房间类型
             string YoungTo = "5";
-            if (HouseRes.PublishType.Contains("别墅")) YoungTo = "2";
+            if (HouseRes.SuiteType.Contains("别墅")) YoungTo = "2";
             // Usage is a select here, set to 2 for 别墅 and 5 otherwise, the same values as the
             // posted rent form.
             web.Document.GetElementById("用途").SetAttribute("value", YoungTo);
