@@ -192,7 +192,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     homeconfig = homeconfig + "&" + System.Web.HttpUtility.UrlEncode("周边配套[]", Encoding.GetEncoding("utf-8")) + "=" + System.Web.HttpUtility.UrlEncode(information, Encoding.GetEncoding("utf-8"));
                 }
 
-                if (!buildingarea.EndsWith("平米") || !buildingarea.EndsWith("平方")) buildingarea += "平米";
+                if (!houseRes.BuildingArea.EndsWith("平米") && !houseRes.BuildingArea.EndsWith("平方")) buildingarea += "平米";
             }
 
             string postToken, timestamp;
@@ -322,7 +322,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 strPublishedUrl = Common.GetHtmlString(result, "<a href=\"", "?");
                 try
                 {
-                    int pos = strPublishedUrl.LastIndexOf('/') + 2;
+                    int pos = strPublishedUrl.LastIndexOf('/') + 1;
                     int length = (strPublishedUrl.LastIndexOf('.') - pos);
                     WebPublishID = strPublishedUrl.Substring(pos, length);
                 }
@@ -432,7 +432,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 + System.Web.HttpUtility.UrlEncode("description", Encoding.GetEncoding("utf-8")) + "=" + memo + "&postToken=" + postToken + "&timestamp=" + timestamp + "&src=header";
             if (publish == "jingyingzhuanrang")
             {
-                parameter = parameter.Replace("&" + System.Web.HttpUtility.UrlEncode("价格", Encoding.GetEncoding("utf-8")), "&" + System.Web.HttpUtility.UrlEncode("租金", Encoding.GetEncoding("utf-8")));
+                parameter = parameter.Replace("&" + System.Web.HttpUtility.UrlEncode("价格", Encoding.GetEncoding("utf-8")) + "=", "&" + System.Web.HttpUtility.UrlEncode("租金", Encoding.GetEncoding("utf-8")) + "=");
                 parameter = parameter + "&" + System.Web.HttpUtility.UrlEncode("转让费", Encoding.GetEncoding("utf-8")) + "=0";
                 parameter = parameter + "&" + System.Web.HttpUtility.UrlEncode("分类_jingyingzhuanrangfirstleveltype", Encoding.GetEncoding("utf-8")) + "=";
             }
@@ -752,9 +752,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         default:
                             break;
                     }
-                    return result;
                 }
-                return "登录失败";
+                return result;
             }
             catch (Exception er)
             {

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Web.Script.Serialization;
+using System.Xml.Serialization;
+using MELVITIA.HM.Contract.Publish;
+
+namespace MELVITIA.Tests.Sites
+{
+    /// <summary>
+    /// HousingMaster/listings.xml for the site tests, run through HousingMaster; and the listings a
+    /// site module of the stand-in holds (/_state/&lt;module&gt;).
+    /// </summary>
+    internal static class ListingsFile
+    {
+        /// <summary>
+        /// The two listings, pictures at absolute paths, titles and descriptions made unique (the
+        /// stand-in keeps what earlier tests published).
+        /// </summary>
+        public static List<HouseResInfo> Read(WebStandIn web)
+        {
+            List<HouseResInfo> list;
+            using (FileStream fs = File.OpenRead(Path.Combine(web.Root, "HousingMaster", "listings.xml")))
+                list = (List<HouseResInfo>)new XmlSerializer(typeof(List<HouseResInfo>)).Deserialize(fs);
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6);
+            foreach (HouseResInfo h in list)
+            {
+                h.Title += tag;
+                h.Memo += tag;
+                foreach (HouseResPic p in h.HousePic)
+                    p.PicUrl = Path.Combine(web.Root, "HousingMaster", p.PicUrl);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// HousingMaster's command on the listings (account agent/secret): what it printed and returned.
+        /// </summary>
+        public static string Run(string command, string type, List<HouseResInfo> list)
+        {
+            string file = Path.GetTempFileName();
+            using (FileStream fs = File.Create(file))
+                new XmlSerializer(typeof(List<HouseResInfo>)).Serialize(fs, list);
+            TextWriter console = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                output.WriteLine(HousingMaster.Program.Run(new[] { command, type, "agent", "secret", file }));
+            }
+            finally
+            {
+                Console.SetOut(console);
+                File.Delete(file);
+            }
+            return output.ToString();
+        }
+
+        /// <summary>
+        /// The listing the module holds whose field has the value, or null.
+        /// </summary>
+        public static Dictionary<string, object> Stored(WebStandIn web, string module, string field, string value)
+        {
+            WebClient wc = new WebClient();
+            wc.Encoding = Encoding.UTF8;
+            Dictionary<string, object> state = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(wc.DownloadString(web.Url + "/_state/" + module));
+            foreach (Dictionary<string, object> listing in (object[])state["listings"])
+                if (value.Equals(Field(listing, field)))
+                    return listing;
+            return null;
+        }
+
+        /// <summary>
+        /// A posted field of a stored listing.
+        /// </summary>
+        public static object Field(Dictionary<string, object> listing, string name)
+        {
+            object value;
+            ((Dictionary<string, object>)listing["fields"]).TryGetValue(name, out value);
+            return value;
+        }
+    }
+}
