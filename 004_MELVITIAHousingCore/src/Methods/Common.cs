@@ -120,8 +120,13 @@ namespace MELVITIA.Housing.Core.Methods
             return (int)Math.Floor(p);
         }
 
+        /// <summary>
+        /// 按房源的发布类型：出租为月租金（SetRentPrice），其余为出售总价（万元）
+        /// </summary>
         public static int SetPrice(HouseResInfo hri)
         {
+            if (hri.PublishType == "出租")
+                return SetRentPrice(hri.Price, hri.Units, hri.BuildingArea);
             return SetPrice(hri.Price, hri.Units, hri.BuildingArea);
         }
 

@@ -73,7 +73,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 Regex re = new Regex("refresh.asp\\?id=[\\S]*?type");
                 MatchCollection mc = re.Matches(code);
-                if (mc.Count > 1)
+                if (mc.Count > 0)
                 {
                     foreach (Match m in mc)
                     {
@@ -452,7 +452,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 Regex re = new Regex("<script type=\"text/javascript\" src=\"\\S*\"");
                 MatchCollection mc = re.Matches(code);
-                if (mc.Count > 1)
+                if (mc.Count > 0)
                 {
                     foreach (Match m in mc)
                     {
