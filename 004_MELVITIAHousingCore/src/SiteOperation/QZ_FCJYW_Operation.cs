@@ -290,7 +290,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             postUrl = "http://www.qzpp.com/user/cz_addup.php";
             //卡厅
             string ting = Common.GetChineseNumByDigits(resInfo.LivingRoomNum);
-            string shi = Common.GetChineseNumByDigits(resInfo.LivingRoomNum);
+            string shi = Common.GetChineseNumByDigits(resInfo.BedRoomNum);
             string hx = "";
             // hx becomes N房 when only the room count is set, N房M厅 when both counts are set, and 其他
             // otherwise.
