@@ -27,9 +27,11 @@ def sign_on(req):
     if req.path == "/user/login.asp":
         return gb('<form action="http://user.letfind.com.cn/login.asp" method="post"><input name="Account" />'
                   '<input type="password" name="Password" /><input type="checkbox" value="30" name="CookieTime" /></form>')
+    if req.path != "/login.asp":
+        return None
     form = req.form("gb2312")
     user = form.get("Account", "")
-    if req.path != "/login.asp" or user not in STATE["accounts"] or STATE["accounts"][user] != form.get("Password"):
+    if user not in STATE["accounts"] or STATE["accounts"][user] != form.get("Password"):
         return gb("<script>alert('账号或密码错误！');history.back();</script>")
     ticket = "T%d" % next(IDS)
     STATE["tickets"][ticket] = user
