@@ -560,7 +560,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     Application.DoEvents();
 
                 web.Document.GetElementById("Name").SetAttribute("value", HouseRes.Title);
-                web.Document.GetElementById("Build").SetAttribute("value", HouseRes.Title);
+                web.Document.GetElementById("Build").SetAttribute("value", HouseRes.VillageName);
                 web.Document.GetElementById("Address").SetAttribute("value", HouseRes.DetialAddress);
 
                 try
