@@ -69,10 +69,10 @@ class Request:
                 else:
                     fields[name] = data.decode(enc, "replace")
             return fields
-        return dict(urllib.parse.parse_qsl(self.body.decode("latin-1"), keep_blank_values=True, encoding=enc))
+        return dict(urllib.parse.parse_qsl(self.body.decode(enc, "replace"), keep_blank_values=True, encoding=enc))
 
     def form_list(self, enc="utf-8"):
-        return urllib.parse.parse_qsl(self.body.decode("latin-1"), keep_blank_values=True, encoding=enc)
+        return urllib.parse.parse_qsl(self.body.decode(enc, "replace"), keep_blank_values=True, encoding=enc)
 
 class Response:
     def __init__(self, body=b"", status=200, ctype="text/html; charset=utf-8", headers=None):
