@@ -410,7 +410,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                     string images = exf + "|http://pic1.ajkimg.com/display/" + exf + "/100x75.jpg|||1|a:8:{s:12:\"FileDateTime\";s:10:\"" + time + "\";s:8:\"FileSize\";s:6:\"" + s + "\";s:8:\"MimeType\";s:0:\"\";s:4:\"Make\";s:0:\"\";s:5:\"Model\";s:0:\"\";s:8:\"Software\";s:19:\"Adobe Photoshop 7.0\";s:8:\"DateTime\";s:10:\"" + time + "\";s:9:\"copyright\";i:0;}|550|321|" + s;
 
-                    string content = "&dropDesc[" + i + "" + 1 + "]=&newupdcomm[]=" + images + "&commorder[]=";
+                    string content = "&dropDesc[" + (i + 1) + "]=&newupdcomm[]=" + images + "&commorder[]=";
                     contents += content;
                 }
                 if (houseids.EndsWith(","))
@@ -573,7 +573,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             string html = new HttpHelper().GetDataFromUrl(Url);
             string ph = Common.GetHtmlString(html, "<div class=\"tel_border\">", "</div>");
-            ph = Common.TrimString(Common.GetHtmlString(html, "<strong>", "</strong>"));
+            ph = Common.TrimString(Common.GetHtmlString(ph, "<strong>", "</strong>"));
             return Common.IsAgencyPhone(ph);
         }
         #endregion
@@ -671,7 +671,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     string dele2 = "propsort=0,0" + saleIds + "&action=hide&act=sale&ctype=0&ob=738328";
 
 
-                    string url1 = m_verUrl.Replace("aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXIvcHJvcGVydHkvcmVudC9zdGVwMQ==", "aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXJwcm9wbWFuYWdlL1cwUVFhY3RacmVudA==");
+                    string url1 = m_verUrl.Replace("@@Url", "aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXJwcm9wbWFuYWdlL1cwUVFhY3RacmVudA==");
                     string verificationWeb = httphelper.GetDataFromUrl(url1);
 
                     string nextWeb = "http://my.anjuke.com/user/brokerpropmanage/W0QQactZrent";

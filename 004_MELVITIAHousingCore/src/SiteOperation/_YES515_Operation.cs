@@ -646,7 +646,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 imgs += i + ":" + picUrl[i] + ",";
             }
-            picInfo += "&imgs=" + imgs + "&zhutu=" + picUrl[0];
+            picInfo += "&imgs=" + imgs + "&zhutu=" + (picUrl.Count > 0 ? picUrl[0] : "");
             return picInfo;
         }
         
@@ -681,7 +681,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     al++;
                 }
             }
-            return al;
+            return al == 0 ? 1 : al;
         }
         #endregion
         #region 登录
