@@ -6,12 +6,15 @@ configuration service, the SOAP services and the update downloads. One local HTT
 
 Requests that come through it as an HTTP proxy (http_proxy=http://127.0.0.1:PORT) carry the full
 URL and are dispatched by host; requests made to it directly are dispatched by the first segment
-of their path. Each module in sites/ declares
+of their path; https ones (CONNECT host:443) are answered over TLS with the host's certificate from
+the local CA that make-ca.sh makes at setup, and dispatched by host the same way.
+Each module in sites/ declares
     HOSTS = [...]     host names it serves as a proxy
     PATHS = [...]     path prefixes it serves directly ("/ConfigService.asmx", ...)
     def handle(req)   -> Response, or None to pass to the next module (404 at the end)
 Several modules may share a path (one SOAP service, several method sets).
 State lives in each module's memory; seeds are read from data/<name>.json by load_seed().
+A module's STATE dict, if it has one, is shown as JSON at /_state/<module name> (for the tests).
 """
 import base64
 import glob
@@ -21,13 +24,14 @@ from email.policy import HTTP
 import importlib.util
 import json
 import os
+import ssl
 import sys
 import threading
 import urllib.parse
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 HERE = os.path.dirname(os.path.abspath(__file__))
-HOSTS, PATHS = {}, []
+HOSTS, PATHS, MODULES = {}, [], {}
 LOCK = threading.RLock()
 
 def load_seed(name):
@@ -150,6 +154,7 @@ def load_modules():
         spec = importlib.util.spec_from_file_location("sites." + name, path)
         module = importlib.util.module_from_spec(spec)
         spec.loader.exec_module(module)
+        MODULES[name] = module
         for host in getattr(module, "HOSTS", []):
             HOSTS[host.lower()] = module
         for prefix in getattr(module, "PATHS", []):
@@ -173,12 +178,15 @@ class Handler(BaseHTTPRequestHandler):
     def do_any(self):
         length = int(self.headers.get("Content-Length") or 0)
         body = self.rfile.read(length) if length else b""
-        url = self.path if "://" in self.path else "http://127.0.0.1" + self.path
+        url = self.path if "://" in self.path else getattr(self, "tunnel", "http://127.0.0.1") + self.path
         req = Request(self.command, url, self.headers, body)
         resp = None
+        if req.path.startswith("/_state/") and req.path[8:] in MODULES:
+            state = json.dumps(getattr(MODULES[req.path[8:]], "STATE", {}), ensure_ascii=False, default=str)
+            resp = Response(state.encode("utf-8"), ctype="application/json; charset=utf-8")
         try:
             with LOCK:
-                for module in find_modules(req):
+                for module in ([] if resp else find_modules(req)):
                     resp = resp or module.handle(req)
         except Exception as exc:  # a fault in a module answers 500 with its text
             import traceback
@@ -195,6 +203,18 @@ class Handler(BaseHTTPRequestHandler):
             self.wfile.write(resp.body)
 
     do_GET = do_POST = do_HEAD = do_PUT = do_DELETE = do_any
+
+    def do_CONNECT(self):
+        """An https tunnel: TLS with the host's certificate from the local CA (ca/<host>.pem, made
+        by make-ca.sh); the requests inside are dispatched as https://<host>/..."""
+        host = self.path.split(":")[0].lower()
+        context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+        context.load_cert_chain(os.path.join(HERE, "ca", host + ".pem"))
+        self.send_response(200, "Connection Established")
+        self.end_headers()
+        self.connection = context.wrap_socket(self.connection, server_side=True)
+        self.rfile, self.wfile = self.connection.makefile("rb"), self.connection.makefile("wb")
+        self.tunnel = "https://" + host
 
 def main():
     port = int(sys.argv[1]) if len(sys.argv) > 1 else 8088

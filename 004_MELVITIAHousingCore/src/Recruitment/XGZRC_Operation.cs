@@ -11,6 +11,7 @@ using System.Text;
 using System.Data;
 using System.Web;
 using System.Text.RegularExpressions;
+using MELVITIA.Housing.Core.Methods;
 
 namespace MELVITIA.Housing.Core.Recruitment
 {
@@ -105,6 +106,11 @@ namespace MELVITIA.Housing.Core.Recruitment
         }
         #endregion
 
+        public string Publish(string siteId, string loginUrl, string userName, string passWord)
+        {
+            throw new NotSupportedException();
+        }
+
         #region 刷新方法Refresh
         /// <summary>
         /// 刷新方法
@@ -119,7 +125,7 @@ namespace MELVITIA.Housing.Core.Recruitment
             string ms = VerifyLogin(LoginUrl, userName, passWord);
             if (ms != "成功")
                 return "登录失败";
-            string html = httphelper.GetDataFromUrl("http://www.xmrc.com.cn/net/enterprise/RecruitS.aspx");
+            string html = httphelper.GetDataFromUrl("http://www.xgzrc.com/net/enterprise/RecruitS.aspx");
             // The view state comes from the listing page and is reused unchanged for every post in
             // the loop.
             string viewState = Common.GetHtmlString(html, "id=\"__VIEWSTATE\" value=\"", "\"");
@@ -138,7 +144,7 @@ namespace MELVITIA.Housing.Core.Recruitment
                                + intro + "&Data2=&Action=Update&pager_input=1&pager1_input=1&ISValidateCode=1&ValidateCode=" + System.Web.HttpUtility.UrlEncode("请输入验证码", System.Text.Encoding.GetEncoding("GB2312"));
                 // The reply is not inspected, and the method returns success even when no job
                 // matched.
-                string d= httphelper.PostDataToUrl(postData, "http://www.xmrc.com.cn/net/enterprise/RecruitS.aspx");
+                string d= httphelper.PostDataToUrl(postData, "http://www.xgzrc.com/net/enterprise/RecruitS.aspx");
             }
 
             return "刷新成功";

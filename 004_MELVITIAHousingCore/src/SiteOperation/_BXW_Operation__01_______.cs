@@ -11,7 +11,6 @@ using MELVITIA.HM.Contract.Publish;
 using MELVITIA.Housing.Core.Interface;
 using MELVITIA.Housing.Core.Methods;
 using MELVITIA.Housing.Core.PropertiesClass;
-using MELVITIA.Housing.Core.Foundation;
 
 namespace MELVITIA.Housing.Core.SiteOperation
 {
@@ -479,7 +478,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     case "shoufang":
                         GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
                         break;
-                    case "shangpu":
+                    case "shangpuchushou":
                         GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
                         break;
                     case "jingyingzhuanrang":
@@ -822,6 +821,16 @@ namespace MELVITIA.Housing.Core.SiteOperation
         public string DeleteHouseRes(string userName, string passWord, List<HouseResInfo> houseResList)
         {
             return "百姓网无法删除";
+        }
+
+        public string RefreshHouseRes(string userName, string passWord, IHouseResEvent events)
+        {
+            return "百姓网无法刷新";
+        }
+
+        public string SyncHouseRes(string userName, string passWord, HouseResInfo houseRes, IHouseResEvent events)
+        {
+            return "百姓网无法同步";
         }
 
         #endregion
