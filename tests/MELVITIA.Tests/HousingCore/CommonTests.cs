@@ -72,9 +72,17 @@ namespace MELVITIA.Tests.HousingCore
             sites.Columns.Add("CityStr");
             sites.Rows.Add("BX", "xiamen");
             ExtractApplication.Instance.SiteConfigDataSouce = sites;
-            Assert.IsType<_BXW_Operation>(Common.GetHouseType("_BXW_Operation"));
-            Assert.Equal("xiamen", Common.GetSiteProperties("BX").CityStr);
-            Assert.Throws<ArgumentException>(() => Common.GetHouseType("NoSuchSite"));
+            try
+            {
+                Assert.IsType<_BXW_Operation>(Common.GetHouseType("_BXW_Operation"));
+                Assert.Equal("xiamen", Common.GetSiteProperties("BX").CityStr);
+                Assert.Throws<ArgumentException>(() => Common.GetHouseType("NoSuchSite"));
+            }
+            finally
+            {
+                // the next reader fetches the site table from the configuration service again
+                ExtractApplication.Instance.SiteConfigDataSouce = null;
+            }
         }
 
         [Fact]
