@@ -6,7 +6,9 @@ configuration service, the SOAP services and the update downloads. One local HTT
 
 Requests that come through it as an HTTP proxy (http_proxy=http://127.0.0.1:PORT) carry the full
 URL and are dispatched by host; requests made to it directly are dispatched by the first segment
-of their path. Each module in sites/ declares
+of their path; https ones (CONNECT host:443) are answered over TLS with the host's certificate from
+the local CA that make-ca.sh makes at setup, and dispatched by host the same way.
+Each module in sites/ declares
     HOSTS = [...]     host names it serves as a proxy
     PATHS = [...]     path prefixes it serves directly ("/ConfigService.asmx", ...)
     def handle(req)   -> Response, or None to pass to the next module (404 at the end)
@@ -22,6 +24,7 @@ from email.policy import HTTP
 import importlib.util
 import json
 import os
+import ssl
 import sys
 import threading
 import urllib.parse
@@ -69,10 +72,10 @@ class Request:
                 else:
                     fields[name] = data.decode(enc, "replace")
             return fields
-        return dict(urllib.parse.parse_qsl(self.body.decode("latin-1"), keep_blank_values=True, encoding=enc))
+        return dict(urllib.parse.parse_qsl(self.body.decode(enc, "replace"), keep_blank_values=True, encoding=enc))
 
     def form_list(self, enc="utf-8"):
-        return urllib.parse.parse_qsl(self.body.decode("latin-1"), keep_blank_values=True, encoding=enc)
+        return urllib.parse.parse_qsl(self.body.decode(enc, "replace"), keep_blank_values=True, encoding=enc)
 
 class Response:
     def __init__(self, body=b"", status=200, ctype="text/html; charset=utf-8", headers=None):
@@ -175,7 +178,7 @@ class Handler(BaseHTTPRequestHandler):
     def do_any(self):
         length = int(self.headers.get("Content-Length") or 0)
         body = self.rfile.read(length) if length else b""
-        url = self.path if "://" in self.path else "http://127.0.0.1" + self.path
+        url = self.path if "://" in self.path else getattr(self, "tunnel", "http://127.0.0.1") + self.path
         req = Request(self.command, url, self.headers, body)
         resp = None
         if req.path.startswith("/_state/") and req.path[8:] in MODULES:
@@ -200,6 +203,18 @@ class Handler(BaseHTTPRequestHandler):
             self.wfile.write(resp.body)
 
     do_GET = do_POST = do_HEAD = do_PUT = do_DELETE = do_any
+
+    def do_CONNECT(self):
+        """An https tunnel: TLS with the host's certificate from the local CA (ca/<host>.pem, made
+        by make-ca.sh); the requests inside are dispatched as https://<host>/..."""
+        host = self.path.split(":")[0].lower()
+        context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+        context.load_cert_chain(os.path.join(HERE, "ca", host + ".pem"))
+        self.send_response(200, "Connection Established")
+        self.end_headers()
+        self.connection = context.wrap_socket(self.connection, server_side=True)
+        self.rfile, self.wfile = self.connection.makefile("rb"), self.connection.makefile("wb")
+        self.tunnel = "https://" + host
 
 def main():
     port = int(sys.argv[1]) if len(sys.argv) > 1 else 8088

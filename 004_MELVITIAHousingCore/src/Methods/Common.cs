@@ -121,7 +121,7 @@ namespace MELVITIA.Housing.Core.Methods
         }
 
         /// <summary>
-        /// 房源的价格：出租的为月租金（元），其他为出售总价（万元）
+        /// 按房源的发布类型：出租为月租金（SetRentPrice），其余为出售总价（万元）
         /// </summary>
         public static int SetPrice(HouseResInfo hri)
         {
