@@ -9,7 +9,7 @@ from server import load_seed, page, redirect
 
 HOSTS = ["www.qzfangchan.com"]
 ACCOUNTS = load_seed("qzfangchan").get("accounts", {})
-STATE = {"sessions": {}, "listings": []}
+STATE = {"sessions": {}, "listings": {}}
 KINDS = {"/addrent.aspx": "出租", "/addsell.aspx": "出售", "/myrents.aspx": "出租", "/mysells.aspx": "出售"}
 SCRIPTS = ["MagicAjax/core.js", "js/house.js"]
 FINGERPRINTS = ";".join("%x" % zlib.crc32(s.encode()) for s in SCRIPTS)
@@ -50,15 +50,15 @@ def handle(req):
             elif not form.get("tbtitle") or not form.get("tbprice"):
                 tip = "请填写标题和价格"
             else:
-                STATE["listings"].append({"id": len(STATE["listings"]) + 1, "user": user, "kind": kind,
-                                          "title": form["tbtitle"], "price": form["tbprice"], "fields": form, "refreshed": None})
+                STATE["listings"][str(len(STATE["listings"]) + 1)] = {"user": user, "kind": kind, "title": form["tbtitle"],
+                                                                     "fields": form, "refreshed": None}
                 return page("<script>alert('信息发布成功');location.href='UserCenter.aspx';</script>", "gb2312")
         script = "".join('<script src="%s"></script>' % s for s in SCRIPTS) + \
             '<script>document.form1["__MAGICAJAX_SCRIPT_FINGERPRINTS"].value="%s";</script>' % FINGERPRINTS
         return form_page(req.path, '<input type="hidden" name="__MAGICAJAX_SCRIPT_FINGERPRINTS" value="" />'
                          '<table><tr><td class="msgtip">%s</td></tr></table><input name="tbtitle" />'
                          '<input type="submit" name="btnOK" onclick=\'return confirm("您确定提交房源吗？")\' />' % tip, script)
-    mine = [l for l in STATE["listings"] if l["user"] == user and l["kind"] == kind]
+    mine = [l for l in STATE["listings"].values() if l["user"] == user and l["kind"] == kind]
     if req.method == "POST" and form.get("Button1") == "批量刷新选中的房源":
         for i, listing in enumerate(mine):
             if form.get("dgUsers$ctl%02d$chkSelect" % (i + 2)) == "on":

@@ -11,8 +11,7 @@ from server import load_seed, page
 HOSTS = ["www.596.com"]
 SEED = load_seed("xfw596")
 ACCOUNTS, LIMITS = SEED.get("accounts", {}), SEED.get("daily_limits", {})
-STATE = {"sessions": {}, "issued": {}, "updated": {}, "next": 500001,
-         "listings": {l["I_InfoID"]: l for l in SEED.get("listings", [])}}
+STATE = {"sessions": {}, "issued": {}, "updated": {}, "next": 500001, "listings": SEED.get("listings", {})}
 WEEK = "".join("<th>星期%s</th>" % d for d in "日一二三四五六")
 
 
@@ -30,7 +29,7 @@ def mine(user):
 
 def member(user):
     rows = "".join('<tr><td><a href="HouseInfo.asp?ID=%s">%s</a></td><td>%s</td></tr>'
-                   % (l["I_InfoID"], l["I_Title"], l["refreshed"]) for l in mine(user))
+                   % (i, l["title"], l["refreshed"]) for i, l in STATE["listings"].items() if l["user"] == user)
     return gb('<table class="calendar"><tr>%s</tr></table><table>%s</table>' % (WEEK, rows))
 
 
@@ -46,7 +45,7 @@ def handle(req):
     if path == "/houseinfo.asp" and query.get("ID") in STATE["listings"]:
         listing = STATE["listings"][query["ID"]]
         return gb('<h1>%s</h1>联系电话：<STRONG STYLE="font-size:15px; font-weight:bold;">%s</STRONG>'
-                  % (listing["I_Title"], listing["I_ContactTel"]))
+                  % (listing["title"], listing["fields"]["I_ContactTel"]))
     if path not in ("/member.asp", "/houseinfo_save.asp"):
         return None
     user = STATE["sessions"].get(req.cookies.get("xfw"))
@@ -67,7 +66,8 @@ def handle(req):
             return alert("参数错误，请重新发布")
         if len([l for l in mine(user) if l["date"] == today]) >= LIMITS.get(user, 50):
             return alert("您今天的发贴数已满")
-        STATE["listings"][form["I_InfoID"]] = dict(form, user=user, date=today, refreshed="")
+        STATE["listings"][form["I_InfoID"]] = {"user": user, "title": form["I_Title"], "date": today, "refreshed": "",
+                                               "fields": form}
         return alert("添加成功", "location.href='Member.asp?ID=EditHouseInfo';")
     info_id = str(STATE["next"])
     STATE["next"] += 1

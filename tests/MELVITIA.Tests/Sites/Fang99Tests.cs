@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MELVITIA.HM.Contract.Publish;
 using Xunit;
 
 namespace MELVITIA.Tests.Sites
@@ -9,6 +10,7 @@ namespace MELVITIA.Tests.Sites
     [Collection("web")]
     public class Fang99Tests
     {
+        private const string Type = "_99F_Operation";
         private readonly WebStandIn web;
 
         public Fang99Tests(WebStandIn web)
@@ -16,47 +18,45 @@ namespace MELVITIA.Tests.Sites
             this.web = web;
         }
 
-        private static string Run(string command, string password, string listings = null)
-        {
-            return StandInListings.Printed(new[] { command, "_99F_Operation", "agent", password, listings });
-        }
-
         [Fact]
         public void VerifyAnswersSuccessOnlyForTheRightPassword()
         {
-            Assert.Equal("成功", Run("verify", "secret"));
-            Assert.StartsWith("用户名或密码错误", Run("verify", "wrong"));
+            Assert.Equal("成功", HousingMaster.Program.Run(new[] { "verify", Type, "agent", "secret" }));
+            Assert.StartsWith("用户名或密码错误", HousingMaster.Program.Run(new[] { "verify", Type, "agent", "wrong" }));
         }
 
         [Fact]
         public void PublishStoresTheRentListingWithItsPictureAndRefusesTheSale()
         {
-            string result = Run("publish", "secret", StandInListings.File(web, "fp"));
-            Assert.Contains("fp 莲前西路精装三房 南北通透:发布失败，99房不支持发布出售房源", result);
-            Assert.Contains("fp 湖滨南路两房出租 拎包入住:发布成功", result);
-            Dictionary<string, object> stored = Assert.Single(StandInListings.Stored(web, "fang99", "title", "fp "));
-            Assert.Equal("2500", stored["rent_fee"]);
-            Assert.Single((object[])stored["pictures"]);
-            Assert.Contains(string.Format("[已发布] 1002 99F i{0} http://www.99fang.com/rent/i{0}/", stored["id"]), result);
+            List<HouseResInfo> list = SampleListings.Read(web, "fp");
+            string printed = ListingsFile.Run("publish", Type, list);
+            Assert.Contains(list[0].Title + ":发布失败，99房不支持发布出售房源", printed);
+            Assert.Contains(list[1].Title + ":发布成功", printed);
+            Assert.Null(SampleListings.Find(web, "fang99", list[0].Title));
+            Dictionary<string, object> rent = SampleListings.Find(web, "fang99", list[1].Title);
+            Assert.Contains(string.Format("[已发布] 1002 99F i{0} http://www.99fang.com/rent/i{0}/", rent["id"]), printed);
+            Assert.Equal("2500", rent["rent_fee"]);
+            Assert.Single((object[])rent["pictures"]);
         }
 
         [Fact]
         public void DeleteRemovesThePublishedListing()
         {
-            Run("publish", "secret", StandInListings.File(web, "fd"));
-            string id = (string)Assert.Single(StandInListings.Stored(web, "fang99", "title", "fd "))["id"];
-            string listings = StandInListings.File(web, "fd", "<ID>1001</ID>", "<ID>1001</ID><WebPublishID />",
-                "<ID>1002</ID>", "<ID>1002</ID><WebPublishID>i" + id + "</WebPublishID>");
-            Assert.Equal("", Run("delete", "secret", listings));
-            Assert.Empty(StandInListings.Stored(web, "fang99", "title", "fd "));
+            List<HouseResInfo> list = SampleListings.Read(web, "fd");
+            ListingsFile.Run("publish", Type, list);
+            list[0].WebPublishID = "";
+            list[1].WebPublishID = "i" + SampleListings.Find(web, "fang99", list[1].Title)["id"];
+            Assert.Equal("", ListingsFile.Run("delete", Type, list).Trim());
+            Assert.Null(SampleListings.Find(web, "fang99", list[1].Title));
         }
 
         [Fact]
         public void APhoneTheMobileCheckRefusesFailsThePublish()
         {
-            string result = Run("publish", "secret", StandInListings.File(web, "fm", "<Phone>13900001111</Phone>", "<Phone>05925551234</Phone>"));
-            Assert.Contains("fm 湖滨南路两房出租 拎包入住:发布失败", result);
-            Assert.Empty(StandInListings.Stored(web, "fang99", "title", "fm "));
+            List<HouseResInfo> list = SampleListings.Read(web, "fm");
+            list[1].UserInfo.Phone = "05925551234";
+            Assert.Contains(list[1].Title + ":发布失败", ListingsFile.Run("publish", Type, list));
+            Assert.Null(SampleListings.Find(web, "fang99", list[1].Title));
         }
     }
 }

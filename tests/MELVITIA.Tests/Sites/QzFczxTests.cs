@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using MELVITIA.HM.Contract.Publish;
 using MELVITIA.Housing.Core;
 using Xunit;
 
@@ -12,6 +13,7 @@ namespace MELVITIA.Tests.Sites
     [Collection("web")]
     public class QzFczxTests
     {
+        private const string Type = "QZ_FCZX_Operation";
         private readonly WebStandIn web;
 
         public QzFczxTests(WebStandIn web)
@@ -19,39 +21,35 @@ namespace MELVITIA.Tests.Sites
             this.web = web;
         }
 
-        private static string Run(string command, string password, string listings = null)
-        {
-            return StandInListings.Printed(new[] { command, "QZ_FCZX_Operation", "agent", password, listings });
-        }
-
         [Fact]
         public void VerifyAnswersSuccessOnlyForTheRightPassword()
         {
-            Assert.Equal("成功", Run("verify", "secret"));
-            Assert.Equal("失败", Run("verify", "wrong"));
+            Assert.Equal("成功", HousingMaster.Program.Run(new[] { "verify", Type, "agent", "secret" }));
+            Assert.Equal("失败", HousingMaster.Program.Run(new[] { "verify", Type, "agent", "wrong" }));
         }
 
         [Fact]
-        public void PublishStoresBothListings()
+        public void PublishStoresBothListingsAndReportsTheirListPages()
         {
-            string result = Run("publish", "secret", StandInListings.File(web, "qp"));
-            Assert.Contains("[qp 莲前西路精装三房 南北通透]发布成功", result);
-            Assert.Contains("[qp 湖滨南路两房出租 拎包入住]发布成功", result);
-            Assert.Contains("[已发布] 1001 QZ_FCZX  http://www.qzfangchan.com/MySells.aspx", result);
-            Assert.Contains("[已发布] 1002 QZ_FCZX  http://www.qzfangchan.com/MyRents.aspx", result);
-            var stored = StandInListings.Stored(web, "qzfangchan", "title", "qp ");
-            Assert.Equal(new[] { "出售", "出租" }, stored.ConvertAll(l => (string)l["kind"]).ToArray());
-            Assert.Equal("三房", ((Dictionary<string, object>)stored[0]["fields"])["rbhuxing"]);
+            List<HouseResInfo> list = SampleListings.Read(web, "qp");
+            string printed = ListingsFile.Run("publish", Type, list);
+            Assert.Contains("[" + list[0].Title + "]发布成功", printed);
+            Assert.Contains("[" + list[1].Title + "]发布成功", printed);
+            Assert.Contains("[已发布] 1001 QZ_FCZX  http://www.qzfangchan.com/MySells.aspx", printed);
+            Assert.Contains("[已发布] 1002 QZ_FCZX  http://www.qzfangchan.com/MyRents.aspx", printed);
+            Dictionary<string, object> sale = SampleListings.Find(web, "qzfangchan", list[0].Title);
+            Assert.Equal("出售", sale["kind"]);
+            Assert.Equal("三房", SampleListings.Field(sale, "rbhuxing"));
+            Assert.Equal("出租", SampleListings.Find(web, "qzfangchan", list[1].Title)["kind"]);
         }
 
         [Fact]
         public void RefreshMarksTheListingsRefreshed()
         {
-            Run("publish", "secret", StandInListings.File(web, "qr"));
-            Assert.Equal("刷新成功", Run("refresh", "secret"));
-            var stored = StandInListings.Stored(web, "qzfangchan", "title", "qr ");
-            Assert.Equal(2, stored.Count);
-            Assert.All(stored, l => Assert.NotNull(l["refreshed"]));
+            List<HouseResInfo> list = SampleListings.Read(web, "qr");
+            ListingsFile.Run("publish", Type, list);
+            Assert.Equal("刷新成功", HousingMaster.Program.Run(new[] { "refresh", Type, "agent", "secret" }));
+            Assert.All(list, l => Assert.NotNull(SampleListings.Find(web, "qzfangchan", l.Title)["refreshed"]));
         }
 
         [Fact]
@@ -64,11 +62,12 @@ namespace MELVITIA.Tests.Sites
                 submit = submitName + " " + cookies["qzfc"].Name;
                 return page;
             };
+            List<HouseResInfo> list = SampleListings.Read(web, "qc");
+            list[1].Price = "";
             ExtractApplication.Instance.CustomPublish += handler;
             try
             {
-                string result = Run("publish", "secret", StandInListings.File(web, "qc", "<Price>2500</Price>", "<Price></Price>"));
-                Assert.Contains("[qc 湖滨南路两房出租 拎包入住]发布失败：请填写标题和价格", result);
+                Assert.Contains("[" + list[1].Title + "]发布失败：请填写标题和价格", ListingsFile.Run("publish", Type, list));
             }
             finally
             {
@@ -77,7 +76,7 @@ namespace MELVITIA.Tests.Sites
             Assert.Contains("action=\"http://www.qzfangchan.com/AddRent.aspx\"", page);
             Assert.Contains("1==1", page);
             Assert.Equal("btnOK qzfc", submit);
-            Assert.Empty(StandInListings.Stored(web, "qzfangchan", "title", "qc 湖滨"));
+            Assert.Null(SampleListings.Find(web, "qzfangchan", list[1].Title));
         }
     }
 }

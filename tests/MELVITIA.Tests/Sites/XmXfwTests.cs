@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MELVITIA.HM.Contract.Publish;
 using Xunit;
 
 namespace MELVITIA.Tests.Sites
@@ -9,6 +10,7 @@ namespace MELVITIA.Tests.Sites
     [Collection("web")]
     public class XmXfwTests
     {
+        private const string Type = "XM_XFW_Operation";
         private readonly WebStandIn web;
 
         public XmXfwTests(WebStandIn web)
@@ -16,9 +18,9 @@ namespace MELVITIA.Tests.Sites
             this.web = web;
         }
 
-        private static string Run(string command, string user, string password, string listings = null)
+        private static string Run(string command, string user, string password, List<HouseResInfo> list = null)
         {
-            return StandInListings.Printed(new[] { command, "XM_XFW_Operation", user, password, listings });
+            return HousingMaster.Program.Run(new[] { command, Type, user, password, list == null ? null : SampleListings.Write(list) });
         }
 
         [Fact]
@@ -31,21 +33,26 @@ namespace MELVITIA.Tests.Sites
         [Fact]
         public void PublishStoresBothListings()
         {
-            string result = Run("publish", "agent", "secret", StandInListings.File(web, "xp"));
-            Assert.Contains("xp 莲前西路精装三房 南北通透，发布结果：【发布成功】", result);
-            Assert.Contains("xp 湖滨南路两房出租 拎包入住，发布结果：【发布成功】", result);
-            List<Dictionary<string, object>> stored = StandInListings.Stored(web, "xfw596", "I_Title", "xp ");
-            Assert.Equal(new[] { "394", "395" }, stored.ConvertAll(l => (string)l["I_InfoType"]).ToArray());
+            List<HouseResInfo> list = SampleListings.Read(web, "xp");
+            string result = Run("publish", "agent", "secret", list);
+            Assert.Contains(list[0].Title + "，发布结果：【发布成功】", result);
+            Assert.Contains(list[1].Title + "，发布结果：【发布成功】", result);
+            Dictionary<string, object> sale = SampleListings.Find(web, "xfw596", list[0].Title);
+            Dictionary<string, object> rent = SampleListings.Find(web, "xfw596", list[1].Title);
+            Assert.Equal("394", SampleListings.Field(sale, "I_InfoType"));
+            Assert.Equal("395", SampleListings.Field(rent, "I_InfoType"));
             // 3室2厅 and 2室1厅 by the config's 房型 codes
-            Assert.Equal(new[] { "415", "413" }, stored.ConvertAll(l => (string)l["I_HouseSort"]).ToArray());
+            Assert.Equal("415", SampleListings.Field(sale, "I_HouseSort"));
+            Assert.Equal("413", SampleListings.Field(rent, "I_HouseSort"));
         }
 
         [Fact]
         public void RefreshMarksTheListingsRefreshed()
         {
-            Run("publish", "agent", "secret", StandInListings.File(web, "xr"));
+            List<HouseResInfo> list = SampleListings.Read(web, "xr");
+            Run("publish", "agent", "secret", list);
             Assert.Equal("成功", Run("refresh", "agent", "secret"));
-            Assert.All(StandInListings.Stored(web, "xfw596", "I_Title", "xr "), l => Assert.NotEqual("", l["refreshed"]));
+            Assert.All(list, l => Assert.NotEqual("", SampleListings.Find(web, "xfw596", l.Title)["refreshed"]));
         }
 
         [Fact]
@@ -58,17 +65,18 @@ namespace MELVITIA.Tests.Sites
         [Fact]
         public void AListingPastTheDailyLimitIsReportedAndNotStored()
         {
-            string result = Run("publish", "busy", "busy123", StandInListings.File(web, "xd"));
-            Assert.Contains("xd 莲前西路精装三房 南北通透，发布结果：【发布成功】", result);
-            Assert.Contains("xd 湖滨南路两房出租 拎包入住，发布结果：【发布失败，发贴数已满】", result);
-            Assert.Single(StandInListings.Stored(web, "xfw596", "I_Title", "xd "));
+            List<HouseResInfo> list = SampleListings.Read(web, "xd");
+            string result = Run("publish", "busy", "busy123", list);
+            Assert.Contains(list[0].Title + "，发布结果：【发布成功】", result);
+            Assert.Contains(list[1].Title + "，发布结果：【发布失败，发贴数已满】", result);
+            Assert.Null(SampleListings.Find(web, "xfw596", list[1].Title));
         }
 
         [Fact]
         public void ThePhoneCheckAnswersFromTheListingPage()
         {
-            Assert.Equal("中介电话", HousingMaster.Program.Run(new[] { "phone", "XM_XFW_Operation", "http://www.596.com/HouseInfo.asp?ID=400001" }));
-            Assert.Equal("非中介电话", HousingMaster.Program.Run(new[] { "phone", "XM_XFW_Operation", "http://www.596.com/HouseInfo.asp?ID=400002" }));
+            Assert.Equal("中介电话", HousingMaster.Program.Run(new[] { "phone", Type, "http://www.596.com/HouseInfo.asp?ID=400001" }));
+            Assert.Equal("非中介电话", HousingMaster.Program.Run(new[] { "phone", Type, "http://www.596.com/HouseInfo.asp?ID=400002" }));
         }
     }
 }
