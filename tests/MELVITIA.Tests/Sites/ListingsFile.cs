@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Web.Script.Serialization;
-using System.Xml.Serialization;
 using MELVITIA.HM.Contract.Publish;
 
 namespace MELVITIA.Tests.Sites
@@ -21,17 +20,10 @@ namespace MELVITIA.Tests.Sites
         /// </summary>
         public static List<HouseResInfo> Read(WebStandIn web)
         {
-            List<HouseResInfo> list;
-            using (FileStream fs = File.OpenRead(Path.Combine(web.Root, "HousingMaster", "listings.xml")))
-                list = (List<HouseResInfo>)new XmlSerializer(typeof(List<HouseResInfo>)).Deserialize(fs);
             string tag = Guid.NewGuid().ToString("N").Substring(0, 6);
+            List<HouseResInfo> list = SampleListings.Read(web, tag);
             foreach (HouseResInfo h in list)
-            {
-                h.Title += tag;
                 h.Memo += tag;
-                foreach (HouseResPic p in h.HousePic)
-                    p.PicUrl = Path.Combine(web.Root, "HousingMaster", p.PicUrl);
-            }
             return list;
         }
 
@@ -40,9 +32,7 @@ namespace MELVITIA.Tests.Sites
         /// </summary>
         public static string Run(string command, string type, List<HouseResInfo> list)
         {
-            string file = Path.GetTempFileName();
-            using (FileStream fs = File.Create(file))
-                new XmlSerializer(typeof(List<HouseResInfo>)).Serialize(fs, list);
+            string file = SampleListings.Write(list);
             TextWriter console = Console.Out;
             StringWriter output = new StringWriter();
             Console.SetOut(output);
