@@ -65,6 +65,16 @@ namespace MELVITIA.Tests
         }
 
         /// <summary>
+        /// A site module's state (/_state/&lt;module&gt;), parsed from its JSON.
+        /// </summary>
+        public Dictionary<string, object> State(string module)
+        {
+            WebClient client = new WebClient { Encoding = System.Text.Encoding.UTF8 };
+            return (Dictionary<string, object>)new System.Web.Script.Serialization.JavaScriptSerializer()
+                .DeserializeObject(client.DownloadString(Url + "/_state/" + module));
+        }
+
+        /// <summary>
         /// What the stand-in printed since it started listening.
         /// </summary>
         public string Output

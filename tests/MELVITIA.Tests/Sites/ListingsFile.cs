@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Text;
-using System.Web.Script.Serialization;
 using MELVITIA.HM.Contract.Publish;
 
 namespace MELVITIA.Tests.Sites
@@ -53,9 +50,7 @@ namespace MELVITIA.Tests.Sites
         /// </summary>
         public static Dictionary<string, object> Stored(WebStandIn web, string module, string field, string value)
         {
-            WebClient wc = new WebClient();
-            wc.Encoding = Encoding.UTF8;
-            Dictionary<string, object> state = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(wc.DownloadString(web.Url + "/_state/" + module));
+            Dictionary<string, object> state = web.State(module);
             foreach (Dictionary<string, object> listing in (object[])state["listings"])
                 if (value.Equals(Field(listing, field)))
                     return listing;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Text;
-using System.Web.Script.Serialization;
 using Xunit;
 
 namespace MELVITIA.Tests.Sites
@@ -31,8 +28,7 @@ namespace MELVITIA.Tests.Sites
         /// </summary>
         private List<dynamic> Stored(string user)
         {
-            WebClient client = new WebClient { Encoding = Encoding.UTF8 };
-            dynamic state = new JavaScriptSerializer().DeserializeObject(client.DownloadString(web.Url + "/_state/qzpp"));
+            Dictionary<string, object> state = web.State("qzpp");
             return ((Dictionary<string, object>)state["listings"]).Values.Cast<dynamic>().Where(l => l["account"] == user).ToList();
         }
 

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Text;
-using System.Web.Script.Serialization;
 using System.Xml.Serialization;
 using MELVITIA.HM.Contract.Publish;
 
@@ -43,8 +40,7 @@ namespace MELVITIA.Tests.Sites
         /// </summary>
         public static Dictionary<string, object> Find(WebStandIn web, string module, string title)
         {
-            string json = new WebClient { Encoding = Encoding.UTF8 }.DownloadString(web.Url + "/_state/" + module);
-            Dictionary<string, object> state = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(json);
+            Dictionary<string, object> state = web.State(module);
             foreach (KeyValuePair<string, object> pair in (Dictionary<string, object>)state["listings"])
             {
                 Dictionary<string, object> item = (Dictionary<string, object>)pair.Value;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Text;
-using System.Web.Script.Serialization;
 using Xunit;
 
 namespace MELVITIA.Tests.Sites
@@ -45,8 +42,7 @@ namespace MELVITIA.Tests.Sites
         /// </summary>
         private Dictionary<string, dynamic> Stored()
         {
-            WebClient client = new WebClient { Encoding = Encoding.UTF8 };
-            dynamic state = new JavaScriptSerializer().DeserializeObject(client.DownloadString(web.Url + "/_state/tfw"));
+            Dictionary<string, object> state = web.State("tfw");
             return ((Dictionary<string, object>)state["listings"]).ToDictionary(p => p.Key, p => (dynamic)p.Value);
         }
 
