@@ -478,7 +478,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     case "shoufang":
                         GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
                         break;
-                    case "shangpuchushou":
+                    case "shangpu":
                         GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
                         break;
                     case "jingyingzhuanrang":

@@ -177,8 +177,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string __VIEWSTATE = Common.GetHtmlString(sHtml, "id=\"__VIEWSTATE\" value=\"", "\"");
             // Picture paths in HousePic are resolved relative to the executable's folder.
             string ExeDir = Path.GetDirectoryName(Application.ExecutablePath);
-            // The mapping file is read from Common.ConfigDir, whereas the browser-filling methods
-            // read it from the executable folder.
+            // The mapping file is read from Common.ConfigDir, as in the browser-filling methods.
             hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "ZFW_Config.xml"));
             //行政区
             string AreaAddress = hcm.GetValueByName("区域", hri.AreaAddress);
@@ -913,10 +912,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             //指定标题
             web.Document.GetElementById("房源标题").SetAttribute("value", HouseRes.Title);
-            // The mapping file is read from the executable's folder here, not from
-            // Common.ConfigDir as in the posting methods.
-            string ExeDir = Path.GetDirectoryName(Application.ExecutablePath);
-            hcm = new HouseConfigManage(Path.Combine(ExeDir, "ZFW_Config.xml"));
+            // The mapping file is read from Common.ConfigDir, as in the posting methods.
+            hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "ZFW_Config.xml"));
             //商业类别
             string Shop_Type = hcm.GetValueByName("商业类别", HouseRes.SuiteType);
             web.Document.GetElementById("商业类别").SetAttribute("value", Shop_Type);
@@ -959,8 +956,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             web.Document.GetElementById("房源标题").SetAttribute("value", HouseRes.Title);
             //指定楼盘名称
             web.Document.GetElementById("楼盘名称").SetAttribute("value", HouseRes.VillageName);
-            string ExeDir = Path.GetDirectoryName(Application.ExecutablePath);
-            hcm = new HouseConfigManage(Path.Combine(ExeDir, "ZFW_Config.xml"));
+            hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "ZFW_Config.xml"));
             //行政区
             string AreaAddress = hcm.GetValueByName("区域", HouseRes.AreaAddress);
             web.Document.GetElementById("行政区").SetAttribute("value", AreaAddress);
@@ -1035,9 +1031,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             //指定楼盘名称
             web.Document.GetElementById("楼盘名称").SetAttribute("value", HouseRes.VillageName);
-            string ExeDir = Path.GetDirectoryName(Application.ExecutablePath);
-            // Loads the mapping from beside the executable.
-            hcm = new HouseConfigManage(Path.Combine(ExeDir, "ZFW_Config.xml"));
+            // Loads the mapping from Common.ConfigDir.
+            hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "ZFW_Config.xml"));
             //行政区
             string AreaAddress = hcm.GetValueByName("区域", HouseRes.AreaAddress);
             web.Document.GetElementById("行政区").SetAttribute("value", AreaAddress);

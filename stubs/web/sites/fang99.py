@@ -23,7 +23,7 @@ def handle(req):
         STATE["pictures"][key] = {"name": req.files["file"][0], "bytes": len(req.files["file"][1])}
         return answer({"file_key": key}, (",", ":"))
     if req.path == "/user/ajax_login/":
-        if ACCOUNTS.get(form.get("member_key")) != form.get("password"):
+        if "password" not in form or ACCOUNTS.get(form.get("member_key")) != form["password"]:
             return answer({"result": 0, "error": "用户名或密码错误"})
         sid = secrets.token_hex(8)
         STATE["sessions"][sid] = {"user": form["member_key"], "mobile": None}

@@ -55,7 +55,8 @@ namespace MELVITIA.Tests.Sites
         {
             List<HouseResInfo> list = SampleListings.Read(web, "fm");
             list[1].UserInfo.Phone = "05925551234";
-            Assert.Contains(list[1].Title + ":发布失败", ListingsFile.Run("publish", Type, list));
+            // the listing's line names its result
+            Assert.Contains(string.Format("[已发布] 1002 99F  http://www.99fang.com {0}:发布失败", list[1].Title), ListingsFile.Run("publish", Type, list));
             Assert.Null(SampleListings.Find(web, "fang99", list[1].Title));
         }
     }

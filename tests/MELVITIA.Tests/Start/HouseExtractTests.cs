@@ -70,6 +70,7 @@ namespace MELVITIA.Tests.Start
             string log = Run("agent", AllSites);
             DataTable rows = Stored();
             Assert.Equal(5, rows.Select("SiteName='百姓网'").Length);
+            Assert.Single(rows.Select("SiteName='百姓网' AND PublishType='写字楼出租'"));
             Assert.Equal(2, rows.Select("SiteName='好租网'").Length);
             Assert.Single(rows.Select("SiteName='猎房网' AND PublishType='出售'"));
             Assert.Contains("执行百姓网采集", log);
