@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
@@ -72,6 +73,14 @@ namespace MELVITIA.Tests
             WebClient client = new WebClient { Encoding = System.Text.Encoding.UTF8 };
             return (Dictionary<string, object>)new System.Web.Script.Serialization.JavaScriptSerializer()
                 .DeserializeObject(client.DownloadString(Url + "/_state/" + module));
+        }
+
+        /// <summary>
+        /// A module's listings of one account, in the order published.
+        /// </summary>
+        public List<dynamic> Listings(string module, string user)
+        {
+            return ((Dictionary<string, object>)State(module)["listings"]).Values.Cast<dynamic>().Where(l => l["account"] == user).ToList();
         }
 
         /// <summary>

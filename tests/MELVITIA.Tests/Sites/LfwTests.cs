@@ -34,15 +34,6 @@ namespace MELVITIA.Tests.Sites
             return file;
         }
 
-        /// <summary>
-        /// The stand-in's listings of an account, in the order published.
-        /// </summary>
-        private List<dynamic> Stored(string user)
-        {
-            Dictionary<string, object> state = web.State("letfind");
-            return ((Dictionary<string, object>)state["listings"]).Values.Cast<dynamic>().Where(l => l["account"] == user).ToList();
-        }
-
         [Fact]
         public void VerifyAnswersSuccessOrTheSitesError()
         {
@@ -53,11 +44,11 @@ namespace MELVITIA.Tests.Sites
         [Fact]
         public void PublishSignsOnAndStoresBothListingsWithTheirPicture()
         {
-            int before = Stored("agent").Count;
+            int before = web.Listings("letfind", "agent").Count;
             string result = Run("publish", "agent", "secret", Listings());
             Assert.Contains("莲前西路精装三房 南北通透，发布结果：【发布成功】", result);
             Assert.Contains("湖滨南路两房出租 拎包入住，发布结果：【发布成功】", result);
-            List<dynamic> added = Stored("agent").Skip(before).ToList();
+            List<dynamic> added = web.Listings("letfind", "agent").Skip(before).ToList();
             Assert.Equal(new[] { "3", "莲花新城", "260" }, new string[] { added[0]["fields"]["type"], added[0]["fields"]["Build"], added[0]["fields"]["Price"] });
             Assert.Equal(new[] { "1", "湖滨一里", "2500" }, new string[] { added[1]["fields"]["type"], added[1]["fields"]["Build"], added[1]["fields"]["Price"] });
             Assert.All(added, l => Assert.Single(l["pictures"]));
@@ -68,7 +59,7 @@ namespace MELVITIA.Tests.Sites
         {
             Run("publish", "refresher", "secret", Listings());
             Assert.Equal("刷新成功", Run("refresh", "refresher", "secret"));
-            Assert.All(Stored("refresher"), l => Assert.NotNull(l["refreshed"]));
+            Assert.All(web.Listings("letfind", "refresher"), l => Assert.NotNull(l["refreshed"]));
             Assert.Equal("刷新成功", Run("refresh", "refresher", "secret"));
             Assert.Equal("失败，刷新条数已满", Run("refresh", "refresher", "secret"));
         }

@@ -23,15 +23,6 @@ namespace MELVITIA.Tests.Sites
             return HousingMaster.Program.Run(new[] { command, "QZ_FCJYW_Operation", user, password, Path.Combine(web.Root, "HousingMaster", "listings.xml") });
         }
 
-        /// <summary>
-        /// The stand-in's listings of an account, in the order published.
-        /// </summary>
-        private List<dynamic> Stored(string user)
-        {
-            Dictionary<string, object> state = web.State("qzpp");
-            return ((Dictionary<string, object>)state["listings"]).Values.Cast<dynamic>().Where(l => l["account"] == user).ToList();
-        }
-
         [Fact]
         public void VerifyAnswersSuccessOrTheSitesAlert()
         {
@@ -42,10 +33,10 @@ namespace MELVITIA.Tests.Sites
         [Fact]
         public void PublishStoresTheSaleAndTheRentWithTheirRooms()
         {
-            int before = Stored("agent").Count;
+            int before = web.Listings("qzpp", "agent").Count;
             string result = Run("publish", "agent", "secret");
             Assert.Equal("【莲前西路精装三房 南北通透】发布成功\r\n【湖滨南路两房出租 拎包入住】发布成功\r\n", result);
-            List<dynamic> added = Stored("agent").Skip(before).ToList();
+            List<dynamic> added = web.Listings("qzpp", "agent").Skip(before).ToList();
             Assert.Equal(new[] { "cs", "三房二厅", "万元" }, new string[] { added[0]["kind"], added[0]["hx"], added[0]["pricetype"] });
             Assert.Equal(new[] { "cz", "二房一厅", "元/月" }, new string[] { added[1]["kind"], added[1]["hx"], added[1]["pricetype"] });
         }
@@ -55,7 +46,7 @@ namespace MELVITIA.Tests.Sites
         {
             Run("publish", "agent", "secret");
             Assert.Equal("刷新成功", Run("refresh", "agent", "secret"));
-            Assert.All(Stored("agent"), l => Assert.NotNull(l["refreshed"]));
+            Assert.All(web.Listings("qzpp", "agent"), l => Assert.NotNull(l["refreshed"]));
         }
 
         [Fact]
@@ -63,7 +54,7 @@ namespace MELVITIA.Tests.Sites
         {
             Run("publish", "trial", "secret");
             Assert.Equal("刷新条数已满", Run("refresh", "trial", "secret"));
-            Assert.All(Stored("trial"), l => Assert.Null(l["refreshed"]));
+            Assert.All(web.Listings("qzpp", "trial"), l => Assert.Null(l["refreshed"]));
         }
     }
 }
