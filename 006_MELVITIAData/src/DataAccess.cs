@@ -88,10 +88,15 @@ namespace MELVITIA.Data
         #region dataReaderList 
 
         /// <summary>
-        /// Keys are SQL text and values are open readers. Nothing here removes or closes them, so
-        /// each cached reader keeps its command and connection in use.
+        /// Keys are SQL text and values are open readers. A reader is closed and removed once its
+        /// last page is read, or when the same text runs again.
         /// </summary>
         private Hashtable dataReaderList = new Hashtable();
+
+        /// <summary>
+        /// Keys are SQL text and values are the number of rows its cached reader has passed.
+        /// </summary>
+        private Hashtable dataReaderRowList = new Hashtable();
         #endregion
 
         #region 緊密型的資料庫連接屬性
@@ -319,22 +324,33 @@ namespace MELVITIA.Data
         /// <returns></returns>
         public DataSet GetDataSetByDataReader(string sql, int pageCount, int page, ref bool isFinish, string srcTable)
         {
-            DbDataReader dbDataReader;
-            // Readers are cached by the exact SQL text, so a repeated call with the same text
-            // continues reading the same open reader instead of running the query again.
-            if (dataReaderList.Contains(sql))
+            DbDataReader dbDataReader = dataReaderList[sql] as DbDataReader;
+            int readerPage = page;
+            // Readers are cached by the exact SQL text, so a call for the page right after the one
+            // last read with the same text continues reading the same open reader instead of
+            // running the query again; another page, or a reader closed since (a closed connection
+            // ends its readers), runs it again.
+            if (dbDataReader != null && !dbDataReader.IsClosed && Connection.State == ConnectionState.Open
+                && (int)dataReaderRowList[sql] == pageCount * page)
             {
-                dbDataReader = dataReaderList[sql] as DbDataReader;
+                // The cached reader stands at the page's first row.
+                readerPage = 0;
             }
             else
             {
+                if (dbDataReader != null && Connection.State == ConnectionState.Open)
+                    dbDataReader.Close();
                 dbDataReader = GetDataReader(sql);
-                dataReaderList.Add(sql, dbDataReader);
+                dataReaderList[sql] = dbDataReader;
             }
 
-            // With a cached reader, row indexes count from wherever the reader was left, not from
-            // the start of the result.
-            DataSet ds = GetDataTableByDataReader(dbDataReader, page, pageCount, srcTable, ref isFinish);
+            DataSet ds = GetDataTableByDataReader(dbDataReader, readerPage, pageCount, srcTable, ref isFinish);
+            dataReaderRowList[sql] = pageCount * (page + 1);
+            if (isFinish)
+            {
+                dbDataReader.Close();
+                dataReaderList.Remove(sql);
+            }
 
             return ds;
         }
@@ -482,6 +498,7 @@ namespace MELVITIA.Data
                 dbDataReader = GetDataReader(sql);
             }
             DataSet ds = GetDataTableByDataReader(dbDataReader, StartRecord, endRecord, srcTable);
+            dbDataReader.Close();
 
             return ds;
         }
@@ -965,7 +982,14 @@ namespace MELVITIA.Data
             // transaction can go on.
             dbCommand.Transaction = dbTransaction;
 
-            returnValue = dbCommand.ExecuteNonQuery();
+            try
+            {
+                returnValue = dbCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                dbCommand.Dispose();
+            }
 
             return returnValue;
         }
@@ -978,13 +1002,15 @@ namespace MELVITIA.Data
         public int ExecuteBatch(string sql, DbTransaction dbTransaction)
         {
             // The text is split on every semicolon, including semicolons inside string literals or
-            // comments. A trailing semicolon produces an empty last item that is still executed.
+            // comments. A trailing semicolon produces an empty last item, which is skipped.
             string[] sqls = sql.Split(';');
 
             int count = 0;
 
             foreach (string item in sqls)
             {
+                if (item.Trim().Length == 0)
+                    continue;
                 // All statements share the caller's transaction; the first failure stops the loop
                 // and propagates, leaving commit or rollback to the caller.
                 count += ExecuteNoQuery(item, dbTransaction);
@@ -1249,8 +1275,7 @@ namespace MELVITIA.Data
             }
 
             DbCommand dbCommand = CreateCommand();
-            // The connection is closed in finally, which ends the use of tran on this connection;
-            // later commands in the same transaction need the connection open again.
+            // The connection stays open while tran is given, so that transaction can go on.
             dbCommand.Transaction = tran;
             dbCommand.CommandText = sql;
             try
@@ -1264,7 +1289,8 @@ namespace MELVITIA.Data
             finally
             {
                 dbCommand.Dispose();
-                Connection.Close();
+                if (tran == null)
+                    Connection.Close();
             }
 
         }

@@ -96,6 +96,40 @@ namespace MELVITIA.Tests.Data
         }
 
         [Fact]
+        public void ReaderPagingReadsEachPageOnceAndReleasesTheReader()
+        {
+            Seed(5);
+            bool finished = false;
+            DataTable window = da.QueryWithPageByDataReader("SELECT * FROM T ORDER BY ID", 2, 0, ref finished).Tables[0];
+            Assert.Equal(1L, window.Rows[0]["ID"]);
+            // no reader is left holding the table
+            da.ExecuteNoQuery("CREATE TABLE U (ID INTEGER)");
+            da.ExecuteNoQuery("DROP TABLE U");
+
+            string sql = "SELECT * FROM T ORDER BY ID";
+            Assert.Equal(1L, da.GetDataSetByDataReader(sql, 2, 0, ref finished, "T").Tables[0].Rows[0]["ID"]);
+            DataTable second = da.GetDataSetByDataReader(sql, 2, 1, ref finished, "T").Tables[0];
+            Assert.Equal(new object[] { 3L, 4L }, new object[] { second.Rows[0]["ID"], second.Rows[1]["ID"] });
+            // a call that closes the connection closes the cached reader too
+            da.ExecuteScalar("SELECT COUNT(*) FROM T");
+            DataTable last = da.GetDataSetByDataReader(sql, 2, 2, ref finished, "T").Tables[0];
+            Assert.Equal(5L, last.Rows[0]["ID"]);
+            Assert.True(finished);
+        }
+
+        [Fact]
+        public void CallsInACallersTransactionLeaveItOpen()
+        {
+            da.Connection.Open();
+            System.Data.Common.DbTransaction tran = da.Connection.BeginTransaction();
+            Assert.Equal(2, da.ExecuteBatch("INSERT INTO T VALUES (1, 'a');INSERT INTO T VALUES (2, 'b');", tran));
+            Assert.Equal(2L, da.ExecuteScalar("SELECT COUNT(*) FROM T", tran));
+            da.ExecuteNoQuery("INSERT INTO T VALUES (3, 'c')", tran);
+            tran.Commit();
+            Assert.Equal(3L, da.ExecuteScalar("SELECT COUNT(*) FROM T"));
+        }
+
+        [Fact]
         public void UpdateDataSetWritesModifiedAndDeletedRows()
         {
             Seed(2);
