@@ -48,7 +48,7 @@ namespace MELVITIA.Common.Controls
 
         #endregion
 
-        private bool m_checkboxes;  //checkbox是否可见的标记
+        private bool m_checkboxes = true;  //checkbox是否可见的标记
         
         private string m_highlightText; //需要高亮显示的文字
         
@@ -346,7 +346,7 @@ namespace MELVITIA.Common.Controls
 
         private void CheckTreeListKeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-            if (e.KeyData == Keys.Space) this.SetCheckedNode(this.FocusedNode);
+            if (e.KeyData == Keys.Space && null != this.FocusedNode) this.SetCheckedNode(this.FocusedNode);
         }
 
         private void CheckTreeListMouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -459,6 +459,7 @@ namespace MELVITIA.Common.Controls
             strWidth = strWidth < 0 ? 0 : strWidth;
             Rectangle rect = new Rectangle(e.Bounds.X + 2 + start, e.Bounds.Y + 2, strWidth, e.Bounds.Height - 4);
             e.Graphics.DrawString(text, e.Appearance.Font, myBrush, rect, e.Appearance.GetStringFormat());
+            myBrush.Dispose();
             start = start + strWidth;
         }
 
@@ -472,6 +473,7 @@ namespace MELVITIA.Common.Controls
             strWidth = strWidth < 0 ? 0 : strWidth;
             Rectangle rect = new Rectangle(e.Bounds.X + 2 + start, e.Bounds.Y + 2, strWidth, e.Bounds.Height - 4);
             e.Graphics.DrawString(text, e.Appearance.Font, myBrush, rect, e.Appearance.GetStringFormat());
+            myBrush.Dispose();
             start = start + strWidth;
         }
 
@@ -527,6 +529,7 @@ namespace MELVITIA.Common.Controls
             if (string.IsNullOrEmpty(m_highlightText) || e.CellText.IndexOf(m_highlightText) == -1)
                 e.Graphics.DrawString(e.CellText, e.Appearance.Font, myBrush, bound, e.Appearance.GetStringFormat());
             else DrawLineOfString(e, e.CellText);
+            myBrush.Dispose();
 
              // The text has already been drawn above. If a subscriber leaves Handled false, the
              // text is drawn again over it in Appearance.ForeColor.
@@ -535,7 +538,8 @@ namespace MELVITIA.Common.Controls
                  CheckedCustomDrawNodeCell(sender, e);
                  if (e.Handled)
                      return;
-                 e.Graphics.DrawString(e.CellText, e.Appearance.Font, new SolidBrush(e.Appearance.ForeColor), bound, e.Appearance.GetStringFormat());
+                 using (Brush foreBrush = new SolidBrush(e.Appearance.ForeColor))
+                     e.Graphics.DrawString(e.CellText, e.Appearance.Font, foreBrush, bound, e.Appearance.GetStringFormat());
              }
              // Handled is set so the TreeList does not paint its default cell text over the custom
              // drawing.

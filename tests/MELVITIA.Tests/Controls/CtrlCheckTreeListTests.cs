@@ -62,6 +62,16 @@ namespace MELVITIA.Tests.Controls
         }
 
         [Fact]
+        public void NewTreeKeepsCheckImagesAndIgnoresSpaceWithNoFocusedNode()
+        {
+            Tree empty = new Tree();
+            // the designer writes CheckBoxes only when it differs from its default
+            Assert.False(System.ComponentModel.TypeDescriptor.GetProperties(empty)["CheckBoxes"].ShouldSerializeValue(empty));
+            Assert.Null(empty.FocusedNode);
+            empty.Press(Keys.Space);
+        }
+
+        [Fact]
         public void ReadOnlyAndCustomCheckEnabledBlockChange()
         {
             tree.ReadOnly = true;
