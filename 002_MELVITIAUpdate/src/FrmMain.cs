@@ -66,6 +66,7 @@ namespace MELVITIA.Update
         bool m_isDownload = false;
         string currentFile = "";
         bool m_canClose = false;
+        Exception m_downloadError = null;
         private void FrmMain_Load(object sender, EventArgs e)
         {
             timer2.Start();
@@ -113,6 +114,7 @@ namespace MELVITIA.Update
                  {
                      Application.DoEvents();
                  }
+                 if (m_downloadError != null) throw m_downloadError;
                  string updateFile = GetPathInDirectory(currentDir, tfile);
                  string updateDir = Path.GetDirectoryName(updateFile);
                  if (Path.GetExtension(destFile).ToLower().Trim() == ".7z")
@@ -145,7 +147,7 @@ namespace MELVITIA.Update
                  ver = Convert.ToDouble(mds.Tables[0].Compute("Max(VersionNo)", ""));
              }
              catch {
-                 ver = 1;
+                 ver = Convert.ToDouble(VersionNo);
              }
              config.Version.VersionNo = ver.ToString();
              if (config.Version.VersionNo.Length < 2)
@@ -155,6 +157,7 @@ namespace MELVITIA.Update
              config.Version.LastUpdateTime = DateTime.Now.ToString("s");
              UpdateXmlSerializer.Save(config);
             //安装完成
+            prgStep.Position = prgStep.Properties.Maximum;
             while (prgStep.Position != prgStep.Properties.Maximum || prgDownLoad.Position != prgDownLoad.Properties.Maximum)
             {
                 Application.DoEvents();
@@ -207,7 +210,7 @@ namespace MELVITIA.Update
             prgDownLoad.Position = prgDownLoad.Properties.Maximum;
             m_isDownload = false;
             index = 0;
-            prgDownLoad.Properties.Maximum = m_dsUpdate.Tables[0].Rows.Count;
+            prgStep.Properties.Maximum = m_dsUpdate.Tables[0].Rows.Count;
             //下载完成后安装
             foreach (DataRow row in m_dsUpdate.Tables[0].Rows)
             {
@@ -303,6 +306,8 @@ namespace MELVITIA.Update
 
         void client_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            m_downloadError = e.Error;
+            ((WebClient)sender).Dispose();
             m_isBusy = false;
         }
         /// <summary>

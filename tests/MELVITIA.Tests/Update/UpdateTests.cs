@@ -170,10 +170,27 @@ static class Driver {
         public void NoNewerVersionInstallsNothing()
         {
             Package("1.1", null, app + ".txt");
-            Run("1.1", "1.1", false);
-            Assert.False(File.Exists(AppFile(app + ".txt")));
-            Assert.Equal("1.1", VersionInUpdateXml());
-            Assert.True(File.Exists(marker));
+            foreach (bool byWebClient in new[] { false, true })
+            {
+                File.Delete(marker);
+                Run("1.1", "1.1", byWebClient);
+                Assert.False(File.Exists(AppFile(app + ".txt")));
+                Assert.Equal("1.1", VersionInUpdateXml());
+                Assert.True(File.Exists(marker));
+            }
+        }
+
+        [Fact]
+        public void FailedDownloadInstallsNothing()
+        {
+            File.WriteAllText(AppFile(app + ".txt"), "installed");
+            Package("1.1", null);
+            // listed by the service, but the server has no file to send
+            Process.Start("ln", "-s missing " + Path.Combine(fx.Packages, app, "1.1", app + ".txt")).WaitForExit();
+            Run("1.0", "1.0", true);
+            Assert.Equal("installed", File.ReadAllText(AppFile(app + ".txt")));
+            Assert.Equal("1.0", VersionInUpdateXml());
+            Assert.False(File.Exists(marker));
         }
     }
 }
