@@ -7,7 +7,7 @@ cd "$(dirname "$0")"
 mkdir -p ca
 [ -f ca/ca.crt ] || openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=Local stand-in CA" \
     -keyout ca/ca.key -out ca/ca.crt 2>/dev/null
-for host in passport.58.com; do
+for host in passport.58.com www.ganji.com; do
     [ -f ca/$host.pem ] && continue
     openssl req -newkey rsa:2048 -nodes -subj "/CN=$host" -keyout ca/$host.key -out ca/$host.csr 2>/dev/null
     printf "subjectAltName=DNS:%s\n" $host > ca/$host.ext

@@ -16,7 +16,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             _GjwHttpHelper = new HttpHelper();
             string parameter = "next=http://xm.ganji.com/vip/&no_cookie_test=1&username=" + System.Web.HttpUtility.UrlEncode(userName, System.Text.Encoding.GetEncoding("utf-8")) +
                 "&password=" + System.Web.HttpUtility.UrlEncode(passWord, System.Text.Encoding.GetEncoding("utf-8"));
-            string retHtml = _GjwHttpHelper.PostDataToUrl(parameter, "http://www.ganji.com/user/login.php");
+            string retHtml = _GjwHttpHelper.PostDataToUrl(parameter, "https://www.ganji.com/user/login.php");
             if (retHtml.Contains("/user/login_success.php"))
             {
                 IsVip = true;

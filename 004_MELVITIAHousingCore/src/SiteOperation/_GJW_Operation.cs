@@ -115,7 +115,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             _GjwHttpHelper = new HttpHelper();
             IsVip = false;
             string parameter = "username=" + Encode(userName) + "&password=" + Encode(passWord);
-            string retHtml = _GjwHttpHelper.PostDataToUrl(parameter, "http://www.ganji.com/user/login.php");
+            string retHtml = _GjwHttpHelper.PostDataToUrl(parameter, "https://www.ganji.com/user/login.php");
             if (retHtml.Contains("/user/login_success.php"))
                 return "成功";
             return "失败";

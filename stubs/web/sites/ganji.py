@@ -1,7 +1,8 @@
-"""Stand-in for 赶集网: the member login www.ganji.com/user/login.php that _GJW_Operation and
-_GJWVIP_Operation post, and the city member centre <city>.ganji.com/vip/ where they publish
-(post.php) and which LoginManageCenter opens. Accounts come from data/ganji.json; only VIP
-accounts may publish. The session cookie is set for .ganji.com, as the site does."""
+"""Stand-in for 赶集网: the member login https://www.ganji.com/user/login.php that _GJW_Operation
+and _GJWVIP_Operation post (a plain-http login is sent on to https), and the city member centre
+<city>.ganji.com/vip/ where they publish (post.php) and which LoginManageCenter opens. Accounts
+come from data/ganji.json; only VIP accounts may publish. The session cookie is set for
+.ganji.com, as the site does."""
 import random
 import time
 from server import load_seed, page, redirect
@@ -48,14 +49,14 @@ def post(req, user):
 
 def handle(req):
     if req.path == "/user/login.php" and req.method == "POST":
-        return login(req)
+        return login(req) if req.url.startswith("https://") else redirect("https://www.ganji.com/user/login.php")
     if req.path == "/user/login_success.php":
         return page("<html><body>登录成功</body></html>")
     if not req.path.startswith("/vip/"):
         return None
     user = STATE["sessions"].get(req.cookies.get("GanjiUserInfo"))
     if user is None:
-        return redirect("http://www.ganji.com/user/login.php?next=http://%s/vip/" % req.host)
+        return redirect("https://www.ganji.com/user/login.php?next=http://%s/vip/" % req.host)
     if req.path == "/vip/post.php" and req.method == "POST":
         return post(req, user)
     if req.path == "/vip/":

@@ -33,6 +33,13 @@ namespace MELVITIA.Tests.Sites
         }
 
         [Fact]
+        public void TheMemberLoginGoesOverHttps()
+        {
+            // the site sends a plain-http login on to https
+            Assert.Equal("成功", Common.GetHouseType("_GJW_Operation").VerifyLogin("member", "member123", null));
+        }
+
+        [Fact]
         public void PublishStoresBothListingsAndReportsThem()
         {
             List<HouseResInfo> list = FiveEightTests.Events.Listings(web);
