@@ -86,6 +86,9 @@ namespace MELVITIA.Housing.Core.Methods
           #region 所有列表属性
           private NameValueListNameValues GetNameValueListByType(string type)
           {
+              // A file that was not loaded has no groups, so every lookup gives an empty result.
+              if (NvList == null || NvList.NameValues == null)
+                  return null;
               foreach (Housing.Core.Methods.NameValueListNameValues nv in NvList.NameValues)
               {
                   // Exact, case-sensitive comparison. When no group has this type it returns null,

@@ -99,6 +99,15 @@ namespace MELVITIA.Tests.HousingCore
         }
 
         [Fact]
+        public void HouseConfigManageWithoutItsFileGivesEmptyLookups()
+        {
+            HouseConfigManage hcm = new HouseConfigManage(Path.Combine(Path.GetTempPath(), "NoSuch_Config.xml"));
+            Assert.Equal("", hcm.GetValueByName("区域", "思明区"));
+            Assert.Equal("", hcm.GetValueByLikeName("区域", "湖里区江头"));
+            Assert.Empty(hcm.GetValueNameByPRName("区域", "思明"));
+        }
+
+        [Fact]
         public void AgencyPhoneAndBannedWordsComeFromTheConfigFile()
         {
             // the shipped Config/Common_Config.xml
