@@ -194,6 +194,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 if (VerifyLogin(userName, passWord, null).Contains("成功"))
                 {
+                    string Info = "";
                     for (int i = 0; i < houseResList.Count; i++)
                     {
                         HouseResInfo hri = houseResList[i];
@@ -201,8 +202,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         id = id.Replace("i", "");
                         string LastResult = hh.GetDataFromUrl("http://vip.99fang.com/agency/ajax/delete/zhengzu/" + id);
                         LastResult = Regex.Unescape(LastResult);
+                        if (!LastResult.Contains("result\": 1"))
+                            Info += hri.Title + ":删除失败，" + Common.GetHtmlString(LastResult, "error\": \"", "\"") + "&\r\n";
                     }
-                    return "";
+                    return Info;
                 }
                 return "登录失败";
             }

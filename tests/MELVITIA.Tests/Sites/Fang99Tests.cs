@@ -46,7 +46,8 @@ namespace MELVITIA.Tests.Sites
             ListingsFile.Run("publish", Type, list);
             list[0].WebPublishID = "";
             list[1].WebPublishID = "i" + SampleListings.Find(web, "fang99", list[1].Title)["id"];
-            Assert.Equal("", ListingsFile.Run("delete", Type, list).Trim());
+            // the sale was never published here, and the site refuses its delete
+            Assert.Equal(list[0].Title + ":删除失败，房源不存在&", ListingsFile.Run("delete", Type, list).Trim());
             Assert.Null(SampleListings.Find(web, "fang99", list[1].Title));
         }
 
