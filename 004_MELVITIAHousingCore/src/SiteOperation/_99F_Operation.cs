@@ -96,7 +96,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             HttpUtility.UrlEncode(area, Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(RoadName, Encoding.GetEncoding("utf-8")),
             "ok",m_floorinfo.CurrentFloor, m_floorinfo.TotalFloor, hri.BedRoomNum, hri.LivingRoomNum, hri.BathRoomNum, hri.BuildingArea,
             HouseType,Fitment, ToWard, "ok", "1", "1", Price.ToString(), "1", "", "ok", HttpUtility.UrlEncode(hri.Title, Encoding.GetEncoding("utf-8")),
-            HttpUtility.UrlEncode(hri.Memo, Encoding.GetEncoding("utf-8")), hri.HousePic.Count.ToString(),"0","10",hri.UserInfo.Phone,hri.UserInfo.UserName,"1");
+            HttpUtility.UrlEncode(hri.Memo, Encoding.GetEncoding("utf-8")), Regex.Matches(PicParame, "-ORDER=").Count.ToString(),"0","10",hri.UserInfo.Phone,hri.UserInfo.UserName,"1");
             
             TelVerifyPost = hh.PostDataToUrl(postStr, "http://www.99fang.com/publish/rent/add/?city="+m_siteproperties.CityStr);
             string Result = "";
@@ -133,6 +133,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             string tempDir = Common.AppDir;
             string Parame ="";
+            int n = 0;
             for (int i = 0; i < hri.HousePic.Count; i++)
             {
                 HouseResPic HrPic = hri.HousePic[i];
@@ -144,7 +145,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 NameValueCollection header = new NameValueCollection();
                 header.Add("name", picPath);
                 string strResult = Upload.PostFile(new Uri("http://client.fstat.net/upload/"),header, picPath, "image/jpeg", "file", hh.HttpCookieContainer, null, Encoding.GetEncoding("utf-8"));
-                Parame += "form-" + i + "-ORDER=" + i + "&form-" + i + "-DELETE=&form-" + i + "-file_key=" + Common.GetHtmlString(strResult, "file_key\":\"", "\"") + "&";
+                Parame += "form-" + n + "-ORDER=" + n + "&form-" + n + "-DELETE=&form-" + n + "-file_key=" + Common.GetHtmlString(strResult, "file_key\":\"", "\"") + "&";
+                n++;
             }
             return Parame;
         }
