@@ -182,6 +182,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     if (hi1 == "") hi1 = Common.GetHtmlString(hi, "name=", " ");
                     hi4 = Common.GetHtmlString(hi, "value=\"", "\"");
                     if (hi4 == "") hi4 = Common.GetHtmlString(hi, "value=", " ");
+                    //只勾选提交串中名称和值都相同的项
+                    hi4 = "&" + hi1 + "=" + hi4 + "&";
                     if (hi1 == "")
                     {
                         continue;
