@@ -52,7 +52,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
             catch (Exception ex)
             {
-                return "失败"+ex.Message;
+                return Info + "失败"+ex.Message;
             }
             return Info;
         }
@@ -371,7 +371,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 , AreaAddress, HttpUtility.UrlEncode(hri.VillageName, Encoding.GetEncoding("gb2312")),
                 "0", HttpUtility.UrlEncode(hri.VillageName, Encoding.GetEncoding("gb2312")), "", "",
                 HttpUtility.UrlEncode(hri.DetialAddress, Encoding.GetEncoding("gb2312")), 
-                "0", hri.BuildingArea, "0", "0", hri.Price, "0", "0",
+                yearTemp, hri.BuildingArea, "0", "0", hri.Price, "0", "0",
                  Units, Floor1, Floor2, "0", "0", HouseType, Orientations, I_Valid, "", SuiteType,
                  Property, Structure, Renovation, I_NowRental, "", "0", "0", "0", "0", "", "1", "", "",
             "", "", "", "", HttpUtility.UrlEncode(hri.UserInfo.UserName, Encoding.GetEncoding("gb2312")),
