@@ -188,7 +188,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     m_events.InsertPublishSucceed(hri.ID, pubresult);
                 }
             }
-            catch { }
+            catch (Exception ex) { result += "," + ex.Message; }
             return result;
         }
 
@@ -250,7 +250,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     m_events.InsertPublishSucceed(hri.ID, pubresult);
                 }
             }
-            catch { }
+            catch (Exception ex) { result += "," + ex.Message; }
             return result;
         }
         #endregion
