@@ -414,6 +414,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         b = Refresh(datetime,"3");
                     }
                 }
+                else
+                    return LoginResult;
                 if (b == true)
                 {
                     return "刷新成功";
