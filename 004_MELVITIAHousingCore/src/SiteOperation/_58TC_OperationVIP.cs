@@ -65,6 +65,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 // DeleteHouseRes and LoginManageCenter pass null here.
                 if (events!=null)
                     validStr = "&validatecode=" + events.ShowCheckCode(image);
+                image.Dispose();
 
             }
             string postStr2 = string.Format(postStr, lgInfo.IsWeak, "http://vip.58.com", lgInfo.P1, lgInfo.P2, lgInfo.TimeSign, lgInfo.Ptk, lgInfo.Cd, System.Web.HttpUtility.UrlEncode(userName, Encoding.GetEncoding("utf-8")), validStr);
