@@ -125,7 +125,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 string str = "";
                 foreach (MELVITIA.HM.Contract.Publish.HouseResInfo item in houseResList)
                 {
-                    if (item.PublishUrl == "")
+                    if (string.IsNullOrEmpty(item.PublishUrl))
                         continue;
                     // The listing id sits between the last slash and "x.shtml": for
                     // ".../12345x.shtml" the id is "12345". A URL without that suffix gives end

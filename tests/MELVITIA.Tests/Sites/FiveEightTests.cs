@@ -71,6 +71,16 @@ namespace MELVITIA.Tests.Sites
         }
 
         [Fact]
+        public void DeletePassesOverAListingNeverPublishedThere()
+        {
+            List<HouseResInfo> list = Publish();
+            list[1].PublishUrl = null;
+            Assert.Equal("删除成功", op.DeleteHouseRes("agent", "secret", list));
+            Assert.Null(events.Listing(list[0].WebPublishID));
+            Assert.NotNull(events.Listing(list[1].WebPublishID));
+        }
+
+        [Fact]
         public void AfterAWrongPasswordTheLoginPostsTheCaptcha()
         {
             Assert.Equal("失败：密码错误", op.VerifyLogin("agent", "wrong", events));
