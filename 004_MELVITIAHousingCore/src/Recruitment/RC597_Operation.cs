@@ -57,43 +57,43 @@ namespace MELVITIA.Housing.Core.Recruitment
                         if (sourceDt.Select("Url='" + gwUrl.Replace("'", "''") + "'").Length > 0)
                             continue;
 
-                        regexString = "<td.*?>[\\s\\S]*?<\\/td>";
-                        regex = new Regex(regexString, RegexOptions.IgnoreCase);
-                        MatchCollection tempMatch = regex.Matches(match.Value);
-                        // Cells are read by position, so at least ten are required. Cell 1 gives sex
-                        // (text after '>' up to '&') and age (after '&nbsp;' up to '<', with "岁"
-                        // removed). Cell 2 gives education, cell 5 the present post and cell 7
-                        // experience.
-                        if (tempMatch.Count < 10)
-                            continue;
-                        string PerName = "";
-                        string Sex = Common.GetHtmlString(tempMatch[1].Value, ">", "&");
-                        string Age = Common.GetHtmlString(tempMatch[1].Value, "&nbsp;", "<").Replace("岁", "");
+                    regexString = "<td.*?>[\\s\\S]*?<\\/td>";
+                    regex = new Regex(regexString, RegexOptions.IgnoreCase);
+                    MatchCollection tempMatch = regex.Matches(match.Value);
+                    // Cells are read by position, so at least ten are required. Cell 1 gives sex
+                    // (text after '>' up to '&') and age (after '&nbsp;' up to '<', with "岁"
+                    // removed). Cell 2 gives education, cell 5 the present post and cell 7
+                    // experience.
+                    if (tempMatch.Count < 10)
+                        continue;
+                    string PerName = "";
+                    string Sex = Common.GetHtmlString(tempMatch[1].Value, ">", "&");
+                    string Age = Common.GetHtmlString(tempMatch[1].Value, "&nbsp;", "<").Replace("岁", "");
 
-                        // Pay is always stored as "0" and PerName as empty, since neither is read from
-                        // the row.
-                        string xzSR = "0";
-                        string XL = Common.GetHtmlString(tempMatch[2].Value, ">", "<");
-                        string jygz = Common.GetHtmlString(tempMatch[7].Value, ">", "<");
+                    // Pay is always stored as "0" and PerName as empty, since neither is read from
+                    // the row.
+                    string xzSR = "0";
+                    string XL = Common.GetHtmlString(tempMatch[2].Value, ">", "<");
+                    string jygz = Common.GetHtmlString(tempMatch[7].Value, ">", "<");
 
-                        DataRow dr = sourceDt.NewRow();
-                        dr["Url"] = gwUrl;
-                        dr["Sex"] = Sex;
-                        int ageNum = 0;
-                        // An age that fails to parse is stored as 0.
-                        int.TryParse(Age, out ageNum);
-                        dr["Age"] = ageNum;
-                        dr["Pay"] = xzSR;
-                        dr["Edu"] = XL;
-                        dr["Exp"] = jygz;
-                        dr["PerName"] = PerName;
-                        dr["PresentPost"] = Common.GetHtmlString(tempMatch[5].Value, ">", "<");
-                        dr["ID"] = Guid.NewGuid().ToString();
-                        dr["GetTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                        sourceDt.Rows.Add(dr);
-                        // The same values are copied into dt by position, so dt needs the same column
-                        // order as sourceDt.
-                        dt.Rows.Add(dr.ItemArray);
+                    DataRow dr = sourceDt.NewRow();
+                    dr["Url"] = gwUrl;
+                    dr["Sex"] = Sex;
+                    int ageNum = 0;
+                    // An age that fails to parse is stored as 0.
+                    int.TryParse(Age, out ageNum);
+                    dr["Age"] = ageNum;
+                    dr["Pay"] = xzSR;
+                    dr["Edu"] = XL;
+                    dr["Exp"] = jygz;
+                    dr["PerName"] = PerName;
+                    dr["PresentPost"] = Common.GetHtmlString(tempMatch[5].Value, ">", "<");
+                    dr["ID"] = Guid.NewGuid().ToString();
+                    dr["GetTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                    sourceDt.Rows.Add(dr);
+                    // The same values are copied into dt by position, so dt needs the same column
+                    // order as sourceDt.
+                    dt.Rows.Add(dr.ItemArray);
                     }
                 }
             }

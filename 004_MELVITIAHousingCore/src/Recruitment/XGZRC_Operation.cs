@@ -65,39 +65,39 @@ namespace MELVITIA.Housing.Core.Recruitment
                         {
                             continue;
                         }
-                        string position = Common.GetHtmlString(ma.Value, "_CurrentJob\">", "<");//职业
-                        // Keeps the résumé only when the current job contains 销售 (sales), equals 不限
-                        // (any), or is empty.
-                        if (position.Contains("销售")||position=="不限"||position =="")
-                        {
-                            string perName = Common.GetHtmlString(ma.Value, "_Realname\">", "<");//姓名
-                            string Sex = Common.GetHtmlString(ma.Value , "_Sex\">","<");//性别
-                            string Age = Common.GetHtmlString(ma.Value , "_Age\">","<");//年龄
-                            // Pay is not read from the page and is always "0".
-                            string Pay = "0";//月薪
-                            string Edu = Common.GetHtmlString(ma.Value , "_Degree\">","<");//学历
-                            string Exp = Common.GetHtmlString(ma.Value , "_WorkYears\">","<").Replace ("&nbsp;","");//从业年限
+                    string position = Common.GetHtmlString(ma.Value, "_CurrentJob\">", "<");//职业
+                    // Keeps the résumé only when the current job contains 销售 (sales), equals 不限
+                    // (any), or is empty.
+                    if (position.Contains("销售")||position=="不限"||position =="")
+                    {
+                        string perName = Common.GetHtmlString(ma.Value, "_Realname\">", "<");//姓名
+                        string Sex = Common.GetHtmlString(ma.Value , "_Sex\">","<");//性别
+                        string Age = Common.GetHtmlString(ma.Value , "_Age\">","<");//年龄
+                        // Pay is not read from the page and is always "0".
+                        string Pay = "0";//月薪
+                        string Edu = Common.GetHtmlString(ma.Value , "_Degree\">","<");//学历
+                        string Exp = Common.GetHtmlString(ma.Value , "_WorkYears\">","<").Replace ("&nbsp;","");//从业年限
 
-                            DataRow dr = sourceDt.NewRow();
-                            dr["Url"] = url;
-                            dr["Sex"] = Sex;
-                            int n = 0;
-                            // A non-numeric or blank age leaves n at 0.
-                            int.TryParse(Age, out n);
-                            dr["Age"] = n;
-                            dr["Pay"] = Pay;
-                            dr["Edu"] = Edu;
-                            dr["Exp"] = Exp;
-                            dr["PerName"] = perName;
-                            dr["PresentPost"] = position;
-                            dr["ID"] = Guid.NewGuid().ToString();
-                            // Stored as local-time text in yyyy-MM-dd HH:mm:ss form.
-                            dr["GetTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                            sourceDt.Rows.Add(dr);
-                            // A DataRow can belong to only one table, so dt receives a copy of the
-                            // values. dt must have the same column order as sourceDt.
-                            dt.Rows.Add(dr.ItemArray);
-                        }
+                        DataRow dr = sourceDt.NewRow();
+                        dr["Url"] = url;
+                        dr["Sex"] = Sex;
+                        int n = 0;
+                        // A non-numeric or blank age leaves n at 0.
+                        int.TryParse(Age, out n);
+                        dr["Age"] = n;
+                        dr["Pay"] = Pay;
+                        dr["Edu"] = Edu;
+                        dr["Exp"] = Exp;
+                        dr["PerName"] = perName;
+                        dr["PresentPost"] = position;
+                        dr["ID"] = Guid.NewGuid().ToString();
+                        // Stored as local-time text in yyyy-MM-dd HH:mm:ss form.
+                        dr["GetTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                        sourceDt.Rows.Add(dr);
+                        // A DataRow can belong to only one table, so dt receives a copy of the
+                        // values. dt must have the same column order as sourceDt.
+                        dt.Rows.Add(dr.ItemArray);
+                    }
                     }
                 }
             }

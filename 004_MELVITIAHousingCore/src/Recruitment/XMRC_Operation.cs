@@ -54,45 +54,45 @@ namespace MELVITIA.Housing.Core.Recruitment
                     {
                         continue;
                     }
-                    pattern = @"<td.*?>[\s\S]*?<\/td>";
-                    reg = new Regex(pattern, RegexOptions.IgnoreCase);
-                    MatchCollection mc2 = reg.Matches(m.Value);
-                    // Cells are read by position: 0 age, 1 sex, 2 education, 5 current post, 6
-                    // experience; rows with fewer than eight cells are ignored.
-                    if (mc2.Count < 8) continue;
-                    string PerName = "";
-                    string Sex = Common.GetHtmlString(mc2[1].Value, ">", "<").Replace("&nbsp;", "");
-                    string Age = Common.GetHtmlString(mc2[0].Value, ">", "<").Replace("岁", "");
-                    string Pay = "0";
-                    string Education = Common.GetHtmlString(mc2[2].Value, ">", "<").Replace("&nbsp;", "");
-                    string Experience = Common.GetHtmlString(mc2[6].Value, ">", "<").Replace("&nbsp;", "");
-                    string PresentPost = Common.GetHtmlString(mc2[5].Value, ">", "<").Replace("&nbsp;", "");
-                    // Only rows whose post contains the search keyword or equals the '不限' value are
-                    // kept.
-                    if (PresentPost.Contains("销售") || PresentPost == "不限")
-                    {
-                       DataRow drow = sourceDt.NewRow();
-                        drow["Url"] = url2;
-                        drow["Sex"] = Sex;
-                        int iAge = 0;
-                        // An age cell that is not a number, for example an empty one, leaves iAge at
-                        // 0.
-                        int.TryParse(Age, out iAge);
-                        drow["Age"] = iAge;
-                        drow["Pay"] = Pay;
-                        drow["Edu"] = Education;
-                        drow["Exp"] = Experience;
-                        drow["PerName"] = PerName;
-                        // Unlike the value used in the filter above, the stored post text keeps any
-                        // &nbsp; entities.
-                        drow["PresentPost"] = Common.GetHtmlString(mc2[5].Value, ">", "<");
-                        drow["ID"] = Guid.NewGuid().ToString();
-                        drow["GetTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                        sourceDt.Rows.Add(drow);
-                        // dt receives a copy of the same values, so both tables hold the row under the
-                        // same generated ID.
-                        dt.Rows.Add(drow.ItemArray);
-                    }
+                pattern = @"<td.*?>[\s\S]*?<\/td>";
+                reg = new Regex(pattern, RegexOptions.IgnoreCase);
+                MatchCollection mc2 = reg.Matches(m.Value);
+                // Cells are read by position: 0 age, 1 sex, 2 education, 5 current post, 6
+                // experience; rows with fewer than eight cells are ignored.
+                if (mc2.Count < 8) continue;
+                string PerName = "";
+                string Sex = Common.GetHtmlString(mc2[1].Value, ">", "<").Replace("&nbsp;", "");
+                string Age = Common.GetHtmlString(mc2[0].Value, ">", "<").Replace("岁", "");
+                string Pay = "0";
+                string Education = Common.GetHtmlString(mc2[2].Value, ">", "<").Replace("&nbsp;", "");
+                string Experience = Common.GetHtmlString(mc2[6].Value, ">", "<").Replace("&nbsp;", "");
+                string PresentPost = Common.GetHtmlString(mc2[5].Value, ">", "<").Replace("&nbsp;", "");
+                // Only rows whose post contains the search keyword or equals the '不限' value are
+                // kept.
+                if (PresentPost.Contains("销售") || PresentPost == "不限")
+                {
+                   DataRow drow = sourceDt.NewRow();
+                    drow["Url"] = url2;
+                    drow["Sex"] = Sex;
+                    int iAge = 0;
+                    // An age cell that is not a number, for example an empty one, leaves iAge at
+                    // 0.
+                    int.TryParse(Age, out iAge);
+                    drow["Age"] = iAge;
+                    drow["Pay"] = Pay;
+                    drow["Edu"] = Education;
+                    drow["Exp"] = Experience;
+                    drow["PerName"] = PerName;
+                    // Unlike the value used in the filter above, the stored post text keeps any
+                    // &nbsp; entities.
+                    drow["PresentPost"] = Common.GetHtmlString(mc2[5].Value, ">", "<");
+                    drow["ID"] = Guid.NewGuid().ToString();
+                    drow["GetTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                    sourceDt.Rows.Add(drow);
+                    // dt receives a copy of the same values, so both tables hold the row under the
+                    // same generated ID.
+                    dt.Rows.Add(drow.ItemArray);
+                }
                 }
             }
             // Always returns an empty string; results are delivered only through the two tables.
