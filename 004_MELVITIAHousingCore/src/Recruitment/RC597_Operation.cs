@@ -51,12 +51,11 @@ namespace MELVITIA.Housing.Core.Recruitment
                     if (string.IsNullOrEmpty(gwUrl))
                         continue;
                     // Url is the duplicate key: single quotes are doubled for the Select filter
-                    // expression, and the lookup runs under a lock on sourceDt.
+                    // expression, and the lookup and the add run under one lock on sourceDt.
                     lock (sourceDt)
                     {
                         if (sourceDt.Select("Url='" + gwUrl.Replace("'", "''") + "'").Length > 0)
                             continue;
-                    }
 
                     regexString = "<td.*?>[\\s\\S]*?<\\/td>";
                     regex = new Regex(regexString, RegexOptions.IgnoreCase);
@@ -95,6 +94,7 @@ namespace MELVITIA.Housing.Core.Recruitment
                     // The same values are copied into dt by position, so dt needs the same column
                     // order as sourceDt.
                     dt.Rows.Add(dr.ItemArray);
+                    }
                 }
             }
 

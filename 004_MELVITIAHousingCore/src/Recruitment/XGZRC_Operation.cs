@@ -57,15 +57,14 @@ namespace MELVITIA.Housing.Core.Recruitment
                     {
                         continue;
                     }
-                    // The duplicate lookup runs under a lock on sourceDt. Single quotes in the URL
-                    // are doubled for the Select filter, so a'b becomes 'a''b'.
+                    // The duplicate lookup and the add run under one lock on sourceDt. Single
+                    // quotes in the URL are doubled for the Select filter, so a'b becomes 'a''b'.
                     lock(sourceDt)
                     {
                         if (sourceDt.Select("Url='" + url.Replace("'", "''") + "'").Length > 0)
                         {
                             continue;
                         }
-                    }
                     string position = Common.GetHtmlString(ma.Value, "_CurrentJob\">", "<");//职业
                     // Keeps the résumé only when the current job contains 销售 (sales), equals 不限
                     // (any), or is empty.
@@ -98,6 +97,7 @@ namespace MELVITIA.Housing.Core.Recruitment
                         // A DataRow can belong to only one table, so dt receives a copy of the
                         // values. dt must have the same column order as sourceDt.
                         dt.Rows.Add(dr.ItemArray);
+                    }
                     }
                 }
             }

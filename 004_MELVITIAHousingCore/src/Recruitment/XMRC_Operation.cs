@@ -46,15 +46,14 @@ namespace MELVITIA.Housing.Core.Recruitment
                 if (url2 == "") continue;
                 if (string.IsNullOrEmpty(url2)) continue;
                 url2 = "http://www.xmrc.com.cn/net/resume/Resume.aspx?TalentID=" + url2;
-                // The lock lets several Extract calls share one source table; a Url already
-                // present means the résumé was collected before.
+                // The lock, held from the lookup to the add, lets several Extract calls share one
+                // source table; a Url already present means the résumé was collected before.
                 lock (sourceDt)
                 {
                     if (sourceDt.Select("Url='" + url2 + "'").Length > 0)
                     {
                         continue;
                     }
-                }
                 pattern = @"<td.*?>[\s\S]*?<\/td>";
                 reg = new Regex(pattern, RegexOptions.IgnoreCase);
                 MatchCollection mc2 = reg.Matches(m.Value);
@@ -93,6 +92,7 @@ namespace MELVITIA.Housing.Core.Recruitment
                     // dt receives a copy of the same values, so both tables hold the row under the
                     // same generated ID.
                     dt.Rows.Add(drow.ItemArray);
+                }
                 }
             }
             // Always returns an empty string; results are delivered only through the two tables.

@@ -52,7 +52,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
             catch (Exception ex)
             {
-                return "失败"+ex.Message;
+                return Info + "失败"+ex.Message;
             }
             return Info;
         }
@@ -182,6 +182,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     if (hi1 == "") hi1 = Common.GetHtmlString(hi, "name=", " ");
                     hi4 = Common.GetHtmlString(hi, "value=\"", "\"");
                     if (hi4 == "") hi4 = Common.GetHtmlString(hi, "value=", " ");
+                    //只勾选提交串中名称和值都相同的项
+                    hi4 = "&" + hi1 + "=" + hi4 + "&";
                     if (hi1 == "")
                     {
                         continue;
@@ -369,7 +371,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 , AreaAddress, HttpUtility.UrlEncode(hri.VillageName, Encoding.GetEncoding("gb2312")),
                 "0", HttpUtility.UrlEncode(hri.VillageName, Encoding.GetEncoding("gb2312")), "", "",
                 HttpUtility.UrlEncode(hri.DetialAddress, Encoding.GetEncoding("gb2312")), 
-                "0", hri.BuildingArea, "0", "0", hri.Price, "0", "0",
+                yearTemp, hri.BuildingArea, "0", "0", hri.Price, "0", "0",
                  Units, Floor1, Floor2, "0", "0", HouseType, Orientations, I_Valid, "", SuiteType,
                  Property, Structure, Renovation, I_NowRental, "", "0", "0", "0", "0", "", "1", "", "",
             "", "", "", "", HttpUtility.UrlEncode(hri.UserInfo.UserName, Encoding.GetEncoding("gb2312")),

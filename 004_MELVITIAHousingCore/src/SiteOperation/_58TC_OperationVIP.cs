@@ -65,6 +65,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 // DeleteHouseRes and LoginManageCenter pass null here.
                 if (events!=null)
                     validStr = "&validatecode=" + events.ShowCheckCode(image);
+                image.Dispose();
 
             }
             string postStr2 = string.Format(postStr, lgInfo.IsWeak, "http://vip.58.com", lgInfo.P1, lgInfo.P2, lgInfo.TimeSign, lgInfo.Ptk, lgInfo.Cd, System.Web.HttpUtility.UrlEncode(userName, Encoding.GetEncoding("utf-8")), validStr);
@@ -124,7 +125,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 string str = "";
                 foreach (MELVITIA.HM.Contract.Publish.HouseResInfo item in houseResList)
                 {
-                    if (item.PublishUrl == "")
+                    if (string.IsNullOrEmpty(item.PublishUrl))
                         continue;
                     // The listing id sits between the last slash and "x.shtml": for
                     // ".../12345x.shtml" the id is "12345". A URL without that suffix gives end

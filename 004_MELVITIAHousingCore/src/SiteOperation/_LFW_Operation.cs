@@ -188,7 +188,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     m_events.InsertPublishSucceed(hri.ID, pubresult);
                 }
             }
-            catch { }
+            catch (Exception ex) { result += "," + ex.Message; }
             return result;
         }
 
@@ -250,7 +250,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     m_events.InsertPublishSucceed(hri.ID, pubresult);
                 }
             }
-            catch { }
+            catch (Exception ex) { result += "," + ex.Message; }
             return result;
         }
         #endregion
@@ -414,6 +414,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         b = Refresh(datetime,"3");
                     }
                 }
+                else
+                    return LoginResult;
                 if (b == true)
                 {
                     return "刷新成功";
