@@ -122,6 +122,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 string points = GetSentXzlHousePostString(hri, HouseType, SortType);
                 points +=picInfo;
                 string s = hh.PostDataToUrl(points, "http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/salepublic");
+                if (!s.Contains("发布成功")) { return "发布失败"; }
                 InsertPublishRecord(hri);
                 return "发布成功";
             }
@@ -136,7 +137,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 PublishSiteInfo psi = new PublishSiteInfo();
                 psi.PublishResult = "成功";
-                psi.PublishedUrl = "http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/managerent";
+                psi.PublishedUrl = "http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/" + (hri.PublishType.Equals("出售") ? "mamagersale" : "managerent");
                 psi.SiteId = SITE_ID;
                 m_events.InsertPublishSucceed(hri.ID, psi);
             }
@@ -281,6 +282,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 string points = GetRentXzlPostString(hri, Type, SortType);
                 points += picInfo;
                 string s = hh.PostDataToUrl(points, "http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/rentpublic");
+                if (!s.Contains("发布成功")) { return "发布失败"; }
                 InsertPublishRecord(hri);
                 return "发布成功";
             }
@@ -425,6 +427,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 string points=GetSentHousePostString(hri);
                 points += picInfo;
                 string s = hh.PostDataToUrl(points,"http://"+m_siteproperties.CityStr+".yes515.com/member/brokermember/salepublic");
+                if (!s.Contains("发布成功")) { return "发布失败"; }
                 InsertPublishRecord(hri);
                 return "发布成功";
             }
@@ -520,6 +523,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 string points = GetRentHousePostString(hri);
                 points += picInfo;
                 string s = hh.PostDataToUrl(points, "http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/rentpublic");
+                if (!s.Contains("发布成功")) { return "发布失败"; }
                 InsertPublishRecord(hri);
                 return "发布成功";
             }
@@ -638,7 +642,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 if (File.Exists(f))
                 {
                     string s = Upload.PostFile(new Uri("http://" + m_siteproperties.CityStr + ".yes515.com/duoupimg.html"), nvc, f, "application/octet-stream","myfile", hh.HttpCookieContainer, null,Encoding.GetEncoding("utf-8"));
-                    picUrl.Add(s.Substring(0, s.IndexOf(',')));
+                    if (s.Contains(",")) picUrl.Add(s.Substring(0, s.IndexOf(',')));
                 }
             }
             string imgs = "";
@@ -688,7 +692,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         public string VerifyLogin(string userName, string passWord, IHouseResEvent events)
         {
             string loginPostString = "cosup=true&userName={0}&userPass={1}";
-            loginPostString = string.Format(loginPostString, HttpUtility.UrlEncode(userName, Encoding.GetEncoding("gb2312")), passWord);
+            loginPostString = string.Format(loginPostString, HttpUtility.UrlEncode(userName, Encoding.GetEncoding("gb2312")), HttpUtility.UrlEncode(passWord, Encoding.GetEncoding("gb2312")));
             string s= hh.PostDataToUrl(loginPostString, "http://"+m_siteproperties.CityStr+".yes515.com/login.html");
             if (s.Contains("URL=/member.html")) { return "成功"; }
             else { return "用户名密码有误"; }

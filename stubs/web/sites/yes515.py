@@ -1,6 +1,7 @@
 """Stand-in for YES515 (<city>.yes515.com): the login, the picture upload (duoupimg.html), the sale
-and rent publish posts and the rent and sale lists, ten a page with a numbered pager, that
-_YES515_Operation uses. A list page asked for with apt=1 marks the listings it shows refreshed."""
+and rent publish posts (a listing without a title refused) and the rent and sale lists, ten a page
+with a numbered pager, that _YES515_Operation uses. A list page asked for with apt=1 marks the
+listings it shows refreshed."""
 import itertools
 import time
 import uuid
@@ -46,10 +47,12 @@ def handle(req):
     if req.path in ("/member/brokermember/salepublic", "/member/brokermember/rentpublic"):
         f = req.form()
         imgs = [i.split(":", 1)[1] for i in f.get("imgs", "").split(",") if ":" in i]
+        title = next((v for k, v in f.items() if k.endswith(".title")), "")
+        if not title:
+            return page("<script>alert('请填写标题');history.back();</script>", "gb2312")
         STATE["listings"][str(next(IDS))] = {
             "user": user, "kind": "sale" if "sale" in req.path else "rent", "fields": f, "refreshed": None,
-            "title": next((v for k, v in f.items() if k.endswith(".title")), ""),
-            "pictures": [STATE["pictures"][u] for u in imgs if u in STATE["pictures"]]}
+            "title": title, "pictures": [STATE["pictures"][u] for u in imgs if u in STATE["pictures"]]}
         return page("<script>alert('发布成功');location.href='/member.html';</script>", "gb2312")
     if req.path in LISTS:
         return list_page(req, user, LISTS[req.path])

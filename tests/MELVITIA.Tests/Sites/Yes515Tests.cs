@@ -32,6 +32,23 @@ namespace MELVITIA.Tests.Sites
         }
 
         [Fact]
+        public void APasswordWithFormCharactersLogsIn()
+        {
+            Assert.Equal("成功", Program.Run(new[] { "verify", "_YES515_Operation", "member", "a&b+c%d" }));
+        }
+
+        [Fact]
+        public void ListingsTheSiteRefusesAreReportedFailedAndNotRecorded()
+        {
+            List<HouseResInfo> list = SampleListings.Read(web, "yes-refused");
+            list.ForEach(h => h.Title = "");
+            string output = ListingsFile.Run("publish", "_YES515_Operation", list);
+            Assert.Contains("，发布结果：【发布失败】", output);
+            Assert.DoesNotContain("发布成功", output);
+            Assert.DoesNotContain("[已发布]", output);
+        }
+
+        [Fact]
         public void PublishStoresBothListingsWithTheirPictures()
         {
             List<HouseResInfo> list = SampleListings.Read(web, "yes-publish");
