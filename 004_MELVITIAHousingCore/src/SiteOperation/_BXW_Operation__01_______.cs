@@ -775,7 +775,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 string LoginUrl = "http://www.baixing.com/auth/denglu";
                 string loginParameter = "identity={0}&userid={1}&password={2}&action=login&redirect=http://www.baixing.com/wo/&refer={3}";
-                string result = hh.PostDataToUrl(string.Format(loginParameter, userName, "", passWord, ""), LoginUrl);
+                string result = hh.PostDataToUrl(string.Format(loginParameter, System.Web.HttpUtility.UrlEncode(userName, Encoding.GetEncoding("utf-8")), "", System.Web.HttpUtility.UrlEncode(passWord, Encoding.GetEncoding("utf-8")), ""), LoginUrl);
                 if (result.ToLower().Equals("<a href=\"http://www.baixing.com/wo/\">http://www.baixing.com/wo/</a>"))
                 {
                     SetHttpHelp(hh);

@@ -38,6 +38,12 @@ namespace MELVITIA.Tests.Sites
         }
 
         [Fact]
+        public void APasswordWithFormCharactersLogsIn()
+        {
+            Assert.Equal("成功", HousingMaster.Program.Run(new[] { "verify", "_BXW_Operation", "member", "a&b+c%d" }));
+        }
+
+        [Fact]
         public void PublishStoresBothListingsWithTheirFieldsAndPictures()
         {
             List<HouseResInfo> list = ListingsFile.Read(web);
