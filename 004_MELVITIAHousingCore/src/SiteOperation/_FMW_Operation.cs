@@ -106,7 +106,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string housetype = hcm.GetValueByName("房屋性质", hri.BuildingProperties);
             string houseserver = hcm.GetValueByName("评估服务", hri.AssessmentServices);
             string houseyear = "15";
-            if (float.Parse(hri.EffectiveDay) < 15.0)
+            float effectiveDay;
+            if (float.TryParse(hri.EffectiveDay, out effectiveDay) && effectiveDay < 15.0)
             {
                 houseyear = hri.EffectiveDay;
             }
@@ -281,7 +282,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                 foreach (string RefreshUrl in refreshUrlList)
                 {
-                    strReturn = RefreshHouseRes(RefreshUrl);
+                    string ret = RefreshHouseRes(RefreshUrl);
+                    if (!strReturn.StartsWith("失败")) strReturn = ret;
                 }
 
                 return strReturn;

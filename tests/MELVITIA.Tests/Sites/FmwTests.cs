@@ -66,6 +66,17 @@ namespace MELVITIA.Tests.Sites
         }
 
         [Fact]
+        public void AListingWithoutAValidityPeriodIsPublishedWithTheOthers()
+        {
+            List<HouseResInfo> list = SampleListings.Read(web, "fmw-period");
+            list[0].EffectiveDay = "";
+            string result = Program.Run(new[] { "publish", "_FMW_Operation", "agent", "secret", SampleListings.Write(list) });
+            Assert.Contains(list[0].Title + "，发布结果：【发布成功】", result);
+            Assert.Contains(list[1].Title + "，发布结果：【发布成功】", result);
+            Assert.Equal("15", SampleListings.Field(SampleListings.Find(web, "fmw", list[0].Title), "txtPeriod"));
+        }
+
+        [Fact]
         public void PublishReportsTheSitesRefusal()
         {
             List<HouseResInfo> list = SampleListings.Read(web, "fmw-refused");
