@@ -233,9 +233,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 PicNum++;
             }
            
-            // This returns before anything is posted and before PublishInfo runs, so the event
-            // sink gets no record for a listing without a usable picture.
-            if (FilesName.Count == 0) return "发布失败，置房网必须加入图片";
+            // This returns before anything is posted, reporting the failure through PublishInfo.
+            if (FilesName.Count == 0) { Info = "发布失败，置房网必须加入图片"; PublishInfo(hri, Info); return Info; }
             // Only the first existing picture, Files[0], is uploaded, under the multipart part
             // name File1, with the fields encoded as UTF-8. The session cookies come from hh.
             string Result = Upload.PostFile(new Uri(PublishUrl), nvc, Files[0], "image/pjpeg", "File1", hh.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
@@ -354,7 +353,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 PicNum++;
             }
          
-            if (FilesName.Count == 0) return "发布失败，置房网必须加入图片";
+            if (FilesName.Count == 0) { Info = "发布失败，置房网必须加入图片"; PublishInfo(hri, Info); return Info; }
             // The file part is named pic0 here, whereas the shop forms use File1.
             string Result = Upload.PostFile(new Uri(PublishUrl), nvc, Files[0], "image/pjpeg", "pic0", hh.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
             if (Result.Contains("成功"))
@@ -454,8 +453,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
 
 
-            // Without any existing picture file, nothing is posted and nothing is reported.
-            if (FilesName.Count == 0) return "发布失败，置房网必须加入图片";
+            // Without any existing picture file, nothing is posted and the failure is reported.
+            if (FilesName.Count == 0) { Info = "发布失败，置房网必须加入图片"; PublishInfo(hri, Info); return Info; }
             // Only Files[0] is uploaded, as part File1.
             string Result = Upload.PostFile(new Uri(PublishSoldUrl), nvc, Files[0], "image/pjpeg", "File1", hh.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
             if (Result.Contains("成功"))
@@ -506,10 +505,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string YoungTo = "5";
             //建筑年代
             string BuildingTime = hri.BuildingTime;
-            // The year is parsed twice. A value outside 1989–2009 becomes 不详; for example, 2012 or
-            // 1985 become 不详, and 1995 is sent as is. A non-numeric or empty BuildingTime makes
-            // int.Parse throw, which aborts the whole batch in PublishHouseRes.
-            if (int.Parse(hri.BuildingTime) > 2009 || int.Parse(hri.BuildingTime) < 1989) BuildingTime = "不详";
+            // A value outside 1989–2009 becomes 不详; for example, 2012 or 1985 become 不详, and 1995
+            // is sent as is. A non-numeric or empty BuildingTime becomes 不详 too.
+            int year;
+            if (!int.TryParse(hri.BuildingTime, out year) || year > 2009 || year < 1989) BuildingTime = "不详";
             // 用途 becomes 2 only when SuiteType contains 别墅.
             if (hri.SuiteType.Contains("别墅")) YoungTo = "2";
             // Build the sale form's field set in the same pattern as the other posting methods.
@@ -573,8 +572,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 PicNum++;
             }
             
-            // If no picture exists, the method leaves before posting or reporting.
-            if (FilesName.Count == 0) return "发布失败，置房网必须加入图片";
+            // If no picture exists, the method reports the failure and leaves before posting.
+            if (FilesName.Count == 0) { Info = "发布失败，置房网必须加入图片"; PublishInfo(hri, Info); return Info; }
             // The first picture is uploaded under the part name pic0.
             string Result = Upload.PostFile(new Uri(PublishSoldUrl), nvc, Files[0], "image/pjpeg", "pic0", hh.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
             if (Result.Contains("成功"))
@@ -638,7 +637,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 {
                     // Each private refresh call returns an empty string or an error message, and
                     // that text is appended here.
-                    Info += RefreshHouseRes(UrlList[i], SelectVal[i]) + "/r/n";
+                    Info += RefreshHouseRes(UrlList[i], SelectVal[i]) + "\r\n";
                 }
             }
             catch (Exception ex)
@@ -646,8 +645,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 // An exception here stops the loop, and only the error is returned.
                 return "失败" + ex.Message;
             }
-            // When every table has been visited, this returns 成功, whatever each table's text was.
-            return "成功";
+            // When every table has been visited, this returns 成功 unless a table failed; then it
+            // returns the tables' texts.
+            return Info.Contains("失败") ? Info : "成功";
         }
 
         /// <summary>

@@ -80,6 +80,17 @@ namespace MELVITIA.Tests.Sites
         }
 
         [Fact]
+        public void ASaleWithoutABuildYearIsPublishedWithTheOthers()
+        {
+            List<HouseResInfo> list = ListingsFile.Read(web);
+            list[0].BuildingTime = "";
+            string output = ListingsFile.Run("publish", "_ZFW_Operation", list);
+            Assert.Contains(list[0].Title + ",发布结果:【发布成功】", output);
+            Assert.Contains(list[1].Title + ",发布结果:【发布成功】", output);
+            Assert.Equal("不详", ListingsFile.Field(Stored(list[0]), "建筑年代"));
+        }
+
+        [Fact]
         public void AVillaIsPostedAsVillaWithItsUsableArea()
         {
             List<HouseResInfo> list = ListingsFile.Read(web);
