@@ -65,7 +65,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 "&distid=" + distid + "&blockid=" + blockid + "&estateAddr=" + estateAddr + "&areaValue=" + houseRes.BuildingArea +
                 "&priceValue=" + price + "&pright=1&floorValue=" + floor + "&totalfloorValue=" + totalfloor + "&bedsValue=" + houseRes.BedRoomNum +
                 "&livingsValue=" + houseRes.LivingRoomNum + "&bathsValue=" + houseRes.BathRoomNum + "&completionValue=" + completion + "&decoration=" + decoration +
-                "&faceto=" + faceto + "&rented=1&facilitys=0&facilitys=3&facilitys=2&estatefacility=" + houseRes.SurroundingEquipment.Replace("&", "，") + "&estatetraffic=&title=" +
+                "&faceto=" + faceto + "&rented=1&facilitys=0&facilitys=3&facilitys=2&estatefacility=" + HttpUtility.UrlEncode(houseRes.SurroundingEquipment.Replace("&", "，"), Encoding.GetEncoding("utf-8")) + "&estatetraffic=&title=" +
                 HttpUtility.UrlEncode(houseRes.Title, Encoding.GetEncoding("utf-8")) + "&description=" + HttpUtility.UrlEncode(description, Encoding.GetEncoding("utf-8")) +
                 "&vcrUrl=&labelWords=" + HttpUtility.UrlEncode(labelWords, Encoding.GetEncoding("utf-8")) + "&labelWords=&labelWords=&labelWords=&labelWords=&actionType=1&extinfotext=" + HttpUtility.UrlEncode(houseRes.Memo, Encoding.GetEncoding("utf-8")) +
                 "&extinfo=" + HttpUtility.UrlEncode(houseRes.Memo, Encoding.GetEncoding("utf-8")) + "&descriptiontext=" + HttpUtility.UrlEncode(houseRes.Memo, Encoding.GetEncoding("utf-8"));
@@ -228,8 +228,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "TFW_Config.xml"));
             string shit = hcm.GetValueByName("房屋类型", HouseRes.SuiteType);
-            string floor = HouseRes.Floor.Substring(0, HouseRes.Floor.IndexOf("&"));
-            string totalfloor = HouseRes.Floor.Substring(HouseRes.Floor.IndexOf("&") + 1, HouseRes.Floor.Length - HouseRes.Floor.IndexOf("&") - 1);
+            string floor, totalfloor;
+            GetFloor(HouseRes, out floor, out totalfloor);
             string decoration = hcm.GetValueByName("装修", HouseRes.DecorateDegree);
             decoration = (decoration == "") ? "1" : decoration;
             string faceto = hcm.GetValueByName("朝向", HouseRes.Orientations);
@@ -321,8 +321,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "TFW_Config.xml"));
             string shit = hcm.GetValueByName("房屋类型", HouseRes.SuiteType);
-            string floor = HouseRes.Floor.Substring(0, HouseRes.Floor.IndexOf("&"));
-            string totalfloor = HouseRes.Floor.Substring(HouseRes.Floor.IndexOf("&") + 1, HouseRes.Floor.Length - HouseRes.Floor.IndexOf("&") - 1);
+            string floor, totalfloor;
+            GetFloor(HouseRes, out floor, out totalfloor);
             string decoration = hcm.GetValueByName("装修", HouseRes.DecorateDegree);
             decoration = (decoration == "") ? "1" : decoration;
             string faceto = hcm.GetValueByName("朝向", HouseRes.Orientations);
