@@ -146,12 +146,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
         /// <returns></returns>
         private string PublishInit(string userName, string passWord, List<HouseResInfo> houseResList, IHouseResEvent events, bool isEdit)
         {
+            string returnMsg = "";
             try
             {
  
                 string loginResult = VerifyLogin(userName, passWord, events);
 
-                string returnMsg = "";
                 m_events = events;
                 if (loginResult.Contains("成功"))
                 {
@@ -221,7 +221,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
             catch (Exception ex)
             {
-                return "失败" + ex.Message;
+                return returnMsg + "失败" + ex.Message;
             }
         }
 
@@ -680,6 +680,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     string result = httphelper.PostDataToUrl(dele1, nextWeb);
                     string result2 = httphelper.PostDataToUrl(dele2, nextWeb2);
 
+                    if (!result.Contains("操作成功") || !result2.Contains("操作成功"))
+                        return "删除失败";
                     return "删除成功";
                 }
                 else

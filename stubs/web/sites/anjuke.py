@@ -133,10 +133,13 @@ def broker(req):
     if m and req.method == "POST":
         f = req.form_list()
         if dict(f).get("action") == "hide":
-            for pid in [v for k, v in f if k == "rproid[]"]:
+            pids = [v for k, v in f if k == "rproid[]"]
+            for pid in pids:
                 item = STATE["listings"].get(pid)
-                if item and item["user"] == user and item["kind"] == m.group(1):
-                    del STATE["listings"][pid]
+                if not item or item["user"] != user or item["kind"] != m.group(1):
+                    return alert("房源不存在")
+            for pid in pids:
+                STATE["listings"].pop(pid, None)
         return page("<p>操作成功</p>")
     if req.path.startswith("/ajax/community/list/"):
         kw = urllib.parse.unquote(args(req.path).get("kw", ""))

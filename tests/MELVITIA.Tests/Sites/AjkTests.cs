@@ -65,6 +65,16 @@ namespace MELVITIA.Tests.Sites
         }
 
         [Fact]
+        public void DeletingAListingTheSiteNoLongerHoldsFails()
+        {
+            List<HouseResInfo> list = Publish("ajk-delete", "agent").GetRange(0, 1);
+            list[0].PublishUrl = (string)SampleListings.Find(web, "anjuke", list[0].Title)["url"];
+            string file = SampleListings.Write(list);
+            Assert.Equal("删除成功", Program.Run(new[] { "delete", "_AJK_Operation", "agent", "secret", file }));
+            Assert.Equal("删除失败", Program.Run(new[] { "delete", "_AJK_Operation", "agent", "secret", file }));
+        }
+
+        [Fact]
         public void PublishReportsARefusedKindAndTheSitesMessages()
         {
             List<HouseResInfo> list = SampleListings.Read(web, "ajk-refused");
