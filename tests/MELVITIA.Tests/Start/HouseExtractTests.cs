@@ -39,7 +39,7 @@ namespace MELVITIA.Tests.Start
             string db = Path.Combine(appDir, "HouseRes.mdb");
             File.Delete(db);
             System.Data.SQLite.SQLiteConnection.CreateFile(db);
-            new DataAccess(db, null).ExecuteNoQuery(File.ReadAllText(Path.Combine(web.Root, "003_HouseExtract", "HouseRes.sql")));
+            new DataAccess(db, null).ExecuteNoQuery(File.ReadAllText(Path.Combine(web.Root, "HouseExtract", "HouseRes.sql")));
         }
 
         private string Run(string login, string extractConfig)
