@@ -14,9 +14,9 @@ namespace MELVITIA.Update
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             FrmMain frm = new FrmMain();
-            frm.AppName = args[0].ToString();
-            frm.VersionNo = args[1].ToString();
-            frm.ProcessName = args[2].ToString();
+            frm.AppName = args[0];
+            frm.VersionNo = args[1];
+            frm.ProcessName = args[2];
             if (args.Length < 4)
             {
                 frm.UpdateByWebClient = false;
