@@ -85,8 +85,7 @@ namespace MELVITIA.Update
             tempDir = Path.Combine(currentDir, "Temp");
             if (Directory.Exists(tempDir)) Directory.Delete(tempDir, true);
             Directory.CreateDirectory(tempDir);
-            string rollbackdir = Path.GetDirectoryName(Application.ExecutablePath);
-            rollbackdir = Path.Combine(currentDir, "Update");
+            string rollbackdir = Path.Combine(currentDir, "Update");
             if (!Directory.Exists(rollbackdir)) Directory.CreateDirectory(rollbackdir);
             string updatelog = Path.Combine(rollbackdir, "news.txt");
             index = 0;
@@ -180,7 +179,7 @@ namespace MELVITIA.Update
         }
         #endregion
 
-        private void AudtoUpdate()
+        private void AutoUpdate()
         {
             m_service = new MELVITIA.Update.com.soldevio.SMSManage();
             string currentDir = Path.GetDirectoryName(Application.ExecutablePath);
@@ -357,7 +356,7 @@ namespace MELVITIA.Update
                 if (UpdateByWebClient)
                     WebClientUpdate();
                 else
-                    AudtoUpdate();
+                    AutoUpdate();
             }
             catch (Exception err)
             {
