@@ -17,8 +17,7 @@ namespace MELVITIA.Update
             FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
             try
             {
-                UpdateConfig uc = xs.Deserialize(fs) as UpdateConfig;
-                return uc;
+                return xs.Deserialize(fs) as UpdateConfig;
             }
             finally
             {
@@ -28,8 +27,8 @@ namespace MELVITIA.Update
         /// <summary>
         /// 保存更新配置
         /// </summary>
-        /// <param name="conifg"></param>
-        public static void Save(UpdateConfig conifg)
+        /// <param name="config"></param>
+        public static void Save(UpdateConfig config)
         {
             XmlSerializer xs = new XmlSerializer(typeof(UpdateConfig));
             string file = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "update.xml");
@@ -40,7 +39,7 @@ namespace MELVITIA.Update
             FileStream fs = new FileStream(file, FileMode.CreateNew, FileAccess.ReadWrite);
             try
             {
-                xs.Serialize(fs, conifg);
+                xs.Serialize(fs, config);
             }
             finally
             {
