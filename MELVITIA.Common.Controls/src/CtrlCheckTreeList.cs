@@ -219,7 +219,7 @@ namespace MELVITIA.Common.Controls
 			{
 				if (CustomCheckChanged != null && !FireOnce)  
 					CustomCheckChanged(node.Nodes[i], check);
-				node.Nodes[i].Tag = (object)check;
+				node.Nodes[i].Tag = check;
 				SetCheckedChildNodes(node.Nodes[i], check);
 			}
 		}
@@ -234,7 +234,7 @@ namespace MELVITIA.Common.Controls
 		{
 			if(node.ParentNode != null) 
 			{
-				bool b = false;
+				bool hasDifferentSibling = false;
 				for(int i = 0; i < node.ParentNode.Nodes.Count; i++) 
 				{
 					CheckState state = 
@@ -243,11 +243,11 @@ namespace MELVITIA.Common.Controls
 
 					if(!check.Equals(state)) 
 					{
-						b = !b;
+						hasDifferentSibling = !hasDifferentSibling;
 						break;
 					}
 				}
-				CheckState parentCheckState = b ? CheckState.Indeterminate: check;
+				CheckState parentCheckState = hasDifferentSibling ? CheckState.Indeterminate: check;
 				if (CustomCheckChanged != null && !FireOnce) 
 					CustomCheckChanged(node.ParentNode, parentCheckState);
 				node.ParentNode.Tag = parentCheckState;
@@ -273,11 +273,10 @@ namespace MELVITIA.Common.Controls
         /// 设置Node的CheckState
         /// </summary>
         /// <param name="node"></param>
-        /// <param name="csState"></param>
-        public void SetNodeCheckState(TreeListNode node, CheckState csState)
+        /// <param name="checkState"></param>
+        public void SetNodeCheckState(TreeListNode node, CheckState checkState)
         {
             if ((null != CustomCheckEnabled && !CustomCheckEnabled(node)) || ReadOnly) return;
-            CheckState checkState = csState;
             if (CustomCheckChanged != null && !FireOnce)
                 CustomCheckChanged(node, checkState);
             this.BeginUpdate();
@@ -418,9 +417,9 @@ namespace MELVITIA.Common.Controls
         #endregion
 
         #region DrawString宽度修正
-        private const int DEFAULT_MAGIC_NUMBER = 3; // DrawString时会截去最右边的一点点 
+        private const int DEFAULT_WIDTH_TRIM = 3; // DrawString时会截去最右边的一点点 
 
-        private readonly int MAGICNUMBER =DEFAULT_MAGIC_NUMBER;
+        private readonly int WIDTH_TRIM =DEFAULT_WIDTH_TRIM;
         #endregion
 
         [DefaultValue(true)]
@@ -452,10 +451,10 @@ namespace MELVITIA.Common.Controls
                 myBrush = new SolidBrush(System.Drawing.Color.White);
             else myBrush = new SolidBrush(System.Drawing.Color.Black);
 
-            // The measured width is truncated and then reduced by MAGICNUMBER. For example, 40.7
+            // The measured width is truncated and then reduced by WIDTH_TRIM. For example, 40.7
             // becomes 40 - 3 = 37, and a negative result is clamped to 0. The value of start
             // accumulates so that the next section begins where this one ended.
-            int strWidth = (int)e.Graphics.MeasureString(text, e.Appearance.Font).Width - MAGICNUMBER;
+            int strWidth = (int)e.Graphics.MeasureString(text, e.Appearance.Font).Width - WIDTH_TRIM;
             strWidth = strWidth < 0 ? 0 : strWidth;
             Rectangle rect = new Rectangle(e.Bounds.X + 2 + start, e.Bounds.Y + 2, strWidth, e.Bounds.Height - 4);
             e.Graphics.DrawString(text, e.Appearance.Font, myBrush, rect, e.Appearance.GetStringFormat());
@@ -469,7 +468,7 @@ namespace MELVITIA.Common.Controls
             // text switches between white and black.
             Brush myBrush = new SolidBrush(this.HighlightColor);
             
-            int strWidth = (int)e.Graphics.MeasureString(text, e.Appearance.Font).Width - MAGICNUMBER;
+            int strWidth = (int)e.Graphics.MeasureString(text, e.Appearance.Font).Width - WIDTH_TRIM;
             strWidth = strWidth < 0 ? 0 : strWidth;
             Rectangle rect = new Rectangle(e.Bounds.X + 2 + start, e.Bounds.Y + 2, strWidth, e.Bounds.Height - 4);
             e.Graphics.DrawString(text, e.Appearance.Font, myBrush, rect, e.Appearance.GetStringFormat());
