@@ -168,14 +168,13 @@ namespace HouseExtract
         {
             try
             {
-                string AppDir = Common.AppDir + "\\HouseRes.mdb";
+                string dbPath = Common.AppDir + "\\HouseRes.mdb";
                 string ConString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source={0};User Id={1};jet OleDB:Database Password={2};";
                 // The database file sits in the application directory and is opened as Admin with
                 // an empty password.
-                ConString = string.Format(ConString, AppDir, "Admin", "");
+                ConString = string.Format(ConString, dbPath, "Admin", "");
                 OleDbConnection OleDbCon = new OleDbConnection(ConString);
-                MELVITIA.Data.DataAccess DataAccess = new MELVITIA.Data.DataAccess(OleDbCon);
-                return DataAccess;
+                return new MELVITIA.Data.DataAccess(OleDbCon);
 
             }
             catch (Exception ex)
@@ -225,26 +224,26 @@ namespace HouseExtract
         private static void ReadMainExeConfig()
         {
             // Settings come from the main program's configuration file, not this program's own.
-            Configuration cfa = ConfigurationManager.OpenExeConfiguration(Path.Combine(Common.AppDir, "HousingMaster.exe"));
+            Configuration mainExeConfig = ConfigurationManager.OpenExeConfiguration(Path.Combine(Common.AppDir, "HousingMaster.exe"));
             try
             {
-                ExtractApplication.Instance.CityStr = cfa.AppSettings.Settings["CityStr"].Value;
+                ExtractApplication.Instance.CityStr = mainExeConfig.AppSettings.Settings["CityStr"].Value;
             }
             catch { }
             try
             {
-                ExtractApplication.Instance.CityId = cfa.AppSettings.Settings["CityID"].Value;
+                ExtractApplication.Instance.CityId = mainExeConfig.AppSettings.Settings["CityID"].Value;
             }
             catch { }
             try
             {
-                ExtractApplication.Instance.ServiceUrl = cfa.AppSettings.Settings["ServiceUrl"].Value;
+                ExtractApplication.Instance.ServiceUrl = mainExeConfig.AppSettings.Settings["ServiceUrl"].Value;
             }
             catch { }
 
             try
             {
-                ExtractApplication.Instance.CityName = cfa.AppSettings.Settings["CityName"].Value;
+                ExtractApplication.Instance.CityName = mainExeConfig.AppSettings.Settings["CityName"].Value;
             }
             catch { }
         }
