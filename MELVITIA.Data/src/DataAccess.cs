@@ -517,8 +517,7 @@ namespace MELVITIA.Data
             DbCommand cmd = CreateCommand();
 
             cmd.CommandText = sql;
-            DbDataReader dbDataReader = cmd.ExecuteReader();
-            return dbDataReader;
+            return cmd.ExecuteReader();
         }
         /// <summary>
         /// 根據sql語句創建只含架構的sqlDataReader對象
@@ -535,8 +534,7 @@ namespace MELVITIA.Data
 
 
             cmd.CommandText = sql;
-            DbDataReader dbDataReader = cmd.ExecuteReader(CommandBehavior.SchemaOnly);
-            return dbDataReader;
+            return cmd.ExecuteReader(CommandBehavior.SchemaOnly);
         }
 
 
