@@ -1308,8 +1308,6 @@ namespace MELVITIA.Data
         /// <returns>受影響的函數</returns>
         public int UpdateDataSet(string sql, System.Data.DataSet dataSet, bool continueUpdateOnError, DbTransaction dbTransaction)
         {
-            int returnValue = -1;
-
             if (Connection.State != ConnectionState.Open)
             {
                 Connection.Open();
@@ -1358,9 +1356,7 @@ namespace MELVITIA.Data
             }
 
             // Only the first table of the dataset is written back.
-            returnValue = da.Update(dataSet.Tables[0]);
-
-            return returnValue;
+            return da.Update(dataSet.Tables[0]);
 
         }
 
@@ -1492,8 +1488,6 @@ namespace MELVITIA.Data
         /// <returns>受影響的函數</returns>
         public int UpdateDataSet(string sql, System.Data.DataSet dataSet, string tableName, bool continueUpdateOnError, DbTransaction dbTransaction)
         {
-            int returnValue = -1;
-
             if (Connection.State != ConnectionState.Open)
             {
                 Connection.Open();
@@ -1528,9 +1522,7 @@ namespace MELVITIA.Data
             }
 
             // The named table must exist in the dataset, otherwise Tables[tableName] is null.
-            returnValue = da.Update(dataSet.Tables[tableName]);
-
-            return returnValue;
+            return da.Update(dataSet.Tables[tableName]);
 
         }
         #endregion
