@@ -486,7 +486,7 @@ namespace MELVITIA.Data
         /// <returns></returns>
         public DataSet GetDataReader(string sql, int StartRecord, int endRecord, string srcTable)
         {
-            DbDataReader dbDataReader = null;
+            DbDataReader dbDataReader;
             // An endRecord of zero or less asks for no rows, so only the column layout is fetched.
             if (endRecord <= 0)
             {
@@ -1554,15 +1554,15 @@ namespace MELVITIA.Data
             // FailIfMissing stops SQLite from creating an empty database file when the path is
             // wrong; Pooling reuses the native connection between the many open and close calls in
             // this class.
-            string connString = @"Data Source={0};Pooling=true;FailIfMissing=true;";
+            string connStringFormat = @"Data Source={0};Pooling=true;FailIfMissing=true;";
 
 
-            string connectionString = "";
+            string connectionString;
             // The password clause is appended only when a password is given; an unencrypted file
             // opens without one.
             if (string.IsNullOrEmpty(psw))
-                connectionString = string.Format(connString, sqliteDbFileName);
-            else connectionString = string.Format(connString + "password={1}", sqliteDbFileName, psw);
+                connectionString = string.Format(connStringFormat, sqliteDbFileName);
+            else connectionString = string.Format(connStringFormat + "password={1}", sqliteDbFileName, psw);
 
             SQLiteConnection conn = new SQLiteConnection(connectionString);
 
