@@ -486,7 +486,7 @@ namespace MELVITIA.Data
         /// <returns></returns>
         public DataSet GetDataReader(string sql, int StartRecord, int endRecord, string srcTable)
         {
-            DbDataReader dbDataReader = null;
+            DbDataReader dbDataReader;
             // An endRecord of zero or less asks for no rows, so only the column layout is fetched.
             if (endRecord <= 0)
             {
@@ -517,8 +517,7 @@ namespace MELVITIA.Data
             DbCommand cmd = CreateCommand();
 
             cmd.CommandText = sql;
-            DbDataReader dbDataReader = cmd.ExecuteReader();
-            return dbDataReader;
+            return cmd.ExecuteReader();
         }
         /// <summary>
         /// 根據sql語句創建只含架構的sqlDataReader對象
@@ -535,8 +534,7 @@ namespace MELVITIA.Data
 
 
             cmd.CommandText = sql;
-            DbDataReader dbDataReader = cmd.ExecuteReader(CommandBehavior.SchemaOnly);
-            return dbDataReader;
+            return cmd.ExecuteReader(CommandBehavior.SchemaOnly);
         }
 
 
@@ -1310,8 +1308,6 @@ namespace MELVITIA.Data
         /// <returns>受影響的函數</returns>
         public int UpdateDataSet(string sql, System.Data.DataSet dataSet, bool continueUpdateOnError, DbTransaction dbTransaction)
         {
-            int returnValue = -1;
-
             if (Connection.State != ConnectionState.Open)
             {
                 Connection.Open();
@@ -1360,9 +1356,7 @@ namespace MELVITIA.Data
             }
 
             // Only the first table of the dataset is written back.
-            returnValue = da.Update(dataSet.Tables[0]);
-
-            return returnValue;
+            return da.Update(dataSet.Tables[0]);
 
         }
 
@@ -1494,8 +1488,6 @@ namespace MELVITIA.Data
         /// <returns>受影響的函數</returns>
         public int UpdateDataSet(string sql, System.Data.DataSet dataSet, string tableName, bool continueUpdateOnError, DbTransaction dbTransaction)
         {
-            int returnValue = -1;
-
             if (Connection.State != ConnectionState.Open)
             {
                 Connection.Open();
@@ -1530,9 +1522,7 @@ namespace MELVITIA.Data
             }
 
             // The named table must exist in the dataset, otherwise Tables[tableName] is null.
-            returnValue = da.Update(dataSet.Tables[tableName]);
-
-            return returnValue;
+            return da.Update(dataSet.Tables[tableName]);
 
         }
         #endregion
@@ -1564,15 +1554,15 @@ namespace MELVITIA.Data
             // FailIfMissing stops SQLite from creating an empty database file when the path is
             // wrong; Pooling reuses the native connection between the many open and close calls in
             // this class.
-            string connString = @"Data Source={0};Pooling=true;FailIfMissing=true;";
+            string connStringFormat = @"Data Source={0};Pooling=true;FailIfMissing=true;";
 
 
-            string connectionString = "";
+            string connectionString;
             // The password clause is appended only when a password is given; an unencrypted file
             // opens without one.
             if (string.IsNullOrEmpty(psw))
-                connectionString = string.Format(connString, sqliteDbFileName);
-            else connectionString = string.Format(connString + "password={1}", sqliteDbFileName, psw);
+                connectionString = string.Format(connStringFormat, sqliteDbFileName);
+            else connectionString = string.Format(connStringFormat + "password={1}", sqliteDbFileName, psw);
 
             SQLiteConnection conn = new SQLiteConnection(connectionString);
 
