@@ -771,7 +771,7 @@ namespace MELVITIA.Data
         /// <summary>
         /// 根據起始位置和檢索總量查詢並返回記錄集。
         /// </summary>
-        public DataSet __QueryByPage(string sql, int startRecord, int maxRecords, string srcTable)
+        public DataSet QueryByPage(string sql, int startRecord, int maxRecords, string srcTable)
         {
             return this.Query(sql, startRecord, maxRecords, srcTable);
         }
