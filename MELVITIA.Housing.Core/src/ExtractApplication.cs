@@ -35,7 +35,7 @@ namespace MELVITIA.Housing.Core
         private static ExtractApplication m_instance;
         private HttpHelper m_58HttpHelper;
         private MELVITIA.Housing.Core.SiteOperation._58TCVIP_HttpHelper m_58VipHttpHelper;
-        private string _ExtractHttpHelperUuid;
+        private string m_uuid;
         private BXWHttpHelper m_BxwHttpHelper;
         private HttpHelper m_GJ_ExtractHttpHelper;
         private string m_cityId;
@@ -89,8 +89,8 @@ namespace MELVITIA.Housing.Core
 
         public string Uuid
         {
-            get { return this._ExtractHttpHelperUuid; }
-            set { this._ExtractHttpHelperUuid = value; }
+            get { return this.m_uuid; }
+            set { this.m_uuid = value; }
         }
 
         public BXWHttpHelper _BxwHttpHelper
