@@ -72,11 +72,11 @@ namespace MELVITIA.Housing.Core.Methods
                   {
                       XmlSerializer xml = new XmlSerializer(typeof(NameValueList));
 
-                      object obj = xml.Deserialize(rd);
+                      object deserialized = xml.Deserialize(rd);
                       rd.Close();
                       // NvList is assigned only after the whole file has been read; on any
                       // exception it keeps its prior value.
-                      this.NvList = obj as NameValueList;
+                      this.NvList = deserialized as NameValueList;
                   }
               }
               catch  { }
