@@ -89,7 +89,7 @@ namespace MELVITIA.Housing.Core.Methods
               // A file that was not loaded has no groups, so every lookup gives an empty result.
               if (NvList == null || NvList.NameValues == null)
                   return null;
-              foreach (Housing.Core.Methods.NameValueListNameValues nv in NvList.NameValues)
+              foreach (NameValueListNameValues nv in NvList.NameValues)
               {
                   // Exact, case-sensitive comparison. When no group has this type it returns null,
                   // and the public lookups turn that into an empty result.
@@ -103,11 +103,11 @@ namespace MELVITIA.Housing.Core.Methods
           #region 类型获取方法
           public string GetValueByName(string type, string name)
           {
-              Housing.Core.Methods.NameValueListNameValues nvs = this.GetNameValueListByType(type);
+              NameValueListNameValues nvs = this.GetNameValueListByType(type);
               if (nvs == null)
                   return "";
 
-              foreach (Housing.Core.Methods.NameValueListNameValuesNameValue nv in nvs.NameValue)
+              foreach (NameValueListNameValuesNameValue nv in nvs.NameValue)
               {
                   // Spaces are removed from the stored name but not from the argument. A stored "A
                   // B" therefore matches "AB" and never "A B", so callers must pass names without
@@ -121,14 +121,14 @@ namespace MELVITIA.Housing.Core.Methods
           public List<string> GetValueNameByPRName(string type, string PrName)
           {
               List<string> sList = new List<string> ();
-              Housing.Core.Methods.NameValueListNameValues nvs = this.GetNameValueListByType(type);
+              NameValueListNameValues nvs = this.GetNameValueListByType(type);
               if (nvs == null)
               {
 
                   return sList;
               }
               
-              foreach (Housing.Core.Methods.NameValueListNameValuesNameValue nv in nvs.NameValue)
+              foreach (NameValueListNameValuesNameValue nv in nvs.NameValue)
               {
                   // Both sides are trimmed. The result is [Value, Name] of the first match, so
                   // callers read index 0 as the value and index 1 as the name; it is empty when
@@ -149,11 +149,11 @@ namespace MELVITIA.Housing.Core.Methods
 
           public string GetValueByLikeName(string type, string name)
           {
-              Housing.Core.Methods.NameValueListNameValues nvs = this.GetNameValueListByType(type);
+              NameValueListNameValues nvs = this.GetNameValueListByType(type);
               if (nvs == null)
                   return "";
 
-              foreach (Housing.Core.Methods.NameValueListNameValuesNameValue nv in nvs.NameValue)
+              foreach (NameValueListNameValuesNameValue nv in nvs.NameValue)
               {
                   // The stored name must occur inside the argument: stored "North" matches name
                   // "North Road 5". The first such entry in file order wins, so an earlier short
