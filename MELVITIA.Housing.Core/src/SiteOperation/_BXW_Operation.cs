@@ -84,7 +84,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             for (int i = 0; i < houseRes.HousePic.Count; i++)
             {
-                HouseResPic housepic = (HouseResPic)houseRes.HousePic[i];
+                HouseResPic housepic = houseRes.HousePic[i];
                 //图片绝对地址
                 string imgpath = Path.Combine(Appdir, housepic.PicUrl);
                 if (!File.Exists(imgpath))
@@ -196,7 +196,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
 
             string postToken, timestamp;
-            string extendedParameters = "";
+            string extendedParameters;
             GetWebParameter(publish, out postToken, out timestamp, out loadTimer, out extendedParameters);
             if (events != null)
             {
@@ -263,8 +263,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             ExtractApplication.Instance._BxwHttpHelper.GetDataFromUrl("http://www.baixing.com/pages/uuFlash.php");
             new Common().Waitting(5);
             string result = ExtractApplication.Instance._BxwHttpHelper.PostDataToUrl(parameter, strvUrl);
-            string strPublish = GetResult(houseRes, result, isEdit);
-            return strPublish;
+            return GetResult(houseRes, result, isEdit);
         }
 
         private void GetWebParameter(string category, out string postToken, out string timestamp, out string loadtime, out string extendedParameters)
@@ -407,7 +406,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             else if (houseRes.PublishType == "出租" && isShop)
                 publish = "jingyingzhuanrang";
             string postToken, timestamp;
-            string extendedParameters = "";
+            string extendedParameters;
             GetWebParameter(publish, out postToken, out timestamp, out loadTimer, out extendedParameters);
             if (events != null)
             {
@@ -446,8 +445,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             ExtractApplication.Instance._BxwHttpHelper.AllowAutoRedirect = false;
 
             string result = ExtractApplication.Instance._BxwHttpHelper.PostDataToUrl(parameter, strvUrl);
-            string strPublish = GetResult(houseRes, result, isEdit);
-            return strPublish;
+            return GetResult(houseRes, result, isEdit);
         }
         #endregion
 
@@ -467,22 +465,22 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string Url = "http://" + m_siteproperties.CityStr.ToLower() + ".baixing.com/{0}/m33660";
             for (int i = 0; i < AcquisitionType.Length; i++)
             {
-                switch (AcquisitionType[i].ToString())
+                switch (AcquisitionType[i])
                 {
                     case "zhengzu":
-                        GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
+                        GetZZ(sourceDt, dt, Url, AcquisitionType[i], AcquisitionTypeInfo[i]);
                         break;
                     case "ershoufang":
-                        GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
+                        GetZZ(sourceDt, dt, Url, AcquisitionType[i], AcquisitionTypeInfo[i]);
                         break;
                     case "shoufang":
-                        GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
+                        GetZZ(sourceDt, dt, Url, AcquisitionType[i], AcquisitionTypeInfo[i]);
                         break;
                     case "shangpu":
-                        GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
+                        GetZZ(sourceDt, dt, Url, AcquisitionType[i], AcquisitionTypeInfo[i]);
                         break;
                     case "jingyingzhuanrang":
-                        GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
+                        GetZZ(sourceDt, dt, Url, AcquisitionType[i], AcquisitionTypeInfo[i]);
                         break;
                 }
             }
@@ -708,7 +706,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                 for (int i = 0; i < houseResList.Count; i++)
                 {
-                    HouseResInfo houseRes = (HouseResInfo)houseResList[i];
+                    HouseResInfo houseRes = houseResList[i];
                     List<string> resImglist = new List<string>();
                     UploadImage(uploadUrl, appdir, resImglist, houseRes);
                     switch (houseRes.SuiteType)
@@ -903,7 +901,6 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     case "楼中楼":
                     case "其他":
                     case "别墅":
-                        structure = HouseRes.BedRoomNum;
                         if (Convert.ToInt32(HouseRes.BedRoomNum) >= 4)
                         {
                             structure = "4室及以上";
@@ -912,12 +909,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         {
                             structure = HouseRes.BedRoomNum + "室";
                         }
-                        string HallName = HouseRes.LivingRoomNum;
+                        string HallName;
                         if (Convert.ToInt32(HouseRes.LivingRoomNum) > 3)
                             HallName = "3厅以上";
                         else
                             HallName = HouseRes.LivingRoomNum + "厅";
-                        string SanitationName = HouseRes.BathRoomNum;
+                        string SanitationName;
                         if (Convert.ToInt32(HouseRes.BathRoomNum) > 3)
                             SanitationName = "3卫以上";
                         else
