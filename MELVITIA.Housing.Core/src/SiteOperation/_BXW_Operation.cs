@@ -271,26 +271,26 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string strUrl = string.Format("http://www.baixing.com/fabu/?city=" + m_siteproperties.CityStr.ToLower() + "&category={0}", category);
             string strHtml = ExtractApplication.Instance._BxwHttpHelper.GetDataFromUrl(strUrl);
 
-            string PknPattern = "(name=\"timestamp\" value=\")[\\S]*\"";
+            string timestampPattern = "(name=\"timestamp\" value=\")[\\S]*\"";
 
             string loadtimer = Common.GetHtmlString(strHtml, "<script>___=", ";");
 
             loadtime = "___=" + loadtimer + ";";
-            Regex PknReg = new Regex(PknPattern);
-            Match PknMth = PknReg.Match(strHtml);
+            Regex timestampRegex = new Regex(timestampPattern);
+            Match timestampMatch = timestampRegex.Match(strHtml);
             postToken = "";
             timestamp = "";
-            if (PknMth.Success)
+            if (timestampMatch.Success)
             {
-                timestamp = PknMth.Value.Replace("name=\"timestamp\" value=\"", "").Replace("\"", "").Trim();
+                timestamp = timestampMatch.Value.Replace("name=\"timestamp\" value=\"", "").Replace("\"", "").Trim();
             }
             //extendedParameters 整合
-            string strPattern = "(name=\"postToken\" value=\")[\\S]*\"";
-            Regex strR = new Regex(strPattern);
-            Match strM = strR.Match(strHtml);
-            if (strM.Success)
+            string postTokenPattern = "(name=\"postToken\" value=\")[\\S]*\"";
+            Regex postTokenRegex = new Regex(postTokenPattern);
+            Match postTokenMatch = postTokenRegex.Match(strHtml);
+            if (postTokenMatch.Success)
             {
-                postToken = strM.Value.Replace("name=\"postToken\" value=\"", "").Replace("\"", "").Trim();
+                postToken = postTokenMatch.Value.Replace("name=\"postToken\" value=\"", "").Replace("\"", "").Trim();
             }
 
             Regex inputr = new Regex("(?<=<input type=\"hidden\")([\\w\\W]*?)(?=>)");
@@ -497,11 +497,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
             string strHtml = new HttpHelper().GetDataFromUrl(Url);
 
-            string phpne1 = Common.GetHtmlString(strHtml, "<strong class=\"typo-h2 viewad-contact\">", "<");
-            if (phpne1 == "") phpne1 = Common.TrimString(Common.GetHtmlString(strHtml, "<strong class='typo-h2 viewad-contact'>", "<"));
+            string phone1 = Common.GetHtmlString(strHtml, "<strong class=\"typo-h2 viewad-contact\">", "<");
+            if (phone1 == "") phone1 = Common.TrimString(Common.GetHtmlString(strHtml, "<strong class='typo-h2 viewad-contact'>", "<"));
             string phone2 = Common.GetHtmlString(strHtml, "<button data-contact=\"", "\"");
             if (phone2 == "") phone2 = Common.GetHtmlString(strHtml, "<button data-contact='", "'");
-            string result = phpne1.Replace("****", phone2);
+            string result = phone1.Replace("****", phone2);
             return Common.IsAgencyPhone(result);
 
         }
@@ -625,15 +625,15 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             continue;
                         }
                     }
-                    string title2 = Common.GetHtmlString(list, "<div class='list-item list-content'>", "</div>");
-                    if (title2.Equals(""))
+                    string contentDiv = Common.GetHtmlString(list, "<div class='list-item list-content'>", "</div>");
+                    if (contentDiv.Equals(""))
                     {
-                        title2 = Common.GetHtmlString(list, "<div class=\"list-item list-content\">", "</div>");
+                        contentDiv = Common.GetHtmlString(list, "<div class=\"list-item list-content\">", "</div>");
                     }
-                    string title = Common.GetHtmlString(title2, "<a target='_blank'", "</a>");
+                    string title = Common.GetHtmlString(contentDiv, "<a target='_blank'", "</a>");
                     if (title.Equals(""))
                     {
-                        title = Common.GetHtmlString(title2, "<a target=\"_blank\"", "</a>");
+                        title = Common.GetHtmlString(contentDiv, "<a target=\"_blank\"", "</a>");
                     }
                     if (!title.Equals(""))
                     {
@@ -653,11 +653,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     {
                         tenantType = Common.GetHtmlString(list, "<p class=\"list-content-meta\">", "</p>");
                     }
-                    int catenamestr = tenantType.IndexOf("</span>");
+                    int spanIndex = tenantType.IndexOf("</span>");
                     string catename = "";
-                    if (catenamestr > 0)
+                    if (spanIndex > 0)
                     {
-                        catename = tenantType.Substring(catenamestr);
+                        catename = tenantType.Substring(spanIndex);
                         catename = Common.GetHtmlOutText(catename);
                     }
                     if (catename.Contains("未填写"))
