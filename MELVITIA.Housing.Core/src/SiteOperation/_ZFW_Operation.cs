@@ -720,7 +720,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     String strPostData = string.Format(strPost, HttpUtility.UrlEncode(__VIEWSTATE, Encoding.GetEncoding("utf-8")), RefreshId, HttpUtility.UrlEncode("请输入房源编号", Encoding.GetEncoding("utf-8")), "0", HttpUtility.UrlEncode(",", Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode("请输入房源名称", Encoding.GetEncoding("utf-8")), "on", HttpUtility.UrlEncode("一键刷新", Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(__EVENTVALIDATION, Encoding.GetEncoding("utf-8")));
                     // The response is not inspected, so a page the site rejects still counts as
                     // done.
-                    string Sta = hh.PostDataToUrl(strPostData, RefreshUrl);
+                    hh.PostDataToUrl(strPostData, RefreshUrl);
                 }
                 // An empty string means every page was posted without an exception.
                 return "";
@@ -741,7 +741,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             // The entry page is loaded first so that hh holds its cookies before the credentials
             // are posted.
-            string s = hh.GetDataFromUrl("http://mmt.111zf.com/mmt/default.aspx");
+            hh.GetDataFromUrl("http://mmt.111zf.com/mmt/default.aspx");
             // The entry page is sent as Referer for the Ajax login call.
             hh.Referer = "http://mmt.111zf.com/mmt/default.aspx";
             string LoginUrl = "http://mmt.111zf.com/mmt/MyAjax.aspx?fun=Login";
