@@ -101,7 +101,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 // instead requires an exact match.
                 if (Result.Contains("成功"))
                 {
-                    String PublishSoldUrl = "";
+                    String PublishUrl = "";
                     // Each listing is routed by PublishType and SuiteType to one of four form
                     // URLs. A SuiteType that matches no case is skipped and adds nothing to Info.
                     foreach (HouseResInfo hri in houseResList)
@@ -114,17 +114,17 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             {
                                 case "住宅":
                                 case "别墅":
-                                    PublishSoldUrl = "http://mmt.111zf.com/mmt/zj_sale_pub.aspx";
+                                    PublishUrl = "http://mmt.111zf.com/mmt/zj_sale_pub.aspx";
                                     // Each line has the form title,发布结果:【result】& followed by
                                     // CRLF, for example 两室一厅,发布结果:【发布成功】&\r\n.
-                                    Info += hri.Title + ",发布结果:【" + PublishSoldResidentialHouseRes(PublishSoldUrl, hri) + "】&\r\n";
+                                    Info += hri.Title + ",发布结果:【" + PublishSoldResidentialHouseRes(PublishUrl, hri) + "】&\r\n";
                                     break;
                                 case "商铺":
                                 case "写字楼":
                                 case "厂房":
                                 case "仓库":
-                                    PublishSoldUrl = "http://mmt.111zf.com/mmt/zj_sy_sale_pub.aspx";
-                                    Info += hri.Title + ",发布结果:【" + PublishSoldShopsHouseRes(PublishSoldUrl, hri) + "】&\r\n";
+                                    PublishUrl = "http://mmt.111zf.com/mmt/zj_sy_sale_pub.aspx";
+                                    Info += hri.Title + ",发布结果:【" + PublishSoldShopsHouseRes(PublishUrl, hri) + "】&\r\n";
                                     break;
                             }
                         }
@@ -134,15 +134,15 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             {
                                 case "住宅":
                                 case "别墅":
-                                    PublishSoldUrl = "http://mmt.111zf.com/mmt/zj_lend_pub.aspx";
-                                    Info += hri.Title + ",发布结果:【" + PublishRentResidentialHouseRes(PublishSoldUrl, hri) + "】&\r\n";
+                                    PublishUrl = "http://mmt.111zf.com/mmt/zj_lend_pub.aspx";
+                                    Info += hri.Title + ",发布结果:【" + PublishRentResidentialHouseRes(PublishUrl, hri) + "】&\r\n";
                                     break;
                                 case "商铺":
                                 case "写字楼":
                                 case "厂房":
                                 case "仓库":
-                                    PublishSoldUrl = "http://mmt.111zf.com/mmt/zj_sy_lend_pub.aspx";
-                                    Info += hri.Title + ",发布结果:【" + PublishRentShopsHouseRes(PublishSoldUrl, hri) + "】&\r\n";
+                                    PublishUrl = "http://mmt.111zf.com/mmt/zj_sy_lend_pub.aspx";
+                                    Info += hri.Title + ",发布结果:【" + PublishRentShopsHouseRes(PublishUrl, hri) + "】&\r\n";
                                     break;
                             }
                         }
@@ -285,10 +285,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
             //__EVENTVALIDATION
             String __EVENTVALIDATION = Common.GetHtmlString(sHtml, "id=\"__EVENTVALIDATION\" value=\"", "\"");
             //用途
-            string YoungTo = "5";
+            string Usage = "5";
             // 用途 is 2 only when SuiteType contains 别墅. Otherwise it stays 5.
-            if (hri.SuiteType.Contains("别墅")) YoungTo = "2";
-            // The key order follows the form, and GetcbkDevice appends its checkbox keys part-way
+            if (hri.SuiteType.Contains("别墅")) Usage = "2";
+            // The key order follows the form, and TickDeviceBoxes appends its checkbox keys part-way
             // through the list.
             NameValueCollection nvc = new NameValueCollection();
             nvc.Add("__EVENTTARGET", "");
@@ -308,7 +308,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             nvc.Add("户型室", hri.BedRoomNum);
             nvc.Add("户型厅", hri.LivingRoomNum);
             nvc.Add("户型卫", hri.BathRoomNum);
-            nvc.Add("用途", YoungTo);
+            nvc.Add("用途", Usage);
             // The floor values come from Common.GetFloorInfo, stored in the shared m_floorinfo
             // field.
             nvc.Add("所在楼层", m_floorinfo.CurrentFloor);
@@ -321,11 +321,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
             nvc.Add("xzsex", "rsex3");
             nvc.Add("押金要求", "押一付三");
             //配套设施
-            GetcbkDevice(hri.Infrastructure, nvc);
+            TickDeviceBoxes(hri.Infrastructure, nvc);
             //房屋设施
-            GetcbkDevice(hri.HouseEquipment, nvc);
+            TickDeviceBoxes(hri.HouseEquipment, nvc);
             //周边环境
-            GetcbkDevice(hri.SurroundingEquipment, nvc);
+            TickDeviceBoxes(hri.SurroundingEquipment, nvc);
             //电力
             nvc.Add("hidePower", "");
             nvc.Add("房源描述", hri.Memo);
@@ -375,7 +375,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         /// list, so a device named in two strings adds the same key twice, and NameValueCollection
         /// keeps both values under that key.
         /// </summary>
-        private void GetcbkDevice(string cbkDevice, NameValueCollection nvc)
+        private void TickDeviceBoxes(string cbkDevice, NameValueCollection nvc)
         {
             for (int i = 0; i < cbkDeviceList.Count; i++)
             {
@@ -502,7 +502,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             //__EVENTVALIDATION
             String __EVENTVALIDATION = Common.GetHtmlString(sHtml, "id=\"__EVENTVALIDATION\" value=\"", "\"");
             //住宅类型
-            string YoungTo = "5";
+            string Usage = "5";
             //建筑年代
             string BuildingTime = hri.BuildingTime;
             // A value outside 1989–2009 becomes 不详; for example, 2012 or 1985 become 不详, and 1995
@@ -510,7 +510,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             int year;
             if (!int.TryParse(hri.BuildingTime, out year) || year > 2009 || year < 1989) BuildingTime = "不详";
             // 用途 becomes 2 only when SuiteType contains 别墅.
-            if (hri.SuiteType.Contains("别墅")) YoungTo = "2";
+            if (hri.SuiteType.Contains("别墅")) Usage = "2";
             // Build the sale form's field set in the same pattern as the other posting methods.
             NameValueCollection nvc = new NameValueCollection();
             nvc.Add("__EVENTTARGET", "");
@@ -543,7 +543,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             nvc.Add("是否电梯房", "是");
             nvc.Add("建筑年代", BuildingTime);
             nvc.Add("装修程度", DecorateDegree);
-            nvc.Add("用途", YoungTo);
+            nvc.Add("用途", Usage);
             nvc.Add("房屋朝向", Direction);
             nvc.Add("是否租约", "0");
             nvc.Add("预付款", "0");
@@ -675,10 +675,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 // The second scrape reads the page count. If the marker is missing, int.Parse
                 // throws and the method returns 失败 with the message.
                 pagenum = Common.GetHtmlString(sHtml, "页 / 共 <b style='color:black'>", "<");
-                int pageindex = int.Parse(pagenum);
+                int pageCount = int.Parse(pagenum);
                 // Each page is fetched again because its own __VIEWSTATE, __EVENTVALIDATION and ID
                 // list are needed for its postback.
-                for (int i = 1; i <= pageindex; i++)
+                for (int i = 1; i <= pageCount; i++)
                 {
                     sHtml = hh.GetDataFromUrl(RefreshUrl + "&Page=" + i.ToString());
                     // 拼接post字符串
@@ -687,7 +687,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     //__EVENTVALIDATION
                     String __EVENTVALIDATION = Common.GetHtmlString(sHtml, "id=\"__EVENTVALIDATION\" value=\"", "\"");
                     //取得要刷新的房源ID
-                    List<string> GetHouseIdList = new List<string>();
+                    List<string> HouseIdList = new List<string>();
                     // Listing IDs are read from the value attribute that follows this marker.
                     string strHouseId = "id=\"ckbDel\" value=";
                     // The scan checks every position for the marker. The ID ends at the next space
@@ -700,15 +700,15 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             int endId=sHtml.IndexOf(" ",j+strHouseId.Length);
                             // For example, id="ckbDel" value=1234 checked yields 1234. If no space
                             // follows the ID, IndexOf returns -1 and Substring throws.
-                            GetHouseIdList.Add(sHtml.Substring(startId, endId-startId));
+                            HouseIdList.Add(sHtml.Substring(startId, endId-startId));
                         }
                     }
                     // The IDs are joined as repeated form keys. For example, IDs 12 and 34 give
                     // auction_id=12&auction_id=34&.
                     string HouseIdStr = "";
-                    for (int h = 0; h < GetHouseIdList.Count; h++)
+                    for (int h = 0; h < HouseIdList.Count; h++)
                     {
-                        HouseIdStr += "auction_id=" + GetHouseIdList[h] + "&";
+                        HouseIdStr += "auction_id=" + HouseIdList[h] + "&";
                     }
                     // 拼接post字符串
                     string strPost = "__EVENTTARGET=&__EVENTARGUMENT=&__LASTFOCUS=&__VIEWSTATE={0}&ddlmenu2={1}&salebianhao={2}&DropDownList1={3}&Price={4}&Text5={5}&checkAll={6}&" + HouseIdStr + "Button2={7}&__EVENTVALIDATION={8}";
@@ -1000,10 +1000,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
             // that radio is checked.
             web.Document.GetElementById("装修程度_" + DecorateDegree).SetAttribute("checked", "True");
             //指定用途
-            string YoungTo = "用途_1";
+            string UsageId = "用途_1";
             // Picks the 用途 radio by id, _2 for 别墅 and _1 otherwise.
-            if (HouseRes.SuiteType.Contains("别墅")) YoungTo = "用途_2";
-            web.Document.GetElementById(YoungTo).SetAttribute("checked", "true");
+            if (HouseRes.SuiteType.Contains("别墅")) UsageId = "用途_2";
+            web.Document.GetElementById(UsageId).SetAttribute("checked", "true");
             //指定房屋朝向
             HtmlElementCollection hec = web.Document.GetElementsByTagName("label");
             // Orientation radios are found through their labels. A label whose for attribute
@@ -1047,11 +1047,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
             //指定户型卫
             web.Document.GetElementById("户型卫").SetAttribute("value", HouseRes.BathRoomNum);
             //指定房间类型
-            string YoungTo = "5";
-            if (HouseRes.SuiteType.Contains("别墅")) YoungTo = "2";
+            string Usage = "5";
+            if (HouseRes.SuiteType.Contains("别墅")) Usage = "2";
             // Usage is a select here, set to 2 for 别墅 and 5 otherwise, the same values as the
             // posted rent form.
-            web.Document.GetElementById("用途").SetAttribute("value", YoungTo);
+            web.Document.GetElementById("用途").SetAttribute("value", Usage);
             //指定所在层数
             string CurrentFloor = HouseRes.Floor.Substring(0, HouseRes.Floor.IndexOf("&"));
             // Parses current&total the same way as the sale form, so a Floor without & throws.
@@ -1074,11 +1074,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
             //指定押金要求
             web.Document.GetElementById("押金要求").SetAttribute("value", "押一付三");
             //配套设施
-            GetcbkDevice(HouseRes.Infrastructure, web);
+            TickDeviceBoxes(HouseRes.Infrastructure, web);
             //房屋设施
-            GetcbkDevice(HouseRes.HouseEquipment, web);
+            TickDeviceBoxes(HouseRes.HouseEquipment, web);
             //周边环境
-            GetcbkDevice(HouseRes.SurroundingEquipment, web);
+            TickDeviceBoxes(HouseRes.SurroundingEquipment, web);
             //注释
             web.Document.GetElementById("房源描述").SetAttribute("value", HouseRes.Memo);
         }
@@ -1087,7 +1087,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         /// Browser counterpart of the posting overload. It checks the checkbox with id 配套设施_i for
         /// every device name found in cbkDevice.
         /// </summary>
-        private void GetcbkDevice(string cbkDevice, WebBrowser web)
+        private void TickDeviceBoxes(string cbkDevice, WebBrowser web)
         {
             for (int i = 0; i < cbkDeviceList.Count; i++)
             {
