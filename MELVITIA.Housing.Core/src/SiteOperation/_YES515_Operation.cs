@@ -663,13 +663,13 @@ namespace MELVITIA.Housing.Core.SiteOperation
             for (int i = 1; i <= Ps; i++)
             {
                 string Url = "http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/managerent?rsType=1&sortType=&apt=1&ifGrounding=&currentPage=" + i.ToString();
-                string s = hh.GetDataFromUrl(Url);
+                hh.GetDataFromUrl(Url);
             }
             Ps = GetPages("http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/mamagersale");
             for (int i = 1; i <= Ps; i++)
             {
                 string Url = "http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/mamagersale?rsType=2&sortType=&apt=1&ifGrounding=&currentPage=" + i.ToString();
-                string s = hh.GetDataFromUrl(Url);
+                hh.GetDataFromUrl(Url);
             }
             return "刷新成功";
         }
