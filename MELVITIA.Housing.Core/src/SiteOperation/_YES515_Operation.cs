@@ -40,12 +40,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
         public string PublishHouseRes(string userName, string passWord, List<MELVITIA.HM.Contract.Publish.HouseResInfo> houseResList, IHouseResEvent events)
         {
-            string r = "";
+            string result = "";
             try
             {
                 m_events = events;
-                string m = VerifyLogin(userName, passWord, null);
-                if (!m.Equals("成功")) { return "发布失败：" + m; }
+                string loginResult = VerifyLogin(userName, passWord, null);
+                if (!loginResult.Equals("成功")) { return "发布失败：" + loginResult; }
                 hcm = new HouseConfigManage(System.IO.Path.Combine(Common.ConfigDir, "YES515_Config.xml"));
                 foreach (HouseResInfo hri in houseResList)
                 {
@@ -57,21 +57,21 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             case "别墅":
                             case "其他":
                             case "楼中楼":
-                                r += hri.Title + "，发布结果：【" + PublishSentHouse(hri) + "】&\r\n";
+                                result += hri.Title + "，发布结果：【" + PublishSaleHouse(hri) + "】&\r\n";
                                 break;
                             case "写字楼":
-                                r += hri.Title + "，发布结果：【" + PublishSentXzlHouse(hri,"xzlSale","xzl") + "】&\r\n";
+                                result += hri.Title + "，发布结果：【" + PublishSaleXzlHouse(hri,"xzlSale","xzl") + "】&\r\n";
                                 break;
                             case "厂房":
                             case "仓库":
-                                r += hri.Title + "，发布结果：【" + PublishSentXzlHouse(hri,"cfSale","cf") + "】&\r\n";
+                                result += hri.Title + "，发布结果：【" + PublishSaleXzlHouse(hri,"cfSale","cf") + "】&\r\n";
                                 break;
                             case "商铺":
                             case "店面":
                             case "商场":
                             case "土地":
                             case "车位":
-                                r += hri.Title + "，发布结果：【" + PublishSentXzlHouse(hri,"spSale","sp") + "】&\r\n";
+                                result += hri.Title + "，发布结果：【" + PublishSaleXzlHouse(hri,"spSale","sp") + "】&\r\n";
                                 break;
                         }
                     }
@@ -83,21 +83,21 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             case "别墅":
                             case "其他":
                             case "楼中楼":
-                                r += hri.Title + "，发布结果：【" + PublishRentHouse(hri) + "】&\r\n";
+                                result += hri.Title + "，发布结果：【" + PublishRentHouse(hri) + "】&\r\n";
                                 break;
                             case "写字楼":
-                                r += hri.Title + "，发布结果：【" + PublishRentXzlHouse(hri, "xzlRent","xzl") + "】&\r\n";
+                                result += hri.Title + "，发布结果：【" + PublishRentXzlHouse(hri, "xzlRent","xzl") + "】&\r\n";
                                 break;
                             case "厂房":
                             case "仓库":
-                                r += hri.Title + "，发布结果：【" + PublishRentXzlHouse(hri, "cfRent","cf") + "】&\r\n";
+                                result += hri.Title + "，发布结果：【" + PublishRentXzlHouse(hri, "cfRent","cf") + "】&\r\n";
                                 break;
                             case "商铺":
                             case "店面":
                             case "商场":
                             case "土地":
                             case "车位":
-                                r += hri.Title + "，发布结果：【" + PublishRentXzlHouse(hri,"spRent","sp") + "】&\r\n";
+                                result += hri.Title + "，发布结果：【" + PublishRentXzlHouse(hri,"spRent","sp") + "】&\r\n";
                                 break;
                         }
                     }
@@ -107,10 +107,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 return "发布失败，" + e1.Message;
             }
-            return r;
+            return result;
         }
         #region 发布写字楼、厂房和商铺
-        string PublishSentXzlHouse(HouseResInfo hri,string HouseType,string SortType)
+        string PublishSaleXzlHouse(HouseResInfo hri,string HouseType,string SortType)
         {
             try
             {
@@ -119,7 +119,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 {
                     picInfo = UploadPic(hri);
                 }
-                string points = GetSentXzlHousePostString(hri, HouseType, SortType);
+                string points = GetSaleXzlHousePostString(hri, HouseType, SortType);
                 points +=picInfo;
                 string s = hh.PostDataToUrl(points, "http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/salepublic");
                 if (!s.Contains("发布成功")) { return "发布失败"; }
@@ -142,7 +142,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 m_events.InsertPublishSucceed(hri.ID, psi);
             }
         }
-        string GetSentXzlHousePostString(HouseResInfo hri,string HouseType,string SortType)
+        string GetSaleXzlHousePostString(HouseResInfo hri,string HouseType,string SortType)
         {
             string Area = hcm.GetValueByName("区域", hri.AreaAddress);
             string Road = hcm.GetValueByName("商圈", hri.RoadAddress);
@@ -415,7 +415,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         }
         #endregion
         #region 发布二手房和租房
-        string PublishSentHouse(HouseResInfo hri)
+        string PublishSaleHouse(HouseResInfo hri)
         {
             try
             {
@@ -424,7 +424,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 {
                     picInfo = UploadPic(hri);
                 }
-                string points=GetSentHousePostString(hri);
+                string points=GetSaleHousePostString(hri);
                 points += picInfo;
                 string s = hh.PostDataToUrl(points,"http://"+m_siteproperties.CityStr+".yes515.com/member/brokermember/salepublic");
                 if (!s.Contains("发布成功")) { return "发布失败"; }
@@ -436,7 +436,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 return "发布失败";
             }
         }
-        string GetSentHousePostString(HouseResInfo hri)
+        string GetSaleHousePostString(HouseResInfo hri)
         {
             string Peitao = GetPeitao(hri.HouseEquipment);
             string Area = hcm.GetValueByName("区域", hri.AreaAddress);
@@ -623,13 +623,13 @@ namespace MELVITIA.Housing.Core.SiteOperation
         #endregion
         string UploadPic(HouseResInfo hri)
         {
-            string main = Path.GetDirectoryName(Application.ExecutablePath);
+            string exeDir = Path.GetDirectoryName(Application.ExecutablePath);
             string picInfo = "&picnum=" + hri.HousePic.Count + "&";
             List<string> picUrl = new List<string>();
             for (int i = 0; i < hri.HousePic.Count; i++)
             {
                 HouseResPic hrp = hri.HousePic[i];
-                string f = Path.Combine(main, hrp.PicUrl);
+                string f = Path.Combine(exeDir, hrp.PicUrl);
                 if (!File.Exists(f))
                 {
                     continue;
@@ -657,16 +657,16 @@ namespace MELVITIA.Housing.Core.SiteOperation
         #region 刷新
         public string RefreshHouseRes(string userName, string passWord,IHouseResEvent events)
         {
-            string m = VerifyLogin(userName,passWord,null);
-            if (!m.Equals("成功")) { return m; }
-            int Ps = GetPages("http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/managerent");
-            for (int i = 1; i <= Ps; i++)
+            string loginResult = VerifyLogin(userName,passWord,null);
+            if (!loginResult.Equals("成功")) { return loginResult; }
+            int pageCount = GetPages("http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/managerent");
+            for (int i = 1; i <= pageCount; i++)
             {
                 string Url = "http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/managerent?rsType=1&sortType=&apt=1&ifGrounding=&currentPage=" + i.ToString();
                 hh.GetDataFromUrl(Url);
             }
-            Ps = GetPages("http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/mamagersale");
-            for (int i = 1; i <= Ps; i++)
+            pageCount = GetPages("http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/mamagersale");
+            for (int i = 1; i <= pageCount; i++)
             {
                 string Url = "http://" + m_siteproperties.CityStr + ".yes515.com/member/brokermember/mamagersale?rsType=2&sortType=&apt=1&ifGrounding=&currentPage=" + i.ToString();
                 hh.GetDataFromUrl(Url);
@@ -677,15 +677,15 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             string s = hh.GetDataFromUrl(Url);
             string checkString = "class=\"number";
-            int al = 0;
+            int pageCount = 0;
             for (int i = 0; i < s.Length - checkString.Length; i++)
             {
                 if (s.Substring(i, checkString.Length) == checkString)
                 {
-                    al++;
+                    pageCount++;
                 }
             }
-            return al == 0 ? 1 : al;
+            return pageCount == 0 ? 1 : pageCount;
         }
         #endregion
         #region 登录
@@ -749,16 +749,16 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     case "其他":
                     case "楼中楼":
                         Url = "http://yes515.com/member/brokermember/fabuesf?sortType=esf";
-                        Points=GetSentHousePostString(HouseRes);
+                        Points=GetSaleHousePostString(HouseRes);
                         break;
                     case "写字楼":
                         Url = "http://yes515.com/member/brokermember/fabuesf?sortType=xzl";
-                        Points=GetSentXzlHousePostString(HouseRes,"xzlSale","xzl");
+                        Points=GetSaleXzlHousePostString(HouseRes,"xzlSale","xzl");
                         break;
                     case "厂房":
                     case "仓库":
                         Url = "http://yes515.com/member/brokermember/fabuesf?sortType=cf";
-                        Points = GetSentXzlHousePostString(HouseRes, "cfSale","cf");
+                        Points = GetSaleXzlHousePostString(HouseRes, "cfSale","cf");
                         break;
                     case "商铺":
                     case "店面":
@@ -766,7 +766,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     case "土地":
                     case "车位":
                         Url = "http://yes515.com/member/brokermember/fabuesf?sortType=sp";
-                        Points=GetSentXzlHousePostString(HouseRes,"spSale","sp");
+                        Points=GetSaleXzlHousePostString(HouseRes,"spSale","sp");
                         break;
                 }
             }
