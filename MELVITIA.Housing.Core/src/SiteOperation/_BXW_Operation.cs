@@ -84,7 +84,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             for (int i = 0; i < houseRes.HousePic.Count; i++)
             {
-                HouseResPic housepic = (HouseResPic)houseRes.HousePic[i];
+                HouseResPic housepic = houseRes.HousePic[i];
                 //图片绝对地址
                 string imgpath = Path.Combine(Appdir, housepic.PicUrl);
                 if (!File.Exists(imgpath))
@@ -196,7 +196,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
 
             string postToken, timestamp;
-            string extendedParameters = "";
+            string extendedParameters;
             GetWebParameter(publish, out postToken, out timestamp, out loadTimer, out extendedParameters);
             if (events != null)
             {
@@ -263,8 +263,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             ExtractApplication.Instance._BxwHttpHelper.GetDataFromUrl("http://www.baixing.com/pages/uuFlash.php");
             new Common().Waitting(5);
             string result = ExtractApplication.Instance._BxwHttpHelper.PostDataToUrl(parameter, strvUrl);
-            string strPublish = GetResult(houseRes, result, isEdit);
-            return strPublish;
+            return GetResult(houseRes, result, isEdit);
         }
 
         private void GetWebParameter(string category, out string postToken, out string timestamp, out string loadtime, out string extendedParameters)
@@ -272,26 +271,26 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string strUrl = string.Format("http://www.baixing.com/fabu/?city=" + m_siteproperties.CityStr.ToLower() + "&category={0}", category);
             string strHtml = ExtractApplication.Instance._BxwHttpHelper.GetDataFromUrl(strUrl);
 
-            string PknPattern = "(name=\"timestamp\" value=\")[\\S]*\"";
+            string timestampPattern = "(name=\"timestamp\" value=\")[\\S]*\"";
 
             string loadtimer = Common.GetHtmlString(strHtml, "<script>___=", ";");
 
             loadtime = "___=" + loadtimer + ";";
-            Regex PknReg = new Regex(PknPattern);
-            Match PknMth = PknReg.Match(strHtml);
+            Regex timestampRegex = new Regex(timestampPattern);
+            Match timestampMatch = timestampRegex.Match(strHtml);
             postToken = "";
             timestamp = "";
-            if (PknMth.Success)
+            if (timestampMatch.Success)
             {
-                timestamp = PknMth.Value.Replace("name=\"timestamp\" value=\"", "").Replace("\"", "").Trim();
+                timestamp = timestampMatch.Value.Replace("name=\"timestamp\" value=\"", "").Replace("\"", "").Trim();
             }
             //extendedParameters 整合
-            string strPattern = "(name=\"postToken\" value=\")[\\S]*\"";
-            Regex strR = new Regex(strPattern);
-            Match strM = strR.Match(strHtml);
-            if (strM.Success)
+            string postTokenPattern = "(name=\"postToken\" value=\")[\\S]*\"";
+            Regex postTokenRegex = new Regex(postTokenPattern);
+            Match postTokenMatch = postTokenRegex.Match(strHtml);
+            if (postTokenMatch.Success)
             {
-                postToken = strM.Value.Replace("name=\"postToken\" value=\"", "").Replace("\"", "").Trim();
+                postToken = postTokenMatch.Value.Replace("name=\"postToken\" value=\"", "").Replace("\"", "").Trim();
             }
 
             Regex inputr = new Regex("(?<=<input type=\"hidden\")([\\w\\W]*?)(?=>)");
@@ -407,7 +406,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             else if (houseRes.PublishType == "出租" && isShop)
                 publish = "jingyingzhuanrang";
             string postToken, timestamp;
-            string extendedParameters = "";
+            string extendedParameters;
             GetWebParameter(publish, out postToken, out timestamp, out loadTimer, out extendedParameters);
             if (events != null)
             {
@@ -446,8 +445,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             ExtractApplication.Instance._BxwHttpHelper.AllowAutoRedirect = false;
 
             string result = ExtractApplication.Instance._BxwHttpHelper.PostDataToUrl(parameter, strvUrl);
-            string strPublish = GetResult(houseRes, result, isEdit);
-            return strPublish;
+            return GetResult(houseRes, result, isEdit);
         }
         #endregion
 
@@ -467,22 +465,22 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string Url = "http://" + m_siteproperties.CityStr.ToLower() + ".baixing.com/{0}/m33660";
             for (int i = 0; i < AcquisitionType.Length; i++)
             {
-                switch (AcquisitionType[i].ToString())
+                switch (AcquisitionType[i])
                 {
                     case "zhengzu":
-                        GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
+                        GetZZ(sourceDt, dt, Url, AcquisitionType[i], AcquisitionTypeInfo[i]);
                         break;
                     case "ershoufang":
-                        GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
+                        GetZZ(sourceDt, dt, Url, AcquisitionType[i], AcquisitionTypeInfo[i]);
                         break;
                     case "shoufang":
-                        GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
+                        GetZZ(sourceDt, dt, Url, AcquisitionType[i], AcquisitionTypeInfo[i]);
                         break;
                     case "shangpu":
-                        GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
+                        GetZZ(sourceDt, dt, Url, AcquisitionType[i], AcquisitionTypeInfo[i]);
                         break;
                     case "jingyingzhuanrang":
-                        GetZZ(sourceDt, dt, Url, AcquisitionType[i].ToString(), AcquisitionTypeInfo[i].ToString());
+                        GetZZ(sourceDt, dt, Url, AcquisitionType[i], AcquisitionTypeInfo[i]);
                         break;
                 }
             }
@@ -499,11 +497,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
             string strHtml = new HttpHelper().GetDataFromUrl(Url);
 
-            string phpne1 = Common.GetHtmlString(strHtml, "<strong class=\"typo-h2 viewad-contact\">", "<");
-            if (phpne1 == "") phpne1 = Common.TrimString(Common.GetHtmlString(strHtml, "<strong class='typo-h2 viewad-contact'>", "<"));
+            string phone1 = Common.GetHtmlString(strHtml, "<strong class=\"typo-h2 viewad-contact\">", "<");
+            if (phone1 == "") phone1 = Common.TrimString(Common.GetHtmlString(strHtml, "<strong class='typo-h2 viewad-contact'>", "<"));
             string phone2 = Common.GetHtmlString(strHtml, "<button data-contact=\"", "\"");
             if (phone2 == "") phone2 = Common.GetHtmlString(strHtml, "<button data-contact='", "'");
-            string result = phpne1.Replace("****", phone2);
+            string result = phone1.Replace("****", phone2);
             return Common.IsAgencyPhone(result);
 
         }
@@ -627,15 +625,15 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             continue;
                         }
                     }
-                    string title2 = Common.GetHtmlString(list, "<div class='list-item list-content'>", "</div>");
-                    if (title2.Equals(""))
+                    string contentDiv = Common.GetHtmlString(list, "<div class='list-item list-content'>", "</div>");
+                    if (contentDiv.Equals(""))
                     {
-                        title2 = Common.GetHtmlString(list, "<div class=\"list-item list-content\">", "</div>");
+                        contentDiv = Common.GetHtmlString(list, "<div class=\"list-item list-content\">", "</div>");
                     }
-                    string title = Common.GetHtmlString(title2, "<a target='_blank'", "</a>");
+                    string title = Common.GetHtmlString(contentDiv, "<a target='_blank'", "</a>");
                     if (title.Equals(""))
                     {
-                        title = Common.GetHtmlString(title2, "<a target=\"_blank\"", "</a>");
+                        title = Common.GetHtmlString(contentDiv, "<a target=\"_blank\"", "</a>");
                     }
                     if (!title.Equals(""))
                     {
@@ -655,11 +653,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     {
                         tenantType = Common.GetHtmlString(list, "<p class=\"list-content-meta\">", "</p>");
                     }
-                    int catenamestr = tenantType.IndexOf("</span>");
+                    int spanIndex = tenantType.IndexOf("</span>");
                     string catename = "";
-                    if (catenamestr > 0)
+                    if (spanIndex > 0)
                     {
-                        catename = tenantType.Substring(catenamestr);
+                        catename = tenantType.Substring(spanIndex);
                         catename = Common.GetHtmlOutText(catename);
                     }
                     if (catename.Contains("未填写"))
@@ -708,7 +706,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                 for (int i = 0; i < houseResList.Count; i++)
                 {
-                    HouseResInfo houseRes = (HouseResInfo)houseResList[i];
+                    HouseResInfo houseRes = houseResList[i];
                     List<string> resImglist = new List<string>();
                     UploadImage(uploadUrl, appdir, resImglist, houseRes);
                     switch (houseRes.SuiteType)
@@ -903,7 +901,6 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     case "楼中楼":
                     case "其他":
                     case "别墅":
-                        structure = HouseRes.BedRoomNum;
                         if (Convert.ToInt32(HouseRes.BedRoomNum) >= 4)
                         {
                             structure = "4室及以上";
@@ -912,12 +909,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         {
                             structure = HouseRes.BedRoomNum + "室";
                         }
-                        string HallName = HouseRes.LivingRoomNum;
+                        string HallName;
                         if (Convert.ToInt32(HouseRes.LivingRoomNum) > 3)
                             HallName = "3厅以上";
                         else
                             HallName = HouseRes.LivingRoomNum + "厅";
-                        string SanitationName = HouseRes.BathRoomNum;
+                        string SanitationName;
                         if (Convert.ToInt32(HouseRes.BathRoomNum) > 3)
                             SanitationName = "3卫以上";
                         else
