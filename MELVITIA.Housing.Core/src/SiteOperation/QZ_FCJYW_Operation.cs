@@ -379,7 +379,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             // Both the rental and the sale management pages are fetched before any refresh request
             // is sent.
             string rentCode = httphelper.GetDataFromUrl("http://www.qzpp.com/user/cz_manage.php");
-            string askRentCode = httphelper.GetDataFromUrl("http://www.qzpp.com/user/cs_manage.php");
+            string saleCode = httphelper.GetDataFromUrl("http://www.qzpp.com/user/cs_manage.php");
 
 
             int count = 0;
@@ -390,7 +390,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 return "刷新条数已满";
             }
-            count = Refreh(askRentCode, count);
+            count = Refreh(saleCode, count);
             if (count == -1)
             {
                 return "刷新条数已满";
@@ -400,12 +400,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
             if (count > 0) return "刷新成功";
             else return "刷新失败";
         }
-        private int Refreh(string rentCode, int count)
+        private int Refreh(string pageCode, int count)
         {
             // Lazily matches each anchor whose href starts with cz_up.php or cs_up.php, up to its
             // first closing tag.
             Regex regA = new Regex(@"((<a href=""cz_up.php)|(<a href=""cs_up.php))([\w\W]*?)(</a>)");
-            MatchCollection matchs = regA.Matches(rentCode);
+            MatchCollection matchs = regA.Matches(pageCode);
 
             string url, type, backData;
             foreach (Match m in matchs)
@@ -524,12 +524,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
             foreach (string val in vals)
             {
                 if (val == "") continue;
-                int a = val.IndexOf("=");
-                string name = val.Substring(0, a);
+                int eq = val.IndexOf("=");
+                string name = val.Substring(0, eq);
                 if (name == "") continue;
                 // Everything after the first = is the value, decoded back from GB2312 before it is
                 // set.
-                string value = val.Substring(a + 1, val.Length - a - 1);
+                string value = val.Substring(eq + 1, val.Length - eq - 1);
                 value = HttpUtility.UrlDecode(value, Encoding.GetEncoding(m_encoding));
                 HtmlElement el = web.Document.GetElementById(name);
                 // Fields are matched to elements by an id equal to the parameter name; parameters
