@@ -133,9 +133,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     else
                         url = @"http://www.qzfangchan.com/AddSell.aspx";
                     //得到上次提交时的web参数
-                    string WebParameter = "";
                     string getcode = httphelper.GetDataFromUrl(url);
-                    WebParameter = GetWebParameter(getcode);
+                    string WebParameter = GetWebParameter(getcode);
                     string postdatastr = GetPostString(resInfo,WebParameter);
                     httphelper.Referer = @"http://www.qzfangchan.com/UserCenter.aspx";
                     string retHtml = httphelper.PostDataToUrl(postdatastr, url);
@@ -289,7 +288,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     string postdatastr = WebParameter +
                         "Button1=" + HttpUtility.UrlEncode("批量刷新选中的房源", System.Text.Encoding.GetEncoding(m_encoding))
                         + "&chkSelectAll=on" + strchecked;
-                    string retHtml = httphelper.PostDataToUrl(postdatastr, url);
+                    httphelper.PostDataToUrl(postdatastr, url);
                 }
                 return "刷新成功";
             }
