@@ -60,19 +60,18 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             try
             {
-                string LastResult = "成功";
                 string VerifyResult = VerifyLogin(userName, passWord, events);
                 if (!VerifyResult.Equals("成功"))
                 {
                     return "登录失败";
                 }
                 //一键更新
-                VerifyResult = hh.GetDataFromUrl("http://www.596.com/houseinfo_save.asp?Actions=AllUpdate");
-                if (VerifyResult.Contains("20分钟内只可使用一次一键更新"))
+                string refreshResult = hh.GetDataFromUrl("http://www.596.com/houseinfo_save.asp?Actions=AllUpdate");
+                if (refreshResult.Contains("20分钟内只可使用一次一键更新"))
                 {
                     return "失败，更新太频繁了。请重新设置更新间隔时间,最少间隔时间为20分钟";
                 }
-                return LastResult;
+                return "成功";
             }
             catch (Exception Ex)
             {
@@ -117,8 +116,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 string VerifyResult = VerifyLogin(userName, passWord, null);
                 if (VerifyResult == "成功")
                 {
-                    CookieCollection ccc = Common.GetAllCookies(hh.HttpCookieContainer);
-                    foreach (Cookie c in ccc)
+                    CookieCollection cookies = Common.GetAllCookies(hh.HttpCookieContainer);
+                    foreach (Cookie c in cookies)
                     {
                         Common.InternetSetCookie("http://www.596.com/", c.Name, c.Value);
                     }
@@ -152,63 +151,60 @@ namespace MELVITIA.Housing.Core.SiteOperation
             web.Navigate(Url);
             while (web.ReadyState != WebBrowserReadyState.Complete) //浏览器未加载完毕
                 Application.DoEvents(); //线程获取控制权
-                string[] A;
-				A=postStr.Split('&');
-                foreach(string strs in A)
+                string[] pairs;
+				pairs=postStr.Split('&');
+                foreach(string pair in pairs)
                 {
-                    string heihei = strs;
-                    if (heihei == "")
+                    if (pair == "")
                     {
                         continue;
                     }
-                    int c = heihei.IndexOf("=");
-                    string bbb = heihei.Substring(0, c);
-                    if (bbb == "")
+                    int index = pair.IndexOf("=");
+                    string name = pair.Substring(0, index);
+                    if (name == "")
                     {
                         continue;
                     }
-                    string ddd = heihei.Substring(c + 1, heihei.Length - c - 1);
-                    ddd = System.Web.HttpUtility.UrlDecode(ddd,Encoding.GetEncoding("gb2312"));
-                    HtmlElement h = web.Document.GetElementById(bbb);
-                    if (h != null) h.SetAttribute("value", ddd);
+                    string value = pair.Substring(index + 1, pair.Length - index - 1);
+                    value = System.Web.HttpUtility.UrlDecode(value,Encoding.GetEncoding("gb2312"));
+                    HtmlElement h = web.Document.GetElementById(name);
+                    if (h != null) h.SetAttribute("value", value);
                 }
                 HtmlElementCollection hec = web.Document.GetElementsByTagName("input");
                 foreach(HtmlElement h in hec)
                 {
-                    string hi = h.OuterHtml;
-                    string hi1 = "";
-                    string hi4 = "";
-                    hi1 = Common.GetHtmlString(hi, "name=\"", "\"");
-                    if (hi1 == "") hi1 = Common.GetHtmlString(hi, "name=", " ");
-                    hi4 = Common.GetHtmlString(hi, "value=\"", "\"");
-                    if (hi4 == "") hi4 = Common.GetHtmlString(hi, "value=", " ");
+                    string html = h.OuterHtml;
+                    string name = Common.GetHtmlString(html, "name=\"", "\"");
+                    if (name == "") name = Common.GetHtmlString(html, "name=", " ");
+                    string field = Common.GetHtmlString(html, "value=\"", "\"");
+                    if (field == "") field = Common.GetHtmlString(html, "value=", " ");
                     //只勾选提交串中名称和值都相同的项
-                    hi4 = "&" + hi1 + "=" + hi4 + "&";
-                    if (hi1 == "")
+                    field = "&" + name + "=" + field + "&";
+                    if (name == "")
                     {
                         continue;
                     }
-                    else if (hi1 == "I_HouseBody" && postStr.Contains(hi4))
+                    else if (name == "I_HouseBody" && postStr.Contains(field))
                     {
                         h.SetAttribute("checked", "true");
                     }
-                    else if (hi1 == "I_HouseNear" && postStr.Contains(hi4))
+                    else if (name == "I_HouseNear" && postStr.Contains(field))
                     {
                         h.SetAttribute("checked", "true");
                     }
-                    else if (hi1 == "I_HouseNew" && postStr.Contains(hi4))
+                    else if (name == "I_HouseNew" && postStr.Contains(field))
                     {
                         h.SetAttribute("checked", "true");
                     }
-                    else if (hi1 == "I_HouseJG" && postStr.Contains(hi4))
+                    else if (name == "I_HouseJG" && postStr.Contains(field))
                     {
                         h.SetAttribute("checked", "true");
                     }
-                    else if (hi1 == "I_CQXZ" && postStr.Contains(hi4))
+                    else if (name == "I_CQXZ" && postStr.Contains(field))
                     {
                         h.SetAttribute("checked", "true");
                     }
-                    else if (hi1 == "I_HouseUse" && postStr.Contains(hi4))
+                    else if (name == "I_HouseUse" && postStr.Contains(field))
                     {
                         h.SetAttribute("checked", "true");
                     }
@@ -308,25 +304,25 @@ namespace MELVITIA.Housing.Core.SiteOperation
             //朝向
             string Orientations = hcm.GetValueByName("朝向", hri.Orientations);
             //时键
-            int itemp = Int32.Parse(hri.EffectiveDay);
+            int effectiveDays = Int32.Parse(hri.EffectiveDay);
             string I_Valid = "30";
-            if (itemp <= 3)
+            if (effectiveDays <= 3)
             {
                 I_Valid = "3";
             }
-            else if (itemp <= 7 && itemp > 3)
+            else if (effectiveDays <= 7 && effectiveDays > 3)
             {
                 I_Valid = "7";
             }
-            else if (itemp <= 10 && itemp > 7)
+            else if (effectiveDays <= 10 && effectiveDays > 7)
             {
                 I_Valid = "10";
             }
-            else if (itemp <= 20 && itemp > 10)
+            else if (effectiveDays <= 20 && effectiveDays > 10)
             {
                 I_Valid = "20";
             }
-            else if (itemp > 20)
+            else if (effectiveDays > 20)
             {
                 I_Valid = "30";
             }
