@@ -68,8 +68,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 image.Dispose();
 
             }
-            string postStr2 = string.Format(postStr, lgInfo.IsWeak, "http://vip.58.com", lgInfo.P1, lgInfo.P2, lgInfo.TimeSign, lgInfo.Ptk, lgInfo.Cd, System.Web.HttpUtility.UrlEncode(userName, Encoding.GetEncoding("utf-8")), validStr);
-            string verHtml = verHttphelper.PostDataToUrl(postStr2, "https://passport.58.com/pso/doviplogin");
+            string loginPost = string.Format(postStr, lgInfo.IsWeak, "http://vip.58.com", lgInfo.P1, lgInfo.P2, lgInfo.TimeSign, lgInfo.Ptk, lgInfo.Cd, System.Web.HttpUtility.UrlEncode(userName, Encoding.GetEncoding("utf-8")), validStr);
+            string verHtml = verHttphelper.PostDataToUrl(loginPost, "https://passport.58.com/pso/doviplogin");
 
             // The response is classified by script fragments: a showerr call carries the error
             // text, which is returned after a "失败：" prefix, with a separate message for an unknown
@@ -109,8 +109,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             // it reports none, and any result containing "VIP用户" counts as success.
             if (!SingleVerLogin())
             {
-                string strText = VerifyLogin(userName, passWord, null);
-                if (strText.Contains("VIP用户"))
+                string loginResult = VerifyLogin(userName, passWord, null);
+                if (loginResult.Contains("VIP用户"))
                     isSuccess = true;
                 else
                     isSuccess = false;
@@ -122,7 +122,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
             if (isSuccess)
             {
-                string str = "";
+                string ids = "";
                 foreach (MELVITIA.HM.Contract.Publish.HouseResInfo item in houseResList)
                 {
                     if (string.IsNullOrEmpty(item.PublishUrl))
@@ -137,7 +137,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         continue;
                     }
                     string pid = item.PublishUrl.Substring(start, end - start);
-                    str += pid + ",";
+                    ids += pid + ",";
                 }
                 // The delete request goes through _58HttpHelper, with its redirect, referer,
                 // accept and user-agent settings made just before the post.
@@ -146,9 +146,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 string deleteStr = "infoIds={0}&realDelete=true";
                 // Ids are joined as "1,2,3" with the trailing comma dropped; if every listing was
                 // skipped, the request is still sent with an empty infoIds.
-                if (str.EndsWith(","))
-                    str = str.Substring(0, str.Length - 1);
-                deleteStr = string.Format(deleteStr, str);
+                if (ids.EndsWith(","))
+                    ids = ids.Substring(0, ids.Length - 1);
+                deleteStr = string.Format(deleteStr, ids);
                 _58HttpHelper.Referer = "http://vip.58.com/v2/infodeleted/";
                 _58HttpHelper.Accept = "text/plain, */*";
                 _58HttpHelper.UserAgent = "Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 6.1; Trident/4.0; SLCC2; .NET CLR 2.0.50727; .NET CLR 3.5.30729; .NET CLR 3.0.30729; Media Center PC 6.0)";
@@ -184,9 +184,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
             IsVip = true;
             try
             {
-                string strText = VerifyLogin(userName, passWord, null);
+                string loginResult = VerifyLogin(userName, passWord, null);
                 // Unlike DeleteHouseRes, this accepts only an exact "VIP用户" result.
-                if (strText == "VIP用户")
+                if (loginResult == "VIP用户")
                 {
                     // Each login cookie is handed to Common.InternetSetCookie for the member index
                     // URL before navigating, so the embedded browser's request can carry the
@@ -234,19 +234,19 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 string cates = Common.GetHtmlString(CookieString, "&Cates=", "&");
                 if (cates != "")
                     CookieString = CookieString.Replace(cates, cates.Replace(",", "@"));
-                string[] arr = CookieString.Split(',');
-                for (int i = 0; i < arr.Length; i++)//一级
+                string[] cookies = CookieString.Split(',');
+                for (int i = 0; i < cookies.Length; i++)//一级
                 {
-                    string str = arr[i];
-                    string[] array = str.Split(';');
-                    if (array.Length < 1)
+                    string cookie = cookies[i];
+                    string[] parts = cookie.Split(';');
+                    if (parts.Length < 1)
                         continue;
-                    string n = array[0];
-                    int nEq = n.IndexOf("=");
-                    if (nEq < 0)
+                    string pair = parts[0];
+                    int eq = pair.IndexOf("=");
+                    if (eq < 0)
                         continue;
-                    string paraName = n.Substring(0, nEq).Trim();
-                    string paraValue = n.Substring(nEq + 1, n.Length - nEq - 1).Trim();
+                    string paraName = pair.Substring(0, eq).Trim();
+                    string paraValue = pair.Substring(eq + 1, pair.Length - eq - 1).Trim();
                     System.Net.Cookie objCookie = new System.Net.Cookie();
                     objCookie.Name = paraName;
                     objCookie.Value = paraValue;
