@@ -60,7 +60,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string Configuration = "";
             for (int i = 0; i < configurationName.Length; i++)
             {
-                if (Value.Contains(configurationName[i].ToString()))
+                if (Value.Contains(configurationName[i]))
                 {
                     Configuration +="configuration=" +configurationID[i]+"&";
                 }
@@ -89,7 +89,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             "payment_mode={19}&conf={20}&equipment_list={21}&title={22}&description={23}&form-TOTAL_FORMS={24}&"+
             "form-INITIAL_FORMS={25}&form-MAX_NUM_FORMS={26}&phone={27}&contact_person={28}&contact_person_identify={29}&" 
             +PicParame+ConfigUration;
-            string TelVerifyPost = hh.PostDataToUrl("phone=" + hri.UserInfo.Phone, "http://www.99fang.com/user/ajax_verify_mobile/");
+            hh.PostDataToUrl("phone=" + hri.UserInfo.Phone, "http://www.99fang.com/user/ajax_verify_mobile/");
             hh.AllowAutoRedirect = true;
             postStr = String.Format(postStr, HttpUtility.UrlEncode(hri.VillageName,Encoding.GetEncoding("utf-8")),
             HttpUtility.UrlEncode(hri.DetialAddress, Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(ExtractApplication.Instance.CityName,Encoding.GetEncoding("utf-8")),
@@ -98,9 +98,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
             HouseType,Fitment, ToWard, "ok", "1", "1", Price.ToString(), "1", "", "ok", HttpUtility.UrlEncode(hri.Title, Encoding.GetEncoding("utf-8")),
             HttpUtility.UrlEncode(hri.Memo, Encoding.GetEncoding("utf-8")), Regex.Matches(PicParame, "-ORDER=").Count.ToString(),"0","10",hri.UserInfo.Phone,hri.UserInfo.UserName,"1");
             
-            TelVerifyPost = hh.PostDataToUrl(postStr, "http://www.99fang.com/publish/rent/add/?city="+m_siteproperties.CityStr);
+            string publishHtml = hh.PostDataToUrl(postStr, "http://www.99fang.com/publish/rent/add/?city="+m_siteproperties.CityStr);
             string Result = "";
-            if (TelVerifyPost.Trim().Contains("恭喜您，房源发布成功啦"))
+            if (publishHtml.Trim().Contains("恭喜您，房源发布成功啦"))
             {
                 Result = hri.Title + ":发布成功";
             }
@@ -108,7 +108,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 Result = hri.Title + ":发布失败";
             }
-            InsertPublishInfo(hri, TelVerifyPost, Result);
+            InsertPublishInfo(hri, publishHtml, Result);
             return Result;
         }
         private void InsertPublishInfo(HouseResInfo hri, string Code, string Info)
@@ -170,9 +170,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
             try
             {
                 string postStr = "member_key={0}&password={1}&agency_status";
-                string LastResult=hh.GetDataFromUrl("http://www.99fang.com/user/ajax_login/");
+                hh.GetDataFromUrl("http://www.99fang.com/user/ajax_login/");
                 postStr = String.Format(postStr, HttpUtility.UrlEncode(userName, Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(passWord, Encoding.GetEncoding("utf-8")));
-                LastResult = hh.PostDataToUrl(postStr, "http://www.99fang.com/user/ajax_login/");
+                string LastResult = hh.PostDataToUrl(postStr, "http://www.99fang.com/user/ajax_login/");
                 if (!LastResult.Contains("result\": 1"))
                 {
                     LastResult =Regex.Unescape(LastResult);
@@ -223,8 +223,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 string VerifyResult = VerifyLogin(userName, passWord,null);
                 if (VerifyResult.Equals("成功"))
                 {
-                    CookieCollection ccc = Common.GetAllCookies(hh.HttpCookieContainer);
-                    foreach (Cookie c in ccc)
+                    CookieCollection cookies = Common.GetAllCookies(hh.HttpCookieContainer);
+                    foreach (Cookie c in cookies)
                     {
                         Common.InternetSetCookie("http://vip.99fang.com/", c.Name, c.Value);
                     }
