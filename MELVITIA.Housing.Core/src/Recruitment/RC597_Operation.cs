@@ -59,22 +59,22 @@ namespace MELVITIA.Housing.Core.Recruitment
 
                     regexString = "<td.*?>[\\s\\S]*?<\\/td>";
                     regex = new Regex(regexString, RegexOptions.IgnoreCase);
-                    MatchCollection tempMatch = regex.Matches(match.Value);
+                    MatchCollection cells = regex.Matches(match.Value);
                     // Cells are read by position, so at least ten are required. Cell 1 gives sex
                     // (text after '>' up to '&') and age (after '&nbsp;' up to '<', with "岁"
                     // removed). Cell 2 gives education, cell 5 the present post and cell 7
                     // experience.
-                    if (tempMatch.Count < 10)
+                    if (cells.Count < 10)
                         continue;
                     string PerName = "";
-                    string Sex = Common.GetHtmlString(tempMatch[1].Value, ">", "&");
-                    string Age = Common.GetHtmlString(tempMatch[1].Value, "&nbsp;", "<").Replace("岁", "");
+                    string Sex = Common.GetHtmlString(cells[1].Value, ">", "&");
+                    string Age = Common.GetHtmlString(cells[1].Value, "&nbsp;", "<").Replace("岁", "");
 
                     // Pay is always stored as "0" and PerName as empty, since neither is read from
                     // the row.
                     string xzSR = "0";
-                    string XL = Common.GetHtmlString(tempMatch[2].Value, ">", "<");
-                    string jygz = Common.GetHtmlString(tempMatch[7].Value, ">", "<");
+                    string XL = Common.GetHtmlString(cells[2].Value, ">", "<");
+                    string jygz = Common.GetHtmlString(cells[7].Value, ">", "<");
 
                     DataRow dr = sourceDt.NewRow();
                     dr["Url"] = gwUrl;
@@ -87,7 +87,7 @@ namespace MELVITIA.Housing.Core.Recruitment
                     dr["Edu"] = XL;
                     dr["Exp"] = jygz;
                     dr["PerName"] = PerName;
-                    dr["PresentPost"] = Common.GetHtmlString(tempMatch[5].Value, ">", "<");
+                    dr["PresentPost"] = Common.GetHtmlString(cells[5].Value, ">", "<");
                     dr["ID"] = Guid.NewGuid().ToString();
                     dr["GetTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     sourceDt.Rows.Add(dr);
