@@ -81,10 +81,10 @@ namespace MELVITIA.Housing.Core.Recruitment
                         DataRow dr = sourceDt.NewRow();
                         dr["Url"] = url;
                         dr["Sex"] = Sex;
-                        int n = 0;
-                        // A non-numeric or blank age leaves n at 0.
-                        int.TryParse(Age, out n);
-                        dr["Age"] = n;
+                        int ageNum = 0;
+                        // A non-numeric or blank age leaves ageNum at 0.
+                        int.TryParse(Age, out ageNum);
+                        dr["Age"] = ageNum;
                         dr["Pay"] = Pay;
                         dr["Edu"] = Edu;
                         dr["Exp"] = Exp;
@@ -122,8 +122,8 @@ namespace MELVITIA.Housing.Core.Recruitment
         public string Refresh(string LoginUrl, string userName, string passWord)
         {
             // Any reply other than 成功 stops the refresh before anything is posted.
-            string ms = VerifyLogin(LoginUrl, userName, passWord);
-            if (ms != "成功")
+            string loginResult = VerifyLogin(LoginUrl, userName, passWord);
+            if (loginResult != "成功")
                 return "登录失败";
             string html = httphelper.GetDataFromUrl("http://www.xgzrc.com/net/enterprise/RecruitS.aspx");
             // The view state comes from the listing page and is reused unchanged for every post in
@@ -137,14 +137,14 @@ namespace MELVITIA.Housing.Core.Recruitment
                 // Strips the javascript:Update(" wrapper and keeps its argument, so
                 // 'javascript:Update("123")' gives 123. The value goes into Data1 without URL
                 // encoding.
-                string intro = m[i].Value.Replace(@"'javascript:Update(""", "").Replace(@""")'", "");
+                string jobId = m[i].Value.Replace(@"'javascript:Update(""", "").Replace(@""")'", "");
                 // Rebuilds the page's postback with event target DoFlag and Action=Update. The
                 // validate code field carries the input box's prompt text, GB2312-encoded.
                 string  postData = "__EVENTTARGET=DoFlag&__EVENTARGUMENT=&__VIEWSTATE=" + System.Web.HttpUtility.UrlEncode(viewState, System.Text.Encoding.GetEncoding("GB2312")) + "&Status=&QueryField=job_name_cn&QueryChoice=Like&KeyWord=&Sort=release_time&AscDesc=Desc&PageSize=30&Data1="
-                               + intro + "&Data2=&Action=Update&pager_input=1&pager1_input=1&ISValidateCode=1&ValidateCode=" + System.Web.HttpUtility.UrlEncode("请输入验证码", System.Text.Encoding.GetEncoding("GB2312"));
+                               + jobId + "&Data2=&Action=Update&pager_input=1&pager1_input=1&ISValidateCode=1&ValidateCode=" + System.Web.HttpUtility.UrlEncode("请输入验证码", System.Text.Encoding.GetEncoding("GB2312"));
                 // The reply is not inspected, and the method returns success even when no job
                 // matched.
-                string d= httphelper.PostDataToUrl(postData, "http://www.xgzrc.com/net/enterprise/RecruitS.aspx");
+                httphelper.PostDataToUrl(postData, "http://www.xgzrc.com/net/enterprise/RecruitS.aspx");
             }
 
             return "刷新成功";
@@ -176,10 +176,10 @@ namespace MELVITIA.Housing.Core.Recruitment
                         + "&funtype_big=&funtype=&issuedate=0&btnSltFuntype1=&btnSltPosition1=" + HttpUtility.UrlEncode("选择/修改", System.Text.Encoding.GetEncoding("GB2312"))
                         + "&btnSltIssuedate1=&rbn_Class=rbn_Class1&txt_Key=" + HttpUtility.UrlEncode("请输入关键字", System.Text.Encoding.GetEncoding("GB2312"));
 
-            string html2 = httphelper.PostDataToUrl(postdata, siteUrl);
+            string loginHtml = httphelper.PostDataToUrl(postdata, siteUrl);
             // Failure is detected only by this exact text. Any other reply, including an error
             // page, counts as success.
-            if (html2.Contains("登录失败！"))
+            if (loginHtml.Contains("登录失败！"))
                 return "失败";
             else
                 return "成功";
