@@ -32,47 +32,47 @@ namespace MELVITIA.Housing.Core.Recruitment
             // Search form with recency, row cap and page size fixed; the keyword is URL-encoded as
             // GB2312, the encoding all form values here use.
             string arg = "releasetime=30&worklength=&worklengthflag=2&sex=&agel=&ageh=&language=&marks=&spoken_level=&edul=&eduh=&jobtype=&specialty=&place=&homeaddr=&marriage=&heightl=&heighth=&eyesight=&political=&toprows=500&keyword=" + HttpUtility.UrlEncode("销售", Encoding.GetEncoding("GB2312")) + "&sortby=updatetime&ascdesc=Desc&pagesize=30&TalentID=&Name=&IsLikeName=1";
-            string url = httphelper.PostDataToUrl(arg, "http://www.xmrc.com.cn/net/resume/result.aspx");
+            string html = httphelper.PostDataToUrl(arg, "http://www.xmrc.com.cn/net/resume/result.aspx");
             // Each match runs from a résumé link to the end of its table row, so one match holds
             // one candidate's cells.
             string pattern = @"<a href='Resume.aspx?.*?>[\s\S]*?<\/tr>";
             Regex reg = new Regex(pattern, RegexOptions.IgnoreCase);
-            MatchCollection mc = reg.Matches(url);
+            MatchCollection mc = reg.Matches(html);
             foreach (Match m in mc)
             {
-                // The ID is cut at the next single quote, so url2 never contains a quote that
+                // The ID is cut at the next single quote, so resumeUrl never contains a quote that
                 // would break the Select filter below; an empty result is skipped.
-                string url2 = Common.GetHtmlString(m.Value, "TalentID=", "'");
-                if (url2 == "") continue;
-                if (string.IsNullOrEmpty(url2)) continue;
-                url2 = "http://www.xmrc.com.cn/net/resume/Resume.aspx?TalentID=" + url2;
+                string resumeUrl = Common.GetHtmlString(m.Value, "TalentID=", "'");
+                if (resumeUrl == "") continue;
+                if (string.IsNullOrEmpty(resumeUrl)) continue;
+                resumeUrl = "http://www.xmrc.com.cn/net/resume/Resume.aspx?TalentID=" + resumeUrl;
                 // The lock, held from the lookup to the add, lets several Extract calls share one
                 // source table; a Url already present means the résumé was collected before.
                 lock (sourceDt)
                 {
-                    if (sourceDt.Select("Url='" + url2 + "'").Length > 0)
+                    if (sourceDt.Select("Url='" + resumeUrl + "'").Length > 0)
                     {
                         continue;
                     }
                 pattern = @"<td.*?>[\s\S]*?<\/td>";
                 reg = new Regex(pattern, RegexOptions.IgnoreCase);
-                MatchCollection mc2 = reg.Matches(m.Value);
+                MatchCollection cells = reg.Matches(m.Value);
                 // Cells are read by position: 0 age, 1 sex, 2 education, 5 current post, 6
                 // experience; rows with fewer than eight cells are ignored.
-                if (mc2.Count < 8) continue;
+                if (cells.Count < 8) continue;
                 string PerName = "";
-                string Sex = Common.GetHtmlString(mc2[1].Value, ">", "<").Replace("&nbsp;", "");
-                string Age = Common.GetHtmlString(mc2[0].Value, ">", "<").Replace("岁", "");
+                string Sex = Common.GetHtmlString(cells[1].Value, ">", "<").Replace("&nbsp;", "");
+                string Age = Common.GetHtmlString(cells[0].Value, ">", "<").Replace("岁", "");
                 string Pay = "0";
-                string Education = Common.GetHtmlString(mc2[2].Value, ">", "<").Replace("&nbsp;", "");
-                string Experience = Common.GetHtmlString(mc2[6].Value, ">", "<").Replace("&nbsp;", "");
-                string PresentPost = Common.GetHtmlString(mc2[5].Value, ">", "<").Replace("&nbsp;", "");
+                string Education = Common.GetHtmlString(cells[2].Value, ">", "<").Replace("&nbsp;", "");
+                string Experience = Common.GetHtmlString(cells[6].Value, ">", "<").Replace("&nbsp;", "");
+                string PresentPost = Common.GetHtmlString(cells[5].Value, ">", "<").Replace("&nbsp;", "");
                 // Only rows whose post contains the search keyword or equals the '不限' value are
                 // kept.
                 if (PresentPost.Contains("销售") || PresentPost == "不限")
                 {
                    DataRow drow = sourceDt.NewRow();
-                    drow["Url"] = url2;
+                    drow["Url"] = resumeUrl;
                     drow["Sex"] = Sex;
                     int iAge = 0;
                     // An age cell that is not a number, for example an empty one, leaves iAge at
@@ -85,7 +85,7 @@ namespace MELVITIA.Housing.Core.Recruitment
                     drow["PerName"] = PerName;
                     // Unlike the value used in the filter above, the stored post text keeps any
                     // &nbsp; entities.
-                    drow["PresentPost"] = Common.GetHtmlString(mc2[5].Value, ">", "<");
+                    drow["PresentPost"] = Common.GetHtmlString(cells[5].Value, ">", "<");
                     drow["ID"] = Guid.NewGuid().ToString();
                     drow["GetTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     sourceDt.Rows.Add(drow);
@@ -128,12 +128,12 @@ namespace MELVITIA.Housing.Core.Recruitment
                 // Grid row controls are numbered from 02 and zero-padded, e.g. i = 0 gives ctl02
                 // and i = 9 gives ctl11; the field marks that row's checkbox as on for the posting
                 // being updated.
-                string tmpi = (i + 2).ToString();
-                tmpi = tmpi.Length < 2 ? "0" + tmpi : tmpi;
-                string args = "__EVENTTARGET=DoFlag&__EVENTARGUMENT=&__VIEWSTATE=" + HttpUtility.UrlEncode(__VIEWSTATE, Encoding.GetEncoding("GB2312")) + "&Status=&QueryField=job_name_cn&QueryChoice=Like&KeyWord=&Sort=release_time&AscDesc=Desc&PageSize=30&Data1=" + id + "&Data2=&Action=Update&pager_input=1&DataGrid1_ctl" + tmpi + "__xmrcnet=on&pager1_input=1&ISValidateCode=1&ValidateCode=" + HttpUtility.UrlEncode("请输入验证码", Encoding.GetEncoding("GB2312"));
+                string rowNo = (i + 2).ToString();
+                rowNo = rowNo.Length < 2 ? "0" + rowNo : rowNo;
+                string args = "__EVENTTARGET=DoFlag&__EVENTARGUMENT=&__VIEWSTATE=" + HttpUtility.UrlEncode(__VIEWSTATE, Encoding.GetEncoding("GB2312")) + "&Status=&QueryField=job_name_cn&QueryChoice=Like&KeyWord=&Sort=release_time&AscDesc=Desc&PageSize=30&Data1=" + id + "&Data2=&Action=Update&pager_input=1&DataGrid1_ctl" + rowNo + "__xmrcnet=on&pager1_input=1&ISValidateCode=1&ValidateCode=" + HttpUtility.UrlEncode("请输入验证码", Encoding.GetEncoding("GB2312"));
                 // The response is not inspected, so the method returns the success text whenever
                 // login passed.
-                string str = httphelper.PostDataToUrl(args, "http://www.xmrc.com.cn/net/enterprise/RecruitS.aspx");
+                httphelper.PostDataToUrl(args, "http://www.xmrc.com.cn/net/enterprise/RecruitS.aspx");
             }
             return "刷新成功";
         }
@@ -143,10 +143,10 @@ namespace MELVITIA.Housing.Core.Recruitment
             string htmlstr = httphelper.GetDataFromUrl(siteUrl);
             // The login form's view state is read from a fresh GET and posted back with the
             // credentials to the same URL.
-            string __cvi1 = Common.GetHtmlString(htmlstr, "id=\"__VIEWSTATE\" value=\"", "\"");
+            string viewState = Common.GetHtmlString(htmlstr, "id=\"__VIEWSTATE\" value=\"", "\"");
             string arg = "__EVENTTARGET&__EVENTARGUMENT=&__VIEWSTATE={0}&Username={1}&Password={2}&ButtonLogin=" + HttpUtility.UrlEncode("登录", Encoding.GetEncoding("GB2312"));
-            string str = httphelper.PostDataToUrl(string.Format(arg, HttpUtility.UrlEncode(__cvi1, Encoding.GetEncoding("GB2312")), HttpUtility.UrlEncode(userName, Encoding.GetEncoding("GB2312")), HttpUtility.UrlEncode(passWord, Encoding.GetEncoding("GB2312"))), siteUrl);
-            if (str.Contains("输入的用户名或密码错了！")) return "失败";
+            string loginHtml = httphelper.PostDataToUrl(string.Format(arg, HttpUtility.UrlEncode(viewState, Encoding.GetEncoding("GB2312")), HttpUtility.UrlEncode(userName, Encoding.GetEncoding("GB2312")), HttpUtility.UrlEncode(passWord, Encoding.GetEncoding("GB2312"))), siteUrl);
+            if (loginHtml.Contains("输入的用户名或密码错了！")) return "失败";
             return "成功";
         }
 	}
