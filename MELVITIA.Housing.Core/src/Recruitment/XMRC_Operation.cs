@@ -115,15 +115,15 @@ namespace MELVITIA.Housing.Core.Recruitment
             string htmlstr = httphelper.GetDataFromUrl(url);
             // The page's view state must be echoed back in every postback below.
             string __VIEWSTATE = Common.GetHtmlString(htmlstr, "id=\"__VIEWSTATE\" value=\"", "\"");
-            string pattern1 = @"'javascript:Update\(""[\s\S]*?""\)'";
-            Regex reg1 = new Regex(pattern1, RegexOptions.IgnoreCase);
-            MatchCollection mc1 = reg1.Matches(htmlstr);
+            string pattern = @"'javascript:Update\(""[\s\S]*?""\)'";
+            Regex reg = new Regex(pattern, RegexOptions.IgnoreCase);
+            MatchCollection updateLinks = reg.Matches(htmlstr);
             string _ID = "";
             List<string> IDlist = new List<string>();
-            for (int i = 0; i < mc1.Count; i++)
+            for (int i = 0; i < updateLinks.Count; i++)
             {
                 // Strips the link wrapper, leaving the posting ID that is passed as Data1.
-                string id = mc1[i].Value.Replace("'javascript:Update(\"", "").Replace("\")'", "");
+                string id = updateLinks[i].Value.Replace("'javascript:Update(\"", "").Replace("\")'", "");
                 _ID += "&_ID=" + id;
                 // Grid row controls are numbered from 02 and zero-padded, e.g. i = 0 gives ctl02
                 // and i = 9 gives ctl11; the field marks that row's checkbox as on for the posting
