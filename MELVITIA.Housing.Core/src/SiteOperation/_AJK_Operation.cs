@@ -244,8 +244,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 {
                     try
                     {
-                        double was = double.Parse(res.Price) * double.Parse(res.BuildingArea) / 10000;
-                        priceIntNumber = (int)(Math.Floor(was));
+                        double totalPrice = double.Parse(res.Price) * double.Parse(res.BuildingArea) / 10000;
+                        priceIntNumber = (int)(Math.Floor(totalPrice));
                     }
                     catch
                     {
@@ -269,8 +269,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string saleType = "2"; //1 一次性报价 2面议
             string pz = GetPz(res);
             string act = isEdit == true ? "saveedit" : "save";
-            string result;
-            result = "txtCommunity=" + villageName +
+            string postData;
+            postData = "txtCommunity=" + villageName +
             "&radUseType=" + userType +
             "&txtProFloor=" + curFloor +
             "&txtFloorNum=" + totalFloor +
@@ -296,7 +296,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             if (res.PublishType == "出售")
             {
                 pageType = "sale";
-                result = "txtCommunity=" + villageName +
+                postData = "txtCommunity=" + villageName +
             "&radUseType=" + userType +
             "&txtProFloor=" + curFloor +
             "&txtFloorNum=" + totalFloor +
@@ -324,12 +324,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 url =string.Format( "http://my.anjuke.com/user/broker/propertynew/{0}/step1/W0QQpropidZ{1}QQhidactZedit", pageType, res.WebPublishID);
             }
-            string res1 = httphelper.PostDataToUrl(result, url);
+            string postResult = httphelper.PostDataToUrl(postData, url);
            
             //获取发布的ID
-            this.PublishWebID = Common.GetHtmlString(res1, "PROID\":", ",");
+            this.PublishWebID = Common.GetHtmlString(postResult, "PROID\":", ",");
             
-            return res1;
+            return postResult;
         }
 
         string PublishWebID;
