@@ -171,7 +171,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                                 nextWeb = m_verUrl.Replace("@@Url", "aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXIvcHJvcGVydHkvc2FsZS9zdGVwMQ==");
                             }
                         }
-                        //2.获取一些基本的brokerID 和 refer 
+                        //2.获取一些基本的brokerID 和 imgSrc 
                         string publishWeb = httphelper.GetDataFromUrl(nextWeb);
                         if (publishWeb.Contains("抱歉，您本期发布的新房源已达上限"))
                         {
@@ -181,9 +181,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         {
                             string brokerId = Common.GetHtmlString(publishWeb, "name=\"hidBrokerID\" value=\"", "\"");
 
-                            string refer = Common.GetHtmlString(publishWeb, "<strong>基本信息</strong>(此项必填)<img src=\"", "\"");
+                            string imgSrc = Common.GetHtmlString(publishWeb, "<strong>基本信息</strong>(此项必填)<img src=\"", "\"");
 
-                            string getImgPath = httphelper.GetDataFromUrl("http://my.anjuke.com" + refer);
+                            httphelper.GetDataFromUrl("http://my.anjuke.com" + imgSrc);
 
 
 
@@ -421,7 +421,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 if (PublishWebID != "")
                     nextWeb = string.Format("http://my.anjuke.com/user/broker/propertynew/{1}/step2/W0QQpropidZ{0}QQsaletypeZ2QQoooflagZ1", PublishWebID, pageType);
                 if (nextWeb == "") return;
-                string res2 = httphelper.PostDataToUrl(post_param, nextWeb);
+                httphelper.PostDataToUrl(post_param, nextWeb);
             }
 
 
@@ -476,7 +476,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             HttpHelper h = new HttpHelper();
             h.TimeOut = 2000;
             string tempurl = "http://agent.anjuke.com/login";
-            string vericode = h.GetDataFromUrl(tempurl);
+            h.GetDataFromUrl(tempurl);
             h.AllowAutoRedirect = true;//设置301重定向
             string url = "sid=anjuke&username={0}&password={1}&url=aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXIvcHJvcGVydHkvcmVudC9zdGVwMQ==";
 
@@ -489,9 +489,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
             m_verUrl = Common.GetHtmlString(result, "<meta http-equiv=\"refresh\" content=\"0;URL=", "\"");
             string result1 = h.GetDataFromUrl(m_verUrl);
 
-            string r = Common.GetHtmlString(result1, "</span>为必填)</span><img src=\"", "\"");
+            string imgSrc = Common.GetHtmlString(result1, "</span>为必填)</span><img src=\"", "\"");
 
-            string getImgPath = h.GetDataFromUrl("http://my.anjuke.com" + r);
+            h.GetDataFromUrl("http://my.anjuke.com" + imgSrc);
             return Common.GetAllCookies(h.HttpCookieContainer);
         }
         #endregion
@@ -614,7 +614,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             try
             {
                 string tempurl = "http://agent.anjuke.com/login";
-                string vericode = httphelper.GetDataFromUrl(tempurl);
+                httphelper.GetDataFromUrl(tempurl);
                 string url = "sid=anjuke&username={0}&password={1}&url=aHR0cDovL3d3dy5hbmp1a2UuY29t";
 
                 string result = httphelper.PostDataToUrl(string.Format(url, HttpUtility.UrlEncode(userName, System.Text.Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(passWord, System.Text.Encoding.GetEncoding("utf-8"))), "http://my.anjuke.com/usercenter/login");
@@ -672,7 +672,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
 
                     string url1 = m_verUrl.Replace("@@Url", "aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXJwcm9wbWFuYWdlL1cwUVFhY3RacmVudA==");
-                    string verificationWeb = httphelper.GetDataFromUrl(url1);
+                    httphelper.GetDataFromUrl(url1);
 
                     string nextWeb = "http://my.anjuke.com/user/brokerpropmanage/W0QQactZrent";
                     string nextWeb2 = "http://my.anjuke.com/user/brokerpropmanage/W0QQactZsale";
