@@ -397,7 +397,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     NameValueCollection nvc = new NameValueCollection();
                     string response1 = Upload.PostFile(new Uri("http://upd1.ajkimg.com/upload-anjuke"), nvc, imagePath, "image/pjpeg", "file", httphelper.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
 
-                    string exf = Common.GetHtmlString(response1, "\"id\":\"", "\"");
+                    string imageId = Common.GetHtmlString(response1, "\"id\":\"", "\"");
                     string exists = Common.GetHtmlString(response1, "\"exists\":", ",");
                     string exif = Common.GetHtmlString(response1, "\"exif\":\"", "\"}");
                     string width = Common.GetHtmlString(response1, "\"width\":", ",");
@@ -406,12 +406,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                     string time = Common.GetHtmlString(response1, ";s:10:\\\"", "\\\"");
 
-                    string s = Common.GetHtmlString(response1, ";s:6:\\\"", "\\\"");
+                    string fileSize = Common.GetHtmlString(response1, ";s:6:\\\"", "\\\"");
 
-                    string images = exf + "|http://pic1.ajkimg.com/display/" + exf + "/100x75.jpg|||1|a:8:{s:12:\"FileDateTime\";s:10:\"" + time + "\";s:8:\"FileSize\";s:6:\"" + s + "\";s:8:\"MimeType\";s:0:\"\";s:4:\"Make\";s:0:\"\";s:5:\"Model\";s:0:\"\";s:8:\"Software\";s:19:\"Adobe Photoshop 7.0\";s:8:\"DateTime\";s:10:\"" + time + "\";s:9:\"copyright\";i:0;}|550|321|" + s;
+                    string images = imageId + "|http://pic1.ajkimg.com/display/" + imageId + "/100x75.jpg|||1|a:8:{s:12:\"FileDateTime\";s:10:\"" + time + "\";s:8:\"FileSize\";s:6:\"" + fileSize + "\";s:8:\"MimeType\";s:0:\"\";s:4:\"Make\";s:0:\"\";s:5:\"Model\";s:0:\"\";s:8:\"Software\";s:19:\"Adobe Photoshop 7.0\";s:8:\"DateTime\";s:10:\"" + time + "\";s:9:\"copyright\";i:0;}|550|321|" + fileSize;
 
-                    string content = "&dropDesc[" + (i + 1) + "]=&newupdcomm[]=" + images + "&commorder[]=";
-                    contents += content;
+                    contents += "&dropDesc[" + (i + 1) + "]=&newupdcomm[]=" + images + "&commorder[]=";
                 }
                 if (houseids.EndsWith(","))
                     houseids = houseids.Substring(0, houseids.Length - 1);
