@@ -477,9 +477,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string tempurl = "http://agent.anjuke.com/login";
             h.GetDataFromUrl(tempurl);
             h.AllowAutoRedirect = true;//设置301重定向
-            string url = "sid=anjuke&username={0}&password={1}&url=aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXIvcHJvcGVydHkvcmVudC9zdGVwMQ==";
+            string loginData = "sid=anjuke&username={0}&password={1}&url=aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXIvcHJvcGVydHkvcmVudC9zdGVwMQ==";
 
-            string result = h.PostDataToUrl(string.Format(url, HttpUtility.UrlEncode(m_siteProperties.DefaultUserName, System.Text.Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(m_siteProperties.DefaultPassword, System.Text.Encoding.GetEncoding("utf-8"))), "http://my.anjuke.com/usercenter/login");
+            string result = h.PostDataToUrl(string.Format(loginData, HttpUtility.UrlEncode(m_siteProperties.DefaultUserName, System.Text.Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(m_siteProperties.DefaultPassword, System.Text.Encoding.GetEncoding("utf-8"))), "http://my.anjuke.com/usercenter/login");
 
             if (result.Trim() == "")
             {
@@ -614,9 +614,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 string tempurl = "http://agent.anjuke.com/login";
                 httphelper.GetDataFromUrl(tempurl);
-                string url = "sid=anjuke&username={0}&password={1}&url=aHR0cDovL3d3dy5hbmp1a2UuY29t";
+                string loginData = "sid=anjuke&username={0}&password={1}&url=aHR0cDovL3d3dy5hbmp1a2UuY29t";
 
-                string result = httphelper.PostDataToUrl(string.Format(url, HttpUtility.UrlEncode(userName, System.Text.Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(passWord, System.Text.Encoding.GetEncoding("utf-8"))), "http://my.anjuke.com/usercenter/login");
+                string result = httphelper.PostDataToUrl(string.Format(loginData, HttpUtility.UrlEncode(userName, System.Text.Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(passWord, System.Text.Encoding.GetEncoding("utf-8"))), "http://my.anjuke.com/usercenter/login");
                 if (result.Trim() == "")
                 {
                     return "失败";
@@ -658,16 +658,16 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     foreach (var res in houseResList)
                     {
                         int l = res.PublishUrl.LastIndexOf("/") + 1;
-                        string www = res.PublishUrl.Substring(l, res.PublishUrl.Length - l);
+                        string propId = res.PublishUrl.Substring(l, res.PublishUrl.Length - l);
                         if (res.PublishType == "出租")
-                            rentIds += "&rproid[]=" + www;
+                            rentIds += "&rproid[]=" + propId;
                         else
                         {
-                            saleIds += "&rproid[]=" + www;
+                            saleIds += "&rproid[]=" + propId;
                         }
                     }
-                    string dele1 = "propsort=0,0" + rentIds + "&action=hide&act=rent&ctype=0&ob=738328";
-                    string dele2 = "propsort=0,0" + saleIds + "&action=hide&act=sale&ctype=0&ob=738328";
+                    string rentHideData = "propsort=0,0" + rentIds + "&action=hide&act=rent&ctype=0&ob=738328";
+                    string saleHideData = "propsort=0,0" + saleIds + "&action=hide&act=sale&ctype=0&ob=738328";
 
 
                     string url1 = m_verUrl.Replace("@@Url", "aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXJwcm9wbWFuYWdlL1cwUVFhY3RacmVudA==");
@@ -676,8 +676,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     string nextWeb = "http://my.anjuke.com/user/brokerpropmanage/W0QQactZrent";
                     string nextWeb2 = "http://my.anjuke.com/user/brokerpropmanage/W0QQactZsale";
                     httphelper.AllowAutoRedirect = true;//设置301重定向
-                    string result = httphelper.PostDataToUrl(dele1, nextWeb);
-                    string result2 = httphelper.PostDataToUrl(dele2, nextWeb2);
+                    string result = httphelper.PostDataToUrl(rentHideData, nextWeb);
+                    string result2 = httphelper.PostDataToUrl(saleHideData, nextWeb2);
 
                     if (!result.Contains("操作成功") || !result2.Contains("操作成功"))
                         return "删除失败";
