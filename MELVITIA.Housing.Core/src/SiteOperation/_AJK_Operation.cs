@@ -122,11 +122,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
         private string GetPz(HouseResInfo res)
         {
             string pz = "";
-            var ss = res.Infrastructure + res.HouseEquipment;
+            var equipment = res.Infrastructure + res.HouseEquipment;
             for (int i = 0; i < pzName.Length; i++)
             {
                 var pzname = pzName[i];
-                if (ss.Contains(pzname))
+                if (equipment.Contains(pzname))
                 {
                     pz += "&" + pzValue[i] + "=1";
                 }
@@ -449,10 +449,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 if (m.Success)
                 {
-                    string value0 = m.Value.Replace("try{selectCommName(", "").Replace(")", "").Replace("'", "");
-                    string[] value1 = value0.Split(',');
-                    string aerVillageName = value1[0];
-                    string aerVillageID = value1[1];
+                    string callArgs = m.Value.Replace("try{selectCommName(", "").Replace(")", "").Replace("'", "");
+                    string[] villageFields = callArgs.Split(',');
+                    string aerVillageName = villageFields[0];
+                    string aerVillageID = villageFields[1];
 
                     VillageBaseInfo vbi = new VillageBaseInfo();
                     vbi.Name = aerVillageName;
@@ -772,10 +772,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             if (HouseRes.HouseEquipment.Contains(he.OuterText.Trim())
                                 || HouseRes.Infrastructure.Contains(he.OuterText.Trim()))
                             {
-                                string value1 = Common.GetHtmlString(he.OuterHtml, "for=", ">");
-                                if (value1 == "")
-                                    value1 = Common.GetHtmlString(he.OuterHtml, "for=\"", "\">");
-                                web.Document.GetElementById(value1).SetAttribute("checked", "true");
+                                string checkboxId = Common.GetHtmlString(he.OuterHtml, "for=", ">");
+                                if (checkboxId == "")
+                                    checkboxId = Common.GetHtmlString(he.OuterHtml, "for=\"", "\">");
+                                web.Document.GetElementById(checkboxId).SetAttribute("checked", "true");
                             }
                     }
                 }
