@@ -55,18 +55,18 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     return retStr;
                 }
 
-                string rentPublishAddress = "http://www.fang33.com/FCard/Manage/HouseInfo/HouseInfosAdd.aspx?typeId=4";
-                string soldPublishAddress = "http://www.fang33.com/FCard/Manage/HouseInfo/HouseInfosAdd.aspx?typeId=1";
+                string salePublishAddress = "http://www.fang33.com/FCard/Manage/HouseInfo/HouseInfosAdd.aspx?typeId=4";
+                string rentPublishAddress = "http://www.fang33.com/FCard/Manage/HouseInfo/HouseInfosAdd.aspx?typeId=1";
 
                 foreach (HouseResInfo hri in houseResList)
                 {
                     if (hri.PublishType.Equals("出售"))
                     {
-                        strReturn += hri.Title + "，发布结果：【" + PublishSoldHouseRes(rentPublishAddress, hri) + "】&\r\n";
+                        strReturn += hri.Title + "，发布结果：【" + PublishSoldHouseRes(salePublishAddress, hri) + "】&\r\n";
                     }
                     else
                     {
-                        strReturn += hri.Title + "，发布结果：【" + PublishSoldHouseRes(soldPublishAddress, hri) + "】&\r\n";
+                        strReturn += hri.Title + "，发布结果：【" + PublishSoldHouseRes(rentPublishAddress, hri) + "】&\r\n";
                     }
                 }
                 return strReturn;
@@ -410,19 +410,19 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 if (this.VerifyLogin(userName, passWord, null).Contains("成功"))
                 {
-                    var strSaleMidList = "";
                     var strRentMidList = "";
+                    var strSaleMidList = "";
                     for (int i = 0; i < houseResList.Count; i++)
                     {
                         HouseResInfo hr = houseResList[i];
                         string webID = hr.WebPublishID;
                         if (hr.PublishType == "出租")
                         {
-                            strSaleMidList += "&mid=" + webID;
+                            strRentMidList += "&mid=" + webID;
                         }
                         else
                         {
-                            strRentMidList += "&mid=" + webID;
+                            strSaleMidList += "&mid=" + webID;
                         }
 
                     }
@@ -436,7 +436,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         {
                             isTypeOne = true;
                             //租的
-                            if (strSaleMidList == "")
+                            if (strRentMidList == "")
                             {
                                 continue;
                             }
@@ -445,7 +445,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         {
                             isTypeOne = false;
                             //卖的
-                            if (strRentMidList == "")
+                            if (strSaleMidList == "")
                             {
                                 continue;
                             }
@@ -474,11 +474,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                         if (isTypeOne)
                         {
-                            strPostParam += strSaleMidList;
+                            strPostParam += strRentMidList;
                         }
                         else
                         {
-                            strPostParam += strRentMidList;
+                            strPostParam += strSaleMidList;
                         }
 
                         var res2 = hh.PostDataToUrl(strPostParam, url);
