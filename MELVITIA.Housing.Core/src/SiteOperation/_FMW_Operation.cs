@@ -62,11 +62,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 {
                     if (hri.PublishType.Equals("出售"))
                     {
-                        strReturn += hri.Title + "，发布结果：【" + PublishSoldHouseRes(salePublishAddress, hri) + "】&\r\n";
+                        strReturn += hri.Title + "，发布结果：【" + PublishOneHouseRes(salePublishAddress, hri) + "】&\r\n";
                     }
                     else
                     {
-                        strReturn += hri.Title + "，发布结果：【" + PublishSoldHouseRes(rentPublishAddress, hri) + "】&\r\n";
+                        strReturn += hri.Title + "，发布结果：【" + PublishOneHouseRes(rentPublishAddress, hri) + "】&\r\n";
                     }
                 }
                 return strReturn;
@@ -77,10 +77,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
         }
 
-        private string PublishSoldHouseRes(string PublishSoldUrl, HouseResInfo hri)
+        private string PublishOneHouseRes(string publishUrl, HouseResInfo hri)
         {
             string retStr = "发布失败";
-            string getpage = hh.GetDataFromUrl(PublishSoldUrl);
+            string getpage = hh.GetDataFromUrl(publishUrl);
             string VIEWSTATE = Common.GetHtmlString(getpage, "id=\"__VIEWSTATE\" value=\"", "\"");
             string EVENTVALIDATION = Common.GetHtmlString(getpage, "id=\"__EVENTVALIDATION\" value=\"", "\"");
 
@@ -206,7 +206,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 hri.UserInfo.Phone.Trim(),
                 System.Web.HttpUtility.UrlEncode("提交", System.Text.Encoding.GetEncoding("utf-8")));
 
-            string postResult = hh.PostDataToUrl(post, PublishSoldUrl);
+            string postResult = hh.PostDataToUrl(post, publishUrl);
             String id = "";
             if (postResult.Contains("添加成功"))
             {
@@ -544,7 +544,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         Application.DoEvents();
                     }
 
-                    SetRentHouseInfo(web, HouseRes, Phone);
+                    SetHouseInfo(web, HouseRes, Phone);
                 }
 
                 else
@@ -555,7 +555,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         Application.DoEvents();
                     }
 
-                    SetRentHouseInfo(web, HouseRes, Phone);
+                    SetHouseInfo(web, HouseRes, Phone);
                 }
 
             }
@@ -567,7 +567,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             return "成功";
         }
 
-        private void SetRentHouseInfo(WebBrowser web, HouseResInfo HouseRes, string Phone)
+        private void SetHouseInfo(WebBrowser web, HouseResInfo HouseRes, string Phone)
         {
             //标题
             web.Document.GetElementById("txtTitle").SetAttribute("value", HouseRes.Title);
