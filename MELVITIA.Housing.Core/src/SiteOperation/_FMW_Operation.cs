@@ -141,7 +141,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 nvc.Add("waterset", "70|4|10|/Images/ImageWater.png");
                 nvc.Add("Event", "upload");
                 nvc.Add("Upload", "Submit Query");
-                String ret2 = Upload.PostFile(new Uri("http://www.fang33.com/IQDTools/FileUpload/AjaxUpload.ashx"), nvc, picUrl, "image/pjpeg", "Filedata", hh.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
+                String imageName = Upload.PostFile(new Uri("http://www.fang33.com/IQDTools/FileUpload/AjaxUpload.ashx"), nvc, picUrl, "image/pjpeg", "Filedata", hh.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
 
                 Random rd = new Random();
                 string rad = rd.NextDouble().ToString();
@@ -152,15 +152,15 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                 string imgPost2 = "__EVENTTARGET={0}&__EVENTARGUMENT={1}&__VIEWSTATE=" + System.Web.HttpUtility.UrlEncode(VIEWSTATE2)
                             + "&__EVENTVALIDATION=" + System.Web.HttpUtility.UrlEncode(EVENTVALIDATION2)
-                            + "&Upload1$HidIdList=/Upload/images/" + pdate + "/" + ret2 + ".jpg&btnUpLoad="
+                            + "&Upload1$HidIdList=/Upload/images/" + pdate + "/" + imageName + ".jpg&btnUpLoad="
                             + System.Web.HttpUtility.UrlEncode("确定添加", System.Text.Encoding.GetEncoding("utf-8"));
 
                 imgPost2 = string.Format(imgPost2, "", "");
-                ImgArr += "commImgTit={0}&commImgPath=/Upload/images/" + pdate + "/" + ret2 + ".jpg&";
+                ImgArr += "commImgTit={0}&commImgPath=/Upload/images/" + pdate + "/" + imageName + ".jpg&";
 
                 ImgArr = string.Format(ImgArr, "");
 
-                ret2 = hh.PostDataToUrl(imgPost2, "http://www.fang33.com/admin/Upload/ImgWaterUpload.aspx");
+                hh.PostDataToUrl(imgPost2, "http://www.fang33.com/admin/Upload/ImgWaterUpload.aspx");
             }
             string post = "__VIEWSTATE={0}&__EVENTVALIDATION={1}&txtTitle={2}&ddlhousType={3}&ddlhouseTypeD={4}&ddlArea={5}&hidArea={6}&ddlSec={7}&hidSec={8}&txtHouseName={9}&txtHouseAddress={10}"
                         + "&txtEdArea={11}&txtUsedArea={12}&ddlF={13}&ddlT={14}&ddlW={15}&ddlYt={16}&ddlCx={17}&txtPrice={18}&ddlPriceType={19}&txtBCeng={20}&txtECeng={21}&txtPeriod={22}&dllHCreateD={23}&"
@@ -299,7 +299,6 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             try
             {
-                string strRetuen = "刷新失败";
                 string refreshPath = "http://www.fang33.com/FCard/Manage/HouseInfo/LeaseHouseManage.aspx?";
 
                 string getPage = hh.GetDataFromUrl(refreshPath + RefreshUrl);
@@ -349,10 +348,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
                                 "btnUpdateTime=" + System.Web.HttpUtility.UrlEncode("刷新选中房源", System.Text.Encoding.GetEncoding("utf-8")) +
                                 "&";
                     refreshPost = string.Format(refreshPost, "", "");
-                    string postRet = hh.PostDataToUrl(refreshPost, refreshPath + pageUrlList[j] + RefreshUrl);
+                    hh.PostDataToUrl(refreshPost, refreshPath + pageUrlList[j] + RefreshUrl);
                 }
-                strRetuen = "刷新成功";
-                return strRetuen;
+                return "刷新成功";
             }
             catch (Exception ex)
             {
@@ -481,7 +479,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             strPostParam += strSaleMidList;
                         }
 
-                        var res2 = hh.PostDataToUrl(strPostParam, url);
+                        hh.PostDataToUrl(strPostParam, url);
                     }
 
                     return "";
