@@ -346,8 +346,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
         public bool IsIllegalityByPhoneNumber(string Url)
         {
             HttpHelper httphelper = new HttpHelper();
-            string datetime = httphelper.GetDataFromUrl(Url);
-            string phone = Common.GetHtmlString(datetime, "<b class=\"h_tel\">", "</b>");
+            string html = httphelper.GetDataFromUrl(Url);
+            string phone = Common.GetHtmlString(html, "<b class=\"h_tel\">", "</b>");
 
             return Common.IsAgencyPhone(phone);
         }
@@ -402,21 +402,21 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             try
             {
-                bool b = false;
+                bool refreshed = false;
                 string LoginResult = VerifyLogin(userName, passWord, events);
                 if (LoginResult.Equals("成功"))
                 {
-                    string datetime = httphelper.GetDataFromUrl("http://my.letfind.com.cn/house/list.asp?type=1");
-                    b = Refresh(datetime,"1");
-                    if (b == true)
+                    string listPage = httphelper.GetDataFromUrl("http://my.letfind.com.cn/house/list.asp?type=1");
+                    refreshed = Refresh(listPage,"1");
+                    if (refreshed == true)
                     {
-                        datetime = httphelper.GetDataFromUrl("http://my.letfind.com.cn/house/list.asp?type=3");
-                        b = Refresh(datetime,"3");
+                        listPage = httphelper.GetDataFromUrl("http://my.letfind.com.cn/house/list.asp?type=3");
+                        refreshed = Refresh(listPage,"3");
                     }
                 }
                 else
                     return LoginResult;
-                if (b == true)
+                if (refreshed == true)
                 {
                     return "刷新成功";
                 }
