@@ -41,12 +41,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
             TotalFloor = hri.Floor.Substring(hri.Floor.IndexOf("&") + 1, hri.Floor.Length - hri.Floor.IndexOf("&") - 1);
         }
 
-        private void CheckBaseInfo(WebBrowser web,HouseResInfo HouseRes,string chekstr)
+        private void CheckBaseInfo(WebBrowser web,HouseResInfo HouseRes,string containerId)
         {
-            HtmlElement w = web.Document.GetElementById(chekstr);
-            if (w != null)
+            HtmlElement container = web.Document.GetElementById(containerId);
+            if (container != null)
             {
-                HtmlElementCollection hlc = w.GetElementsByTagName("label");
+                HtmlElementCollection hlc = container.GetElementsByTagName("label");
                 foreach (HtmlElement hl in hlc)
                 {
                     if ((HouseRes.Infrastructure.Contains(hl.OuterText.Trim())) || (HouseRes.HouseEquipment.Contains(hl.OuterText.Trim())) || (HouseRes.SurroundingEquipment.Contains(hl.OuterText.Trim())))
@@ -120,9 +120,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 collection.Add("Filename", pic.PicUrl);
                 collection.Add("fileext", "*.jpg;*.jpeg;*.gif;*.png;*.bmp");
                 collection.Add("folder", "/my/house/");
-                string nmsgs = Upload.PostFile(new Uri("http://upload.letfind.com.cn/extend/upload.asp?from=uploadify&type=Image&path=House"),
+                string uploadReply = Upload.PostFile(new Uri("http://upload.letfind.com.cn/extend/upload.asp?from=uploadify&type=Image&path=House"),
                     collection, picpath, "application/octet-stream", "Filedata", httphelper.HttpCookieContainer, null, Encoding.GetEncoding("gb2312"));
-                piclist += "&UploadFiles=" + Common.GetHtmlString(nmsgs, "file\":\"", "\"");
+                piclist += "&UploadFiles=" + Common.GetHtmlString(uploadReply, "file\":\"", "\"");
             }
             piclist = piclist.Replace("\\", "");
 
@@ -307,7 +307,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
         }
 
-        private void GetRes(DataTable dt, DataTable soudt, MatchCollection matchs, string ResType,string Link,string HouseH)
+        private void GetRes(DataTable dt, DataTable soudt, MatchCollection matchs, string ResType,string Link,string roomNumPrefix)
         {
             try
             {
@@ -328,7 +328,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     string title = Common.GetHtmlString(allstr, "a target=\"_blank\" title=\"", "\"");
                     string address = Common.GetHtmlString(allstr, "<address>", "</address>").Replace("\r\n", "").Replace("\t", "");
                     string price = Common.GetHtmlString(allstr, "class=\"price\"><strong>", "</strong>");
-                    string roomnum = Common.GetHtmlString(allstr, HouseH, " ");
+                    string roomnum = Common.GetHtmlString(allstr, roomNumPrefix, " ");
                     string balcony = Common.GetHtmlString(allstr, "阳台 ", "</p>");
                     Common c = new Common();
                     c.AddSourceDataTable(soudt, dt, ResType, url, title, address, Common.GetPrice(price), roomnum, balcony, "猎房网");
@@ -527,7 +527,6 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 #region 传值
                 new Common().Waitting(1);
-                string exedir = Common.AppDir;
                 hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "LFW_Config.xml"));
 
                 string area = hcm.GetValueByName("地区", HouseRes.AreaAddress);
