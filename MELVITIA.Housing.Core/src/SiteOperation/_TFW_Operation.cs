@@ -43,8 +43,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
             string floor, totalfloor;
             GetFloor(houseRes, out floor, out totalfloor);
-            string shit = hcm.GetValueByName("房屋类型", houseRes.SuiteType);
-            shit = (shit == "") ? "1" : shit;
+            string houseType = hcm.GetValueByName("房屋类型", houseRes.SuiteType);
+            houseType = (houseType == "") ? "1" : houseType;
             string completion = houseRes.BuildingTime;
             completion = (completion.Length < 4) ? "2000" : completion;
             string decoration = hcm.GetValueByName("装修", houseRes.DecorateDegree);
@@ -60,7 +60,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string labelWords = houseRes.Title.Length > 6 ? houseRes.Title.Substring(0, 6) : houseRes.Title.Substring(0, houseRes.Title.Length);
             string description = houseRes.Memo;
             while (description.Length > 0 && description.Length < 50) description += description;
-            string customData = "cityId=" + cityId + "&photoid=&photobrowse=&phototiny=&photoStatus=&houseStatus=&oldHouseStatus=&auditStatus=&waitDoNum=1&photoCount=&layoutCount=&innerCount=&communityCount=&canBeRecommend=&avePrice=0&recordCode=&type=" + shit +
+            string customData = "cityId=" + cityId + "&photoid=&photobrowse=&phototiny=&photoStatus=&houseStatus=&oldHouseStatus=&auditStatus=&waitDoNum=1&photoCount=&layoutCount=&innerCount=&communityCount=&canBeRecommend=&avePrice=0&recordCode=&type=" + houseType +
                 "&estatename=" + HttpUtility.UrlEncode(houseRes.VillageName, Encoding.GetEncoding("utf-8")) +
                 "&distid=" + distid + "&blockid=" + blockid + "&estateAddr=" + estateAddr + "&areaValue=" + houseRes.BuildingArea +
                 "&priceValue=" + price + "&pright=1&floorValue=" + floor + "&totalfloorValue=" + totalfloor + "&bedsValue=" + houseRes.BedRoomNum +
@@ -227,7 +227,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         private void SetRentHouseInfo(WebBrowser web, HouseResInfo HouseRes, String UserName)
         {
             hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "TFW_Config.xml"));
-            string shit = hcm.GetValueByName("房屋类型", HouseRes.SuiteType);
+            string houseType = hcm.GetValueByName("房屋类型", HouseRes.SuiteType);
             string floor, totalfloor;
             GetFloor(HouseRes, out floor, out totalfloor);
             string decoration = hcm.GetValueByName("装修", HouseRes.DecorateDegree);
@@ -243,7 +243,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 if (input.OuterHtml.Contains("name=type") || input.OuterHtml.Contains("name=\"type\""))
                 {
                     value = input.GetAttribute("value");
-                    if (shit.Equals(value))
+                    if (houseType.Equals(value))
                     {
                         input.SetAttribute("checked", "true");
                     }
@@ -320,7 +320,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         private void SetSoldHouseInfo(WebBrowser web, HouseResInfo HouseRes, String UserName)
         {
             hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "TFW_Config.xml"));
-            string shit = hcm.GetValueByName("房屋类型", HouseRes.SuiteType);
+            string houseType = hcm.GetValueByName("房屋类型", HouseRes.SuiteType);
             string floor, totalfloor;
             GetFloor(HouseRes, out floor, out totalfloor);
             string decoration = hcm.GetValueByName("装修", HouseRes.DecorateDegree);
@@ -336,7 +336,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 if (input.OuterHtml.Contains("name=type") || input.OuterHtml.Contains("name=\"type\""))
                 {
                     value = input.GetAttribute("value");
-                    if (shit.Equals(value))
+                    if (houseType.Equals(value))
                     {
                         input.SetAttribute("checked", "true");
                     }
