@@ -34,8 +34,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
         private string SITE_ID = "TFW";
         private string Publish(string userName, string passWord, HouseResInfo houseRes)
         {
-            string s = hh.GetDataFromUrl("http://agent.taofang.com/resale/add");
-            string cityId = Common.GetHtmlString(s, @"id=""cityId"" name=""cityId"" value=""", "\"");
+            string addPage = hh.GetDataFromUrl("http://agent.taofang.com/resale/add");
+            string cityId = Common.GetHtmlString(addPage, @"id=""cityId"" name=""cityId"" value=""", "\"");
             string price = houseRes.Price;
             if (houseRes.PublishType == "出售")
             {
@@ -83,8 +83,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 customData = customData.Replace("&houseStatus=&oldHouseStatus=&", "&houseStatus=1&oldHouseStatus=1&");
                 customData = customData.Replace("&actionType=1", "&actionType=4");
-                String re = hh.PostDataToUrl(customData, editUrl + houseRes.WebPublishID);
-                if (re.Contains("房源保存成功") || re.Contains("房源发布成功"))
+                String editResult = hh.PostDataToUrl(customData, editUrl + houseRes.WebPublishID);
+                if (editResult.Contains("房源保存成功") || editResult.Contains("房源发布成功"))
                 {
                     return houseRes.Title + "，修改结果：【发布成功】&\r\n";
                 }
@@ -101,39 +101,39 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     return houseRes.Title + "，发布结果：【发布失败】该帐号不是经纪人帐号\r\n";
                 }
 
-                String values = "";
+                String houseId = "";
                 String reResult = "";
                 String error = "";
                 if (text.Contains("The URL has moved"))//发布成功
                 {
                     //发图片
-                    values = Common.GetHtmlString(text, photoBrowser, "?");
-                    string up = hh.PostDataToUrl(customData.Replace("&actionType=1", "&actionType=3"), editUrl + values);
-                    if (up.Contains("房源保存成功") || up.Contains("房源发布成功"))
+                    houseId = Common.GetHtmlString(text, photoBrowser, "?");
+                    string saveResult = hh.PostDataToUrl(customData.Replace("&actionType=1", "&actionType=3"), editUrl + houseId);
+                    if (saveResult.Contains("房源保存成功") || saveResult.Contains("房源发布成功"))
                     {
                         reResult = houseRes.Title + "，发布结果：【发布成功】&\r\n";
                     }
                     else
                     {
-                        error = Common.GetHtmlString(up, "<p class=\"errors actno\">", "<");
-                        if (error == "") error = Common.TrimString(Common.GetHtmlString(up, "<div class=\"warm\">", "<"));
+                        error = Common.GetHtmlString(saveResult, "<p class=\"errors actno\">", "<");
+                        if (error == "") error = Common.TrimString(Common.GetHtmlString(saveResult, "<div class=\"warm\">", "<"));
                         reResult = houseRes.Title + "，发布结果：【发布失败，" + error + "】&\r\n";
                     }
-                    string f = "rent";
+                    string houseKind = "rent";
                     if (houseRes.PublishType == "出售")
                     {
-                        f = "resale";
+                        houseKind = "resale";
                     }
-                    UploadPicture(houseRes, values,f);
+                    UploadPicture(houseRes, houseId,houseKind);
                 }
                 else
                 {
-                    values = "";
+                    houseId = "";
                     error = Common.GetHtmlString(text, "<p class=\"errors actno\">", "<");
                     if (error == "") error = Common.GetHtmlString(text, "validationPrompt(\"", "\"");
                     reResult = houseRes.Title + "，发布结果：【发布失败，" + error + "】&\r\n"; ;
                 }
-                InsertResult(houseRes, reResult.Contains("成功") ? "发布成功" : error, values);
+                InsertResult(houseRes, reResult.Contains("成功") ? "发布成功" : error, houseId);
                 return reResult;
             }
         }
