@@ -177,7 +177,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             text = text.Replace("\r\n", "").Replace("\r", "").Replace(" ", "");
             string estateId = Common.GetHtmlString(text, "name=\"estateId\"\t\t\t\t\t\t\tvalue=\"", "\"");
             string path = Path.GetDirectoryName(Application.ExecutablePath);//获取当前的执行路径
-            String returns="";
+            String photoParams="";
             foreach (HouseResPic hp in houseRes.HousePic)//上传图片
             {
                 string localPath = Path.Combine(path, hp.PicUrl);
@@ -197,15 +197,15 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 data.Add("category", "inner");
                 data.Add("folder", "/" + Type + "/photo/");
                 data.Add("Upload", "Submit Query");
-                String d = Upload.PostFile(new Uri("http://agent.taofang.com/upload/photo?hostm=YOUR_HOSTM_TOKEN"), data, localPath, "application/octet-stream", "file", hh.HttpCookieContainer, null, Encoding.GetEncoding("gb2312"));
-                if (!d.Contains(@"涓嶈兘閲嶅"))
+                String uploadReply = Upload.PostFile(new Uri("http://agent.taofang.com/upload/photo?hostm=YOUR_HOSTM_TOKEN"), data, localPath, "application/octet-stream", "file", hh.HttpCookieContainer, null, Encoding.GetEncoding("gb2312"));
+                if (!uploadReply.Contains(@"涓嶈兘閲嶅"))
                 {
-                    returns += "&thumbData=http://head.taofang.com/" + Common.GetHtmlString(d, @"m"":""", "\"") + "&innertype=0&innerPhotoIds=" + Common.GetHtmlString(d, @"""id"":", ",") + "&innerCover=0&innerInalbums=0";
+                    photoParams += "&thumbData=http://head.taofang.com/" + Common.GetHtmlString(uploadReply, @"m"":""", "\"") + "&innertype=0&innerPhotoIds=" + Common.GetHtmlString(uploadReply, @"""id"":", ",") + "&innerCover=0&innerInalbums=0";
                 }
             }
-            string customData = "defaultPhotoId=0&type=" + Type + "&houseId=" + id + "&estateId=" + estateId + returns + "&actionType=1&houseStatus=1&completion=2010&";
+            string customData = "defaultPhotoId=0&type=" + Type + "&houseId=" + id + "&estateId=" + estateId + photoParams + "&actionType=1&houseStatus=1&completion=2010&";
 
-            string data1 = hh.PostDataToUrl(customData, "http://agent.taofang.com/housePhoto/savePhoto");
+            hh.PostDataToUrl(customData, "http://agent.taofang.com/housePhoto/savePhoto");
         }
 
         private void InsertResult(HouseResInfo houseRes, String publisResult, String id)
