@@ -435,7 +435,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 "http://agent.taofang.com/resale/manage/list/onshelve"};
                 if (re.Contains("成功"))
                 {
-                    int num = 0;
+                    int refreshedCount = 0;
                     foreach (string url in urls)
                     {
                         string text = hh.GetDataFromUrl(url);
@@ -444,9 +444,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         string ids = "";
                         foreach (Match m in mc)
                         {
-                            string st = m.Value.Replace("<span class=\"houseid\" style=\"display:none\">(", "").Replace(")", "");
-                            if (st == "") continue;
-                            ids = ids + "&ids=" + st;
+                            string houseId = m.Value.Replace("<span class=\"houseid\" style=\"display:none\">(", "").Replace(")", "");
+                            if (houseId == "") continue;
+                            ids = ids + "&ids=" + houseId;
                         }
                         string query = @"http://agent.taofang.com/rent/manage/booking?filter=onshelve&labels=&vcrUrl={0}&fromQuery=estateid%3D%26areaid%3D%26priceid%3D%26layoutid%3D%26houseid%3D%26%26sortType%3D0%26start%3D0";
                         if (url.Contains("resale"))
@@ -454,13 +454,13 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             query = @"http://agent.taofang.com/resale/manage/booking?filter=onshelve&labels=&vcrUrl={0}&fromQuery=estateid%3D%26areaid%3D%26priceid%3D%26layoutid%3D%26houseid%3D%26%26sortType%3D0%26start%3D0";
                         }
                         if (ids == "") continue;
-                        string s = hh.GetDataFromUrl(string.Format(query, ids));
-                        if (!s.Contains("刷新失败了，两次刷新之间至少间隔5分钟。"))
+                        string reply = hh.GetDataFromUrl(string.Format(query, ids));
+                        if (!reply.Contains("刷新失败了，两次刷新之间至少间隔5分钟。"))
                         {
-                            num++;
+                            refreshedCount++;
                         }
                     }
-                    if (num > 0) return "刷新成功";
+                    if (refreshedCount > 0) return "刷新成功";
                     return "刷新失败，两次刷新之间至少间隔5分钟。";
                 }
                 return "登录失败";
@@ -475,12 +475,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             string customData = @"forward=&referer=&username={0}&password={1}&verifycode=&btnSubmit={2}";
             string request = string.Format(customData, HttpUtility.UrlEncode(userName, Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(passWord, Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode("登陆", Encoding.GetEncoding("utf-8")));
-            string responseData2 = hh.PostDataToUrl(request, "http://passport.taofang.com/agent/login/do");
-            if (responseData2.Contains("errinfo"))
+            string loginReply = hh.PostDataToUrl(request, "http://passport.taofang.com/agent/login/do");
+            if (loginReply.Contains("errinfo"))
             {
-                responseData2 = Common.GetHtmlString(responseData2, "errinfo=", "\"");
-                responseData2 = HttpUtility.UrlDecode(responseData2);
-                return responseData2;
+                loginReply = Common.GetHtmlString(loginReply, "errinfo=", "\"");
+                loginReply = HttpUtility.UrlDecode(loginReply);
+                return loginReply;
             }
 
             return "成功";
