@@ -140,9 +140,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
         private static void GetFloor(HouseResInfo houseRes, out string floor, out string totalfloor)
         {
-            string anStr = houseRes.Floor;
            
-            string[] array = anStr.Split('&');
+            string[] array = houseRes.Floor.Split('&');
             floor = "";
             totalfloor = "";
             if (array.Length > 1)
