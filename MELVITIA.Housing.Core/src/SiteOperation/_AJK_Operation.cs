@@ -382,8 +382,6 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
             if (res.HousePic.Count > 0)
             {
-                string houseids = "";
-                string retreafUrl = "";
                 string contents = "";
                 string basePath = Common.AppDir;
                 for (int i = 0; i < res.HousePic.Count; i++)
@@ -395,25 +393,18 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         continue;
                     }
                     NameValueCollection nvc = new NameValueCollection();
-                    string response1 = Upload.PostFile(new Uri("http://upd1.ajkimg.com/upload-anjuke"), nvc, imagePath, "image/pjpeg", "file", httphelper.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
+                    string uploadReply = Upload.PostFile(new Uri("http://upd1.ajkimg.com/upload-anjuke"), nvc, imagePath, "image/pjpeg", "file", httphelper.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
 
-                    string imageId = Common.GetHtmlString(response1, "\"id\":\"", "\"");
-                    string exists = Common.GetHtmlString(response1, "\"exists\":", ",");
-                    string exif = Common.GetHtmlString(response1, "\"exif\":\"", "\"}");
-                    string width = Common.GetHtmlString(response1, "\"width\":", ",");
-                    string height = Common.GetHtmlString(response1, "\"height\":", ",");
-                    string size = Common.GetHtmlString(response1, "\"size\":", ",");
+                    string imageId = Common.GetHtmlString(uploadReply, "\"id\":\"", "\"");
 
-                    string time = Common.GetHtmlString(response1, ";s:10:\\\"", "\\\"");
+                    string time = Common.GetHtmlString(uploadReply, ";s:10:\\\"", "\\\"");
 
-                    string fileSize = Common.GetHtmlString(response1, ";s:6:\\\"", "\\\"");
+                    string fileSize = Common.GetHtmlString(uploadReply, ";s:6:\\\"", "\\\"");
 
                     string images = imageId + "|http://pic1.ajkimg.com/display/" + imageId + "/100x75.jpg|||1|a:8:{s:12:\"FileDateTime\";s:10:\"" + time + "\";s:8:\"FileSize\";s:6:\"" + fileSize + "\";s:8:\"MimeType\";s:0:\"\";s:4:\"Make\";s:0:\"\";s:5:\"Model\";s:0:\"\";s:8:\"Software\";s:19:\"Adobe Photoshop 7.0\";s:8:\"DateTime\";s:10:\"" + time + "\";s:9:\"copyright\";i:0;}|550|321|" + fileSize;
 
                     contents += "&dropDesc[" + (i + 1) + "]=&newupdcomm[]=" + images + "&commorder[]=";
                 }
-                if (houseids.EndsWith(","))
-                    houseids = houseids.Substring(0, houseids.Length - 1);
                 string post_param = "file=" + contents + "&defaultImgID=0&hidact=savepic";
                 string nextWeb = "";
                 string pageType = res.PublishType == "出租" ? "rent" : "sale";
