@@ -159,9 +159,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                 string pzlist = GetPz(hri);
 
-                string poststr1 = String.Concat("l_name={0}&Name={1}&BuildID={2}&Build={3}&Area={4}&Address={5}&Pos_x={6}&Pos_y={7}&Use={8}&Room={9}&Hall={10}&Washroom={11}&Kitchen={12}&Veranda={13}&Acreage={14}&OtherAcreage={15}&Last={16}&Circs={17}&Price={18}&Pay={19}&Contact={20}&Note={21}&Lay={22}&AllLay={23}&Face={24}&Struct={25}&Time={26}&Bus={27}&Arrow={28}&InsideID={29}&DelImages={30}&DelImageIDs={31}&fp={32}&type={33}&id={34}&={35}&Fix={36}",
+                string postFormat = String.Concat("l_name={0}&Name={1}&BuildID={2}&Build={3}&Area={4}&Address={5}&Pos_x={6}&Pos_y={7}&Use={8}&Room={9}&Hall={10}&Washroom={11}&Kitchen={12}&Veranda={13}&Acreage={14}&OtherAcreage={15}&Last={16}&Circs={17}&Price={18}&Pay={19}&Contact={20}&Note={21}&Lay={22}&AllLay={23}&Face={24}&Struct={25}&Time={26}&Bus={27}&Arrow={28}&InsideID={29}&DelImages={30}&DelImageIDs={31}&fp={32}&type={33}&id={34}&={35}&Fix={36}",
                     pzlist, piclist, "&Upload_Nums=", hri.HousePic.Count);
-                string postdata = String.Format(poststr1,
+                string postdata = String.Format(postFormat,
                HttpUtility.UrlEncode(hri.UserInfo.UserName, Encoding.GetEncoding("gb2312")),
                HttpUtility.UrlEncode(hri.Title, Encoding.GetEncoding("gb2312")),
                "", HttpUtility.UrlEncode(hri.VillageName, Encoding.GetEncoding("gb2312")), area,
@@ -222,9 +222,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                 string pzlist = GetPz(hri);
 
-                string poststr1 = String.Concat("l_name={0}&Name={1}&BuildID={2}&Build={3}&Area={4}&Address={5}&Pos_x={6}&Pos_y={7}&Use={8}&Room={9}&Hall={10}&Washroom={11}&Kitchen={12}&Veranda={13}&Acreage={14}&OtherAcreage={15}&Last={16}&Circs={17}&Price={18}&Pay={19}&Contact={20}&Note={21}&Lay={22}&AllLay={23}&Face={24}&Struct={25}&Time={26}&Bus={27}&Arrow={28}&InsideID={29}&DelImages={30}&DelImageIDs={31}&fp={32}&type={33}&id={34}&={35}&Fix={36}",
+                string postFormat = String.Concat("l_name={0}&Name={1}&BuildID={2}&Build={3}&Area={4}&Address={5}&Pos_x={6}&Pos_y={7}&Use={8}&Room={9}&Hall={10}&Washroom={11}&Kitchen={12}&Veranda={13}&Acreage={14}&OtherAcreage={15}&Last={16}&Circs={17}&Price={18}&Pay={19}&Contact={20}&Note={21}&Lay={22}&AllLay={23}&Face={24}&Struct={25}&Time={26}&Bus={27}&Arrow={28}&InsideID={29}&DelImages={30}&DelImageIDs={31}&fp={32}&type={33}&id={34}&={35}&Fix={36}",
                     pzlist, piclist, "&Upload_Nums=", hri.HousePic.Count);
-                string postdata = String.Format(poststr1, HttpUtility.UrlEncode(hri.UserInfo.UserName, Encoding.GetEncoding("gb2312")),
+                string postdata = String.Format(postFormat, HttpUtility.UrlEncode(hri.UserInfo.UserName, Encoding.GetEncoding("gb2312")),
                HttpUtility.UrlEncode(hri.Title, Encoding.GetEncoding("gb2312")),
                "", HttpUtility.UrlEncode(hri.VillageName, Encoding.GetEncoding("gb2312")), area,
                HttpUtility.UrlEncode(hri.DetialAddress, Encoding.GetEncoding("gb2312")), "", "", type, hri.BedRoomNum, hri.LivingRoomNum, hri.BathRoomNum, "1", "1", hri.BuildingArea, "",
@@ -436,8 +436,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
         public string VerifyLogin(string userName, string passWord,IHouseResEvent events)
         {
             httphelper.AllowAutoRedirect = true;
-            string getstr = httphelper.GetDataFromUrl("http://www.letfind.com.cn/user/login.asp?");
-            string AutoLogin = Common.GetHtmlString(getstr, "<input type=\"checkbox\" value=\"", "\"");
+            string loginPage = httphelper.GetDataFromUrl("http://www.letfind.com.cn/user/login.asp?");
+            string AutoLogin = Common.GetHtmlString(loginPage, "<input type=\"checkbox\" value=\"", "\"");
 
             httphelper.Referer = "http://www.letfind.com.cn/user/login.asp";
             string poststr = "Action={0}&Account={1}&Password={2}&CookieTime={3}";
