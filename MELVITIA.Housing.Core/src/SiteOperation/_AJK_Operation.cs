@@ -122,11 +122,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
         private string GetPz(HouseResInfo res)
         {
             string pz = "";
-            var ss = res.Infrastructure + res.HouseEquipment;
+            var equipment = res.Infrastructure + res.HouseEquipment;
             for (int i = 0; i < pzName.Length; i++)
             {
                 var pzname = pzName[i];
-                if (ss.Contains(pzname))
+                if (equipment.Contains(pzname))
                 {
                     pz += "&" + pzValue[i] + "=1";
                 }
@@ -171,7 +171,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                                 nextWeb = m_verUrl.Replace("@@Url", "aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXIvcHJvcGVydHkvc2FsZS9zdGVwMQ==");
                             }
                         }
-                        //2.获取一些基本的brokerID 和 refer 
+                        //2.获取一些基本的brokerID 和 imgSrc 
                         string publishWeb = httphelper.GetDataFromUrl(nextWeb);
                         if (publishWeb.Contains("抱歉，您本期发布的新房源已达上限"))
                         {
@@ -181,9 +181,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         {
                             string brokerId = Common.GetHtmlString(publishWeb, "name=\"hidBrokerID\" value=\"", "\"");
 
-                            string refer = Common.GetHtmlString(publishWeb, "<strong>基本信息</strong>(此项必填)<img src=\"", "\"");
+                            string imgSrc = Common.GetHtmlString(publishWeb, "<strong>基本信息</strong>(此项必填)<img src=\"", "\"");
 
-                            string getImgPath = httphelper.GetDataFromUrl("http://my.anjuke.com" + refer);
+                            httphelper.GetDataFromUrl("http://my.anjuke.com" + imgSrc);
 
 
 
@@ -244,8 +244,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 {
                     try
                     {
-                        double was = double.Parse(res.Price) * double.Parse(res.BuildingArea) / 10000;
-                        priceIntNumber = (int)(Math.Floor(was));
+                        double totalPrice = double.Parse(res.Price) * double.Parse(res.BuildingArea) / 10000;
+                        priceIntNumber = (int)(Math.Floor(totalPrice));
                     }
                     catch
                     {
@@ -269,8 +269,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string saleType = "2"; //1 一次性报价 2面议
             string pz = GetPz(res);
             string act = isEdit == true ? "saveedit" : "save";
-            string result;
-            result = "txtCommunity=" + villageName +
+            string postData;
+            postData = "txtCommunity=" + villageName +
             "&radUseType=" + userType +
             "&txtProFloor=" + curFloor +
             "&txtFloorNum=" + totalFloor +
@@ -296,7 +296,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             if (res.PublishType == "出售")
             {
                 pageType = "sale";
-                result = "txtCommunity=" + villageName +
+                postData = "txtCommunity=" + villageName +
             "&radUseType=" + userType +
             "&txtProFloor=" + curFloor +
             "&txtFloorNum=" + totalFloor +
@@ -324,12 +324,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 url =string.Format( "http://my.anjuke.com/user/broker/propertynew/{0}/step1/W0QQpropidZ{1}QQhidactZedit", pageType, res.WebPublishID);
             }
-            string res1 = httphelper.PostDataToUrl(result, url);
+            string postResult = httphelper.PostDataToUrl(postData, url);
            
             //获取发布的ID
-            this.PublishWebID = Common.GetHtmlString(res1, "PROID\":", ",");
+            this.PublishWebID = Common.GetHtmlString(postResult, "PROID\":", ",");
             
-            return res1;
+            return postResult;
         }
 
         string PublishWebID;
@@ -382,8 +382,6 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
             if (res.HousePic.Count > 0)
             {
-                string houseids = "";
-                string retreafUrl = "";
                 string contents = "";
                 string basePath = Common.AppDir;
                 for (int i = 0; i < res.HousePic.Count; i++)
@@ -395,33 +393,25 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         continue;
                     }
                     NameValueCollection nvc = new NameValueCollection();
-                    string response1 = Upload.PostFile(new Uri("http://upd1.ajkimg.com/upload-anjuke"), nvc, imagePath, "image/pjpeg", "file", httphelper.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
+                    string uploadReply = Upload.PostFile(new Uri("http://upd1.ajkimg.com/upload-anjuke"), nvc, imagePath, "image/pjpeg", "file", httphelper.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
 
-                    string exf = Common.GetHtmlString(response1, "\"id\":\"", "\"");
-                    string exists = Common.GetHtmlString(response1, "\"exists\":", ",");
-                    string exif = Common.GetHtmlString(response1, "\"exif\":\"", "\"}");
-                    string width = Common.GetHtmlString(response1, "\"width\":", ",");
-                    string height = Common.GetHtmlString(response1, "\"height\":", ",");
-                    string size = Common.GetHtmlString(response1, "\"size\":", ",");
+                    string imageId = Common.GetHtmlString(uploadReply, "\"id\":\"", "\"");
 
-                    string time = Common.GetHtmlString(response1, ";s:10:\\\"", "\\\"");
+                    string time = Common.GetHtmlString(uploadReply, ";s:10:\\\"", "\\\"");
 
-                    string s = Common.GetHtmlString(response1, ";s:6:\\\"", "\\\"");
+                    string fileSize = Common.GetHtmlString(uploadReply, ";s:6:\\\"", "\\\"");
 
-                    string images = exf + "|http://pic1.ajkimg.com/display/" + exf + "/100x75.jpg|||1|a:8:{s:12:\"FileDateTime\";s:10:\"" + time + "\";s:8:\"FileSize\";s:6:\"" + s + "\";s:8:\"MimeType\";s:0:\"\";s:4:\"Make\";s:0:\"\";s:5:\"Model\";s:0:\"\";s:8:\"Software\";s:19:\"Adobe Photoshop 7.0\";s:8:\"DateTime\";s:10:\"" + time + "\";s:9:\"copyright\";i:0;}|550|321|" + s;
+                    string images = imageId + "|http://pic1.ajkimg.com/display/" + imageId + "/100x75.jpg|||1|a:8:{s:12:\"FileDateTime\";s:10:\"" + time + "\";s:8:\"FileSize\";s:6:\"" + fileSize + "\";s:8:\"MimeType\";s:0:\"\";s:4:\"Make\";s:0:\"\";s:5:\"Model\";s:0:\"\";s:8:\"Software\";s:19:\"Adobe Photoshop 7.0\";s:8:\"DateTime\";s:10:\"" + time + "\";s:9:\"copyright\";i:0;}|550|321|" + fileSize;
 
-                    string content = "&dropDesc[" + (i + 1) + "]=&newupdcomm[]=" + images + "&commorder[]=";
-                    contents += content;
+                    contents += "&dropDesc[" + (i + 1) + "]=&newupdcomm[]=" + images + "&commorder[]=";
                 }
-                if (houseids.EndsWith(","))
-                    houseids = houseids.Substring(0, houseids.Length - 1);
                 string post_param = "file=" + contents + "&defaultImgID=0&hidact=savepic";
                 string nextWeb = "";
                 string pageType = res.PublishType == "出租" ? "rent" : "sale";
                 if (PublishWebID != "")
                     nextWeb = string.Format("http://my.anjuke.com/user/broker/propertynew/{1}/step2/W0QQpropidZ{0}QQsaletypeZ2QQoooflagZ1", PublishWebID, pageType);
                 if (nextWeb == "") return;
-                string res2 = httphelper.PostDataToUrl(post_param, nextWeb);
+                httphelper.PostDataToUrl(post_param, nextWeb);
             }
 
 
@@ -450,10 +440,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 if (m.Success)
                 {
-                    string value0 = m.Value.Replace("try{selectCommName(", "").Replace(")", "").Replace("'", "");
-                    string[] value1 = value0.Split(',');
-                    string aerVillageName = value1[0];
-                    string aerVillageID = value1[1];
+                    string callArgs = m.Value.Replace("try{selectCommName(", "").Replace(")", "").Replace("'", "");
+                    string[] villageFields = callArgs.Split(',');
+                    string aerVillageName = villageFields[0];
+                    string aerVillageID = villageFields[1];
 
                     VillageBaseInfo vbi = new VillageBaseInfo();
                     vbi.Name = aerVillageName;
@@ -476,11 +466,11 @@ namespace MELVITIA.Housing.Core.SiteOperation
             HttpHelper h = new HttpHelper();
             h.TimeOut = 2000;
             string tempurl = "http://agent.anjuke.com/login";
-            string vericode = h.GetDataFromUrl(tempurl);
+            h.GetDataFromUrl(tempurl);
             h.AllowAutoRedirect = true;//设置301重定向
-            string url = "sid=anjuke&username={0}&password={1}&url=aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXIvcHJvcGVydHkvcmVudC9zdGVwMQ==";
+            string loginData = "sid=anjuke&username={0}&password={1}&url=aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXIvcHJvcGVydHkvcmVudC9zdGVwMQ==";
 
-            string result = h.PostDataToUrl(string.Format(url, HttpUtility.UrlEncode(m_siteProperties.DefaultUserName, System.Text.Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(m_siteProperties.DefaultPassword, System.Text.Encoding.GetEncoding("utf-8"))), "http://my.anjuke.com/usercenter/login");
+            string result = h.PostDataToUrl(string.Format(loginData, HttpUtility.UrlEncode(m_siteProperties.DefaultUserName, System.Text.Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(m_siteProperties.DefaultPassword, System.Text.Encoding.GetEncoding("utf-8"))), "http://my.anjuke.com/usercenter/login");
 
             if (result.Trim() == "")
             {
@@ -489,9 +479,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
             m_verUrl = Common.GetHtmlString(result, "<meta http-equiv=\"refresh\" content=\"0;URL=", "\"");
             string result1 = h.GetDataFromUrl(m_verUrl);
 
-            string r = Common.GetHtmlString(result1, "</span>为必填)</span><img src=\"", "\"");
+            string imgSrc = Common.GetHtmlString(result1, "</span>为必填)</span><img src=\"", "\"");
 
-            string getImgPath = h.GetDataFromUrl("http://my.anjuke.com" + r);
+            h.GetDataFromUrl("http://my.anjuke.com" + imgSrc);
             return Common.GetAllCookies(h.HttpCookieContainer);
         }
         #endregion
@@ -614,10 +604,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
             try
             {
                 string tempurl = "http://agent.anjuke.com/login";
-                string vericode = httphelper.GetDataFromUrl(tempurl);
-                string url = "sid=anjuke&username={0}&password={1}&url=aHR0cDovL3d3dy5hbmp1a2UuY29t";
+                httphelper.GetDataFromUrl(tempurl);
+                string loginData = "sid=anjuke&username={0}&password={1}&url=aHR0cDovL3d3dy5hbmp1a2UuY29t";
 
-                string result = httphelper.PostDataToUrl(string.Format(url, HttpUtility.UrlEncode(userName, System.Text.Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(passWord, System.Text.Encoding.GetEncoding("utf-8"))), "http://my.anjuke.com/usercenter/login");
+                string result = httphelper.PostDataToUrl(string.Format(loginData, HttpUtility.UrlEncode(userName, System.Text.Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(passWord, System.Text.Encoding.GetEncoding("utf-8"))), "http://my.anjuke.com/usercenter/login");
                 if (result.Trim() == "")
                 {
                     return "失败";
@@ -659,26 +649,26 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     foreach (var res in houseResList)
                     {
                         int l = res.PublishUrl.LastIndexOf("/") + 1;
-                        string www = res.PublishUrl.Substring(l, res.PublishUrl.Length - l);
+                        string propId = res.PublishUrl.Substring(l, res.PublishUrl.Length - l);
                         if (res.PublishType == "出租")
-                            rentIds += "&rproid[]=" + www;
+                            rentIds += "&rproid[]=" + propId;
                         else
                         {
-                            saleIds += "&rproid[]=" + www;
+                            saleIds += "&rproid[]=" + propId;
                         }
                     }
-                    string dele1 = "propsort=0,0" + rentIds + "&action=hide&act=rent&ctype=0&ob=738328";
-                    string dele2 = "propsort=0,0" + saleIds + "&action=hide&act=sale&ctype=0&ob=738328";
+                    string rentHideData = "propsort=0,0" + rentIds + "&action=hide&act=rent&ctype=0&ob=738328";
+                    string saleHideData = "propsort=0,0" + saleIds + "&action=hide&act=sale&ctype=0&ob=738328";
 
 
                     string url1 = m_verUrl.Replace("@@Url", "aHR0cDovL215LmFuanVrZS5jb20vdXNlci9icm9rZXJwcm9wbWFuYWdlL1cwUVFhY3RacmVudA==");
-                    string verificationWeb = httphelper.GetDataFromUrl(url1);
+                    httphelper.GetDataFromUrl(url1);
 
                     string nextWeb = "http://my.anjuke.com/user/brokerpropmanage/W0QQactZrent";
                     string nextWeb2 = "http://my.anjuke.com/user/brokerpropmanage/W0QQactZsale";
                     httphelper.AllowAutoRedirect = true;//设置301重定向
-                    string result = httphelper.PostDataToUrl(dele1, nextWeb);
-                    string result2 = httphelper.PostDataToUrl(dele2, nextWeb2);
+                    string result = httphelper.PostDataToUrl(rentHideData, nextWeb);
+                    string result2 = httphelper.PostDataToUrl(saleHideData, nextWeb2);
 
                     if (!result.Contains("操作成功") || !result2.Contains("操作成功"))
                         return "删除失败";
@@ -773,10 +763,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             if (HouseRes.HouseEquipment.Contains(he.OuterText.Trim())
                                 || HouseRes.Infrastructure.Contains(he.OuterText.Trim()))
                             {
-                                string value1 = Common.GetHtmlString(he.OuterHtml, "for=", ">");
-                                if (value1 == "")
-                                    value1 = Common.GetHtmlString(he.OuterHtml, "for=\"", "\">");
-                                web.Document.GetElementById(value1).SetAttribute("checked", "true");
+                                string checkboxId = Common.GetHtmlString(he.OuterHtml, "for=", ">");
+                                if (checkboxId == "")
+                                    checkboxId = Common.GetHtmlString(he.OuterHtml, "for=\"", "\">");
+                                web.Document.GetElementById(checkboxId).SetAttribute("checked", "true");
                             }
                     }
                 }

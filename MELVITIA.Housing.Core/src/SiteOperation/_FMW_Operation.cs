@@ -55,18 +55,18 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     return retStr;
                 }
 
-                string rentPublishAddress = "http://www.fang33.com/FCard/Manage/HouseInfo/HouseInfosAdd.aspx?typeId=4";
-                string soldPublishAddress = "http://www.fang33.com/FCard/Manage/HouseInfo/HouseInfosAdd.aspx?typeId=1";
+                string salePublishAddress = "http://www.fang33.com/FCard/Manage/HouseInfo/HouseInfosAdd.aspx?typeId=4";
+                string rentPublishAddress = "http://www.fang33.com/FCard/Manage/HouseInfo/HouseInfosAdd.aspx?typeId=1";
 
                 foreach (HouseResInfo hri in houseResList)
                 {
                     if (hri.PublishType.Equals("出售"))
                     {
-                        strReturn += hri.Title + "，发布结果：【" + PublishSoldHouseRes(rentPublishAddress, hri) + "】&\r\n";
+                        strReturn += hri.Title + "，发布结果：【" + PublishOneHouseRes(salePublishAddress, hri) + "】&\r\n";
                     }
                     else
                     {
-                        strReturn += hri.Title + "，发布结果：【" + PublishSoldHouseRes(soldPublishAddress, hri) + "】&\r\n";
+                        strReturn += hri.Title + "，发布结果：【" + PublishOneHouseRes(rentPublishAddress, hri) + "】&\r\n";
                     }
                 }
                 return strReturn;
@@ -77,10 +77,10 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
         }
 
-        private string PublishSoldHouseRes(string PublishSoldUrl, HouseResInfo hri)
+        private string PublishOneHouseRes(string publishUrl, HouseResInfo hri)
         {
             string retStr = "发布失败";
-            string getpage = hh.GetDataFromUrl(PublishSoldUrl);
+            string getpage = hh.GetDataFromUrl(publishUrl);
             string VIEWSTATE = Common.GetHtmlString(getpage, "id=\"__VIEWSTATE\" value=\"", "\"");
             string EVENTVALIDATION = Common.GetHtmlString(getpage, "id=\"__EVENTVALIDATION\" value=\"", "\"");
 
@@ -141,7 +141,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 nvc.Add("waterset", "70|4|10|/Images/ImageWater.png");
                 nvc.Add("Event", "upload");
                 nvc.Add("Upload", "Submit Query");
-                String ret2 = Upload.PostFile(new Uri("http://www.fang33.com/IQDTools/FileUpload/AjaxUpload.ashx"), nvc, picUrl, "image/pjpeg", "Filedata", hh.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
+                String imageName = Upload.PostFile(new Uri("http://www.fang33.com/IQDTools/FileUpload/AjaxUpload.ashx"), nvc, picUrl, "image/pjpeg", "Filedata", hh.HttpCookieContainer, null, System.Text.Encoding.GetEncoding("utf-8"));
 
                 Random rd = new Random();
                 string rad = rd.NextDouble().ToString();
@@ -152,15 +152,15 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                 string imgPost2 = "__EVENTTARGET={0}&__EVENTARGUMENT={1}&__VIEWSTATE=" + System.Web.HttpUtility.UrlEncode(VIEWSTATE2)
                             + "&__EVENTVALIDATION=" + System.Web.HttpUtility.UrlEncode(EVENTVALIDATION2)
-                            + "&Upload1$HidIdList=/Upload/images/" + pdate + "/" + ret2 + ".jpg&btnUpLoad="
+                            + "&Upload1$HidIdList=/Upload/images/" + pdate + "/" + imageName + ".jpg&btnUpLoad="
                             + System.Web.HttpUtility.UrlEncode("确定添加", System.Text.Encoding.GetEncoding("utf-8"));
 
                 imgPost2 = string.Format(imgPost2, "", "");
-                ImgArr += "commImgTit={0}&commImgPath=/Upload/images/" + pdate + "/" + ret2 + ".jpg&";
+                ImgArr += "commImgTit={0}&commImgPath=/Upload/images/" + pdate + "/" + imageName + ".jpg&";
 
                 ImgArr = string.Format(ImgArr, "");
 
-                ret2 = hh.PostDataToUrl(imgPost2, "http://www.fang33.com/admin/Upload/ImgWaterUpload.aspx");
+                hh.PostDataToUrl(imgPost2, "http://www.fang33.com/admin/Upload/ImgWaterUpload.aspx");
             }
             string post = "__VIEWSTATE={0}&__EVENTVALIDATION={1}&txtTitle={2}&ddlhousType={3}&ddlhouseTypeD={4}&ddlArea={5}&hidArea={6}&ddlSec={7}&hidSec={8}&txtHouseName={9}&txtHouseAddress={10}"
                         + "&txtEdArea={11}&txtUsedArea={12}&ddlF={13}&ddlT={14}&ddlW={15}&ddlYt={16}&ddlCx={17}&txtPrice={18}&ddlPriceType={19}&txtBCeng={20}&txtECeng={21}&txtPeriod={22}&dllHCreateD={23}&"
@@ -206,7 +206,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 hri.UserInfo.Phone.Trim(),
                 System.Web.HttpUtility.UrlEncode("提交", System.Text.Encoding.GetEncoding("utf-8")));
 
-            string postResult = hh.PostDataToUrl(post, PublishSoldUrl);
+            string postResult = hh.PostDataToUrl(post, publishUrl);
             String id = "";
             if (postResult.Contains("添加成功"))
             {
@@ -299,7 +299,6 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             try
             {
-                string strRetuen = "刷新失败";
                 string refreshPath = "http://www.fang33.com/FCard/Manage/HouseInfo/LeaseHouseManage.aspx?";
 
                 string getPage = hh.GetDataFromUrl(refreshPath + RefreshUrl);
@@ -349,10 +348,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
                                 "btnUpdateTime=" + System.Web.HttpUtility.UrlEncode("刷新选中房源", System.Text.Encoding.GetEncoding("utf-8")) +
                                 "&";
                     refreshPost = string.Format(refreshPost, "", "");
-                    string postRet = hh.PostDataToUrl(refreshPost, refreshPath + pageUrlList[j] + RefreshUrl);
+                    hh.PostDataToUrl(refreshPost, refreshPath + pageUrlList[j] + RefreshUrl);
                 }
-                strRetuen = "刷新成功";
-                return strRetuen;
+                return "刷新成功";
             }
             catch (Exception ex)
             {
@@ -410,19 +408,19 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 if (this.VerifyLogin(userName, passWord, null).Contains("成功"))
                 {
-                    var strSaleMidList = "";
                     var strRentMidList = "";
+                    var strSaleMidList = "";
                     for (int i = 0; i < houseResList.Count; i++)
                     {
                         HouseResInfo hr = houseResList[i];
                         string webID = hr.WebPublishID;
                         if (hr.PublishType == "出租")
                         {
-                            strSaleMidList += "&mid=" + webID;
+                            strRentMidList += "&mid=" + webID;
                         }
                         else
                         {
-                            strRentMidList += "&mid=" + webID;
+                            strSaleMidList += "&mid=" + webID;
                         }
 
                     }
@@ -436,7 +434,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         {
                             isTypeOne = true;
                             //租的
-                            if (strSaleMidList == "")
+                            if (strRentMidList == "")
                             {
                                 continue;
                             }
@@ -445,7 +443,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         {
                             isTypeOne = false;
                             //卖的
-                            if (strRentMidList == "")
+                            if (strSaleMidList == "")
                             {
                                 continue;
                             }
@@ -474,14 +472,14 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                         if (isTypeOne)
                         {
-                            strPostParam += strSaleMidList;
+                            strPostParam += strRentMidList;
                         }
                         else
                         {
-                            strPostParam += strRentMidList;
+                            strPostParam += strSaleMidList;
                         }
 
-                        var res2 = hh.PostDataToUrl(strPostParam, url);
+                        hh.PostDataToUrl(strPostParam, url);
                     }
 
                     return "";
@@ -544,7 +542,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         Application.DoEvents();
                     }
 
-                    SetRentHouseInfo(web, HouseRes, Phone);
+                    SetHouseInfo(web, HouseRes, Phone);
                 }
 
                 else
@@ -555,7 +553,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         Application.DoEvents();
                     }
 
-                    SetRentHouseInfo(web, HouseRes, Phone);
+                    SetHouseInfo(web, HouseRes, Phone);
                 }
 
             }
@@ -567,7 +565,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             return "成功";
         }
 
-        private void SetRentHouseInfo(WebBrowser web, HouseResInfo HouseRes, string Phone)
+        private void SetHouseInfo(WebBrowser web, HouseResInfo HouseRes, string Phone)
         {
             //标题
             web.Document.GetElementById("txtTitle").SetAttribute("value", HouseRes.Title);

@@ -41,12 +41,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
             TotalFloor = hri.Floor.Substring(hri.Floor.IndexOf("&") + 1, hri.Floor.Length - hri.Floor.IndexOf("&") - 1);
         }
 
-        private void CheckBaseInfo(WebBrowser web,HouseResInfo HouseRes,string chekstr)
+        private void CheckBaseInfo(WebBrowser web,HouseResInfo HouseRes,string containerId)
         {
-            HtmlElement w = web.Document.GetElementById(chekstr);
-            if (w != null)
+            HtmlElement container = web.Document.GetElementById(containerId);
+            if (container != null)
             {
-                HtmlElementCollection hlc = w.GetElementsByTagName("label");
+                HtmlElementCollection hlc = container.GetElementsByTagName("label");
                 foreach (HtmlElement hl in hlc)
                 {
                     if ((HouseRes.Infrastructure.Contains(hl.OuterText.Trim())) || (HouseRes.HouseEquipment.Contains(hl.OuterText.Trim())) || (HouseRes.SurroundingEquipment.Contains(hl.OuterText.Trim())))
@@ -120,9 +120,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 collection.Add("Filename", pic.PicUrl);
                 collection.Add("fileext", "*.jpg;*.jpeg;*.gif;*.png;*.bmp");
                 collection.Add("folder", "/my/house/");
-                string nmsgs = Upload.PostFile(new Uri("http://upload.letfind.com.cn/extend/upload.asp?from=uploadify&type=Image&path=House"),
+                string uploadReply = Upload.PostFile(new Uri("http://upload.letfind.com.cn/extend/upload.asp?from=uploadify&type=Image&path=House"),
                     collection, picpath, "application/octet-stream", "Filedata", httphelper.HttpCookieContainer, null, Encoding.GetEncoding("gb2312"));
-                piclist += "&UploadFiles=" + Common.GetHtmlString(nmsgs, "file\":\"", "\"");
+                piclist += "&UploadFiles=" + Common.GetHtmlString(uploadReply, "file\":\"", "\"");
             }
             piclist = piclist.Replace("\\", "");
 
@@ -159,9 +159,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                 string pzlist = GetPz(hri);
 
-                string poststr1 = String.Concat("l_name={0}&Name={1}&BuildID={2}&Build={3}&Area={4}&Address={5}&Pos_x={6}&Pos_y={7}&Use={8}&Room={9}&Hall={10}&Washroom={11}&Kitchen={12}&Veranda={13}&Acreage={14}&OtherAcreage={15}&Last={16}&Circs={17}&Price={18}&Pay={19}&Contact={20}&Note={21}&Lay={22}&AllLay={23}&Face={24}&Struct={25}&Time={26}&Bus={27}&Arrow={28}&InsideID={29}&DelImages={30}&DelImageIDs={31}&fp={32}&type={33}&id={34}&={35}&Fix={36}",
+                string postFormat = String.Concat("l_name={0}&Name={1}&BuildID={2}&Build={3}&Area={4}&Address={5}&Pos_x={6}&Pos_y={7}&Use={8}&Room={9}&Hall={10}&Washroom={11}&Kitchen={12}&Veranda={13}&Acreage={14}&OtherAcreage={15}&Last={16}&Circs={17}&Price={18}&Pay={19}&Contact={20}&Note={21}&Lay={22}&AllLay={23}&Face={24}&Struct={25}&Time={26}&Bus={27}&Arrow={28}&InsideID={29}&DelImages={30}&DelImageIDs={31}&fp={32}&type={33}&id={34}&={35}&Fix={36}",
                     pzlist, piclist, "&Upload_Nums=", hri.HousePic.Count);
-                string postdata = String.Format(poststr1,
+                string postdata = String.Format(postFormat,
                HttpUtility.UrlEncode(hri.UserInfo.UserName, Encoding.GetEncoding("gb2312")),
                HttpUtility.UrlEncode(hri.Title, Encoding.GetEncoding("gb2312")),
                "", HttpUtility.UrlEncode(hri.VillageName, Encoding.GetEncoding("gb2312")), area,
@@ -222,9 +222,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
 
                 string pzlist = GetPz(hri);
 
-                string poststr1 = String.Concat("l_name={0}&Name={1}&BuildID={2}&Build={3}&Area={4}&Address={5}&Pos_x={6}&Pos_y={7}&Use={8}&Room={9}&Hall={10}&Washroom={11}&Kitchen={12}&Veranda={13}&Acreage={14}&OtherAcreage={15}&Last={16}&Circs={17}&Price={18}&Pay={19}&Contact={20}&Note={21}&Lay={22}&AllLay={23}&Face={24}&Struct={25}&Time={26}&Bus={27}&Arrow={28}&InsideID={29}&DelImages={30}&DelImageIDs={31}&fp={32}&type={33}&id={34}&={35}&Fix={36}",
+                string postFormat = String.Concat("l_name={0}&Name={1}&BuildID={2}&Build={3}&Area={4}&Address={5}&Pos_x={6}&Pos_y={7}&Use={8}&Room={9}&Hall={10}&Washroom={11}&Kitchen={12}&Veranda={13}&Acreage={14}&OtherAcreage={15}&Last={16}&Circs={17}&Price={18}&Pay={19}&Contact={20}&Note={21}&Lay={22}&AllLay={23}&Face={24}&Struct={25}&Time={26}&Bus={27}&Arrow={28}&InsideID={29}&DelImages={30}&DelImageIDs={31}&fp={32}&type={33}&id={34}&={35}&Fix={36}",
                     pzlist, piclist, "&Upload_Nums=", hri.HousePic.Count);
-                string postdata = String.Format(poststr1, HttpUtility.UrlEncode(hri.UserInfo.UserName, Encoding.GetEncoding("gb2312")),
+                string postdata = String.Format(postFormat, HttpUtility.UrlEncode(hri.UserInfo.UserName, Encoding.GetEncoding("gb2312")),
                HttpUtility.UrlEncode(hri.Title, Encoding.GetEncoding("gb2312")),
                "", HttpUtility.UrlEncode(hri.VillageName, Encoding.GetEncoding("gb2312")), area,
                HttpUtility.UrlEncode(hri.DetialAddress, Encoding.GetEncoding("gb2312")), "", "", type, hri.BedRoomNum, hri.LivingRoomNum, hri.BathRoomNum, "1", "1", hri.BuildingArea, "",
@@ -307,7 +307,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
         }
 
-        private void GetRes(DataTable dt, DataTable soudt, MatchCollection matchs, string ResType,string Link,string HouseH)
+        private void GetRes(DataTable dt, DataTable soudt, MatchCollection matchs, string ResType,string Link,string roomNumPrefix)
         {
             try
             {
@@ -328,7 +328,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     string title = Common.GetHtmlString(allstr, "a target=\"_blank\" title=\"", "\"");
                     string address = Common.GetHtmlString(allstr, "<address>", "</address>").Replace("\r\n", "").Replace("\t", "");
                     string price = Common.GetHtmlString(allstr, "class=\"price\"><strong>", "</strong>");
-                    string roomnum = Common.GetHtmlString(allstr, HouseH, " ");
+                    string roomnum = Common.GetHtmlString(allstr, roomNumPrefix, " ");
                     string balcony = Common.GetHtmlString(allstr, "阳台 ", "</p>");
                     Common c = new Common();
                     c.AddSourceDataTable(soudt, dt, ResType, url, title, address, Common.GetPrice(price), roomnum, balcony, "猎房网");
@@ -346,8 +346,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
         public bool IsIllegalityByPhoneNumber(string Url)
         {
             HttpHelper httphelper = new HttpHelper();
-            string datetime = httphelper.GetDataFromUrl(Url);
-            string phone = Common.GetHtmlString(datetime, "<b class=\"h_tel\">", "</b>");
+            string html = httphelper.GetDataFromUrl(Url);
+            string phone = Common.GetHtmlString(html, "<b class=\"h_tel\">", "</b>");
 
             return Common.IsAgencyPhone(phone);
         }
@@ -402,21 +402,21 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             try
             {
-                bool b = false;
+                bool refreshed = false;
                 string LoginResult = VerifyLogin(userName, passWord, events);
                 if (LoginResult.Equals("成功"))
                 {
-                    string datetime = httphelper.GetDataFromUrl("http://my.letfind.com.cn/house/list.asp?type=1");
-                    b = Refresh(datetime,"1");
-                    if (b == true)
+                    string listPage = httphelper.GetDataFromUrl("http://my.letfind.com.cn/house/list.asp?type=1");
+                    refreshed = Refresh(listPage,"1");
+                    if (refreshed == true)
                     {
-                        datetime = httphelper.GetDataFromUrl("http://my.letfind.com.cn/house/list.asp?type=3");
-                        b = Refresh(datetime,"3");
+                        listPage = httphelper.GetDataFromUrl("http://my.letfind.com.cn/house/list.asp?type=3");
+                        refreshed = Refresh(listPage,"3");
                     }
                 }
                 else
                     return LoginResult;
-                if (b == true)
+                if (refreshed == true)
                 {
                     return "刷新成功";
                 }
@@ -436,8 +436,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
         public string VerifyLogin(string userName, string passWord,IHouseResEvent events)
         {
             httphelper.AllowAutoRedirect = true;
-            string getstr = httphelper.GetDataFromUrl("http://www.letfind.com.cn/user/login.asp?");
-            string AutoLogin = Common.GetHtmlString(getstr, "<input type=\"checkbox\" value=\"", "\"");
+            string loginPage = httphelper.GetDataFromUrl("http://www.letfind.com.cn/user/login.asp?");
+            string AutoLogin = Common.GetHtmlString(loginPage, "<input type=\"checkbox\" value=\"", "\"");
 
             httphelper.Referer = "http://www.letfind.com.cn/user/login.asp";
             string poststr = "Action={0}&Account={1}&Password={2}&CookieTime={3}";
@@ -527,7 +527,6 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 #region 传值
                 new Common().Waitting(1);
-                string exedir = Common.AppDir;
                 hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "LFW_Config.xml"));
 
                 string area = hcm.GetValueByName("地区", HouseRes.AreaAddress);

@@ -34,8 +34,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
         private string SITE_ID = "TFW";
         private string Publish(string userName, string passWord, HouseResInfo houseRes)
         {
-            string s = hh.GetDataFromUrl("http://agent.taofang.com/resale/add");
-            string cityId = Common.GetHtmlString(s, @"id=""cityId"" name=""cityId"" value=""", "\"");
+            string addPage = hh.GetDataFromUrl("http://agent.taofang.com/resale/add");
+            string cityId = Common.GetHtmlString(addPage, @"id=""cityId"" name=""cityId"" value=""", "\"");
             string price = houseRes.Price;
             if (houseRes.PublishType == "出售")
             {
@@ -43,8 +43,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             }
             string floor, totalfloor;
             GetFloor(houseRes, out floor, out totalfloor);
-            string shit = hcm.GetValueByName("房屋类型", houseRes.SuiteType);
-            shit = (shit == "") ? "1" : shit;
+            string houseType = hcm.GetValueByName("房屋类型", houseRes.SuiteType);
+            houseType = (houseType == "") ? "1" : houseType;
             string completion = houseRes.BuildingTime;
             completion = (completion.Length < 4) ? "2000" : completion;
             string decoration = hcm.GetValueByName("装修", houseRes.DecorateDegree);
@@ -60,7 +60,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             string labelWords = houseRes.Title.Length > 6 ? houseRes.Title.Substring(0, 6) : houseRes.Title.Substring(0, houseRes.Title.Length);
             string description = houseRes.Memo;
             while (description.Length > 0 && description.Length < 50) description += description;
-            string customData = "cityId=" + cityId + "&photoid=&photobrowse=&phototiny=&photoStatus=&houseStatus=&oldHouseStatus=&auditStatus=&waitDoNum=1&photoCount=&layoutCount=&innerCount=&communityCount=&canBeRecommend=&avePrice=0&recordCode=&type=" + shit +
+            string customData = "cityId=" + cityId + "&photoid=&photobrowse=&phototiny=&photoStatus=&houseStatus=&oldHouseStatus=&auditStatus=&waitDoNum=1&photoCount=&layoutCount=&innerCount=&communityCount=&canBeRecommend=&avePrice=0&recordCode=&type=" + houseType +
                 "&estatename=" + HttpUtility.UrlEncode(houseRes.VillageName, Encoding.GetEncoding("utf-8")) +
                 "&distid=" + distid + "&blockid=" + blockid + "&estateAddr=" + estateAddr + "&areaValue=" + houseRes.BuildingArea +
                 "&priceValue=" + price + "&pright=1&floorValue=" + floor + "&totalfloorValue=" + totalfloor + "&bedsValue=" + houseRes.BedRoomNum +
@@ -83,8 +83,8 @@ namespace MELVITIA.Housing.Core.SiteOperation
             {
                 customData = customData.Replace("&houseStatus=&oldHouseStatus=&", "&houseStatus=1&oldHouseStatus=1&");
                 customData = customData.Replace("&actionType=1", "&actionType=4");
-                String re = hh.PostDataToUrl(customData, editUrl + houseRes.WebPublishID);
-                if (re.Contains("房源保存成功") || re.Contains("房源发布成功"))
+                String editResult = hh.PostDataToUrl(customData, editUrl + houseRes.WebPublishID);
+                if (editResult.Contains("房源保存成功") || editResult.Contains("房源发布成功"))
                 {
                     return houseRes.Title + "，修改结果：【发布成功】&\r\n";
                 }
@@ -101,48 +101,47 @@ namespace MELVITIA.Housing.Core.SiteOperation
                     return houseRes.Title + "，发布结果：【发布失败】该帐号不是经纪人帐号\r\n";
                 }
 
-                String values = "";
+                String houseId = "";
                 String reResult = "";
                 String error = "";
                 if (text.Contains("The URL has moved"))//发布成功
                 {
                     //发图片
-                    values = Common.GetHtmlString(text, photoBrowser, "?");
-                    string up = hh.PostDataToUrl(customData.Replace("&actionType=1", "&actionType=3"), editUrl + values);
-                    if (up.Contains("房源保存成功") || up.Contains("房源发布成功"))
+                    houseId = Common.GetHtmlString(text, photoBrowser, "?");
+                    string saveResult = hh.PostDataToUrl(customData.Replace("&actionType=1", "&actionType=3"), editUrl + houseId);
+                    if (saveResult.Contains("房源保存成功") || saveResult.Contains("房源发布成功"))
                     {
                         reResult = houseRes.Title + "，发布结果：【发布成功】&\r\n";
                     }
                     else
                     {
-                        error = Common.GetHtmlString(up, "<p class=\"errors actno\">", "<");
-                        if (error == "") error = Common.TrimString(Common.GetHtmlString(up, "<div class=\"warm\">", "<"));
+                        error = Common.GetHtmlString(saveResult, "<p class=\"errors actno\">", "<");
+                        if (error == "") error = Common.TrimString(Common.GetHtmlString(saveResult, "<div class=\"warm\">", "<"));
                         reResult = houseRes.Title + "，发布结果：【发布失败，" + error + "】&\r\n";
                     }
-                    string f = "rent";
+                    string houseKind = "rent";
                     if (houseRes.PublishType == "出售")
                     {
-                        f = "resale";
+                        houseKind = "resale";
                     }
-                    UploadPicture(houseRes, values,f);
+                    UploadPicture(houseRes, houseId,houseKind);
                 }
                 else
                 {
-                    values = "";
+                    houseId = "";
                     error = Common.GetHtmlString(text, "<p class=\"errors actno\">", "<");
                     if (error == "") error = Common.GetHtmlString(text, "validationPrompt(\"", "\"");
                     reResult = houseRes.Title + "，发布结果：【发布失败，" + error + "】&\r\n"; ;
                 }
-                InsertResult(houseRes, reResult.Contains("成功") ? "发布成功" : error, values);
+                InsertResult(houseRes, reResult.Contains("成功") ? "发布成功" : error, houseId);
                 return reResult;
             }
         }
 
         private static void GetFloor(HouseResInfo houseRes, out string floor, out string totalfloor)
         {
-            string anStr = houseRes.Floor;
            
-            string[] array = anStr.Split('&');
+            string[] array = houseRes.Floor.Split('&');
             floor = "";
             totalfloor = "";
             if (array.Length > 1)
@@ -177,7 +176,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
             text = text.Replace("\r\n", "").Replace("\r", "").Replace(" ", "");
             string estateId = Common.GetHtmlString(text, "name=\"estateId\"\t\t\t\t\t\t\tvalue=\"", "\"");
             string path = Path.GetDirectoryName(Application.ExecutablePath);//获取当前的执行路径
-            String returns="";
+            String photoParams="";
             foreach (HouseResPic hp in houseRes.HousePic)//上传图片
             {
                 string localPath = Path.Combine(path, hp.PicUrl);
@@ -197,15 +196,15 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 data.Add("category", "inner");
                 data.Add("folder", "/" + Type + "/photo/");
                 data.Add("Upload", "Submit Query");
-                String d = Upload.PostFile(new Uri("http://agent.taofang.com/upload/photo?hostm=YOUR_HOSTM_TOKEN"), data, localPath, "application/octet-stream", "file", hh.HttpCookieContainer, null, Encoding.GetEncoding("gb2312"));
-                if (!d.Contains(@"涓嶈兘閲嶅"))
+                String uploadReply = Upload.PostFile(new Uri("http://agent.taofang.com/upload/photo?hostm=YOUR_HOSTM_TOKEN"), data, localPath, "application/octet-stream", "file", hh.HttpCookieContainer, null, Encoding.GetEncoding("gb2312"));
+                if (!uploadReply.Contains(@"涓嶈兘閲嶅"))
                 {
-                    returns += "&thumbData=http://head.taofang.com/" + Common.GetHtmlString(d, @"m"":""", "\"") + "&innertype=0&innerPhotoIds=" + Common.GetHtmlString(d, @"""id"":", ",") + "&innerCover=0&innerInalbums=0";
+                    photoParams += "&thumbData=http://head.taofang.com/" + Common.GetHtmlString(uploadReply, @"m"":""", "\"") + "&innertype=0&innerPhotoIds=" + Common.GetHtmlString(uploadReply, @"""id"":", ",") + "&innerCover=0&innerInalbums=0";
                 }
             }
-            string customData = "defaultPhotoId=0&type=" + Type + "&houseId=" + id + "&estateId=" + estateId + returns + "&actionType=1&houseStatus=1&completion=2010&";
+            string customData = "defaultPhotoId=0&type=" + Type + "&houseId=" + id + "&estateId=" + estateId + photoParams + "&actionType=1&houseStatus=1&completion=2010&";
 
-            string data1 = hh.PostDataToUrl(customData, "http://agent.taofang.com/housePhoto/savePhoto");
+            hh.PostDataToUrl(customData, "http://agent.taofang.com/housePhoto/savePhoto");
         }
 
         private void InsertResult(HouseResInfo houseRes, String publisResult, String id)
@@ -227,7 +226,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         private void SetRentHouseInfo(WebBrowser web, HouseResInfo HouseRes, String UserName)
         {
             hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "TFW_Config.xml"));
-            string shit = hcm.GetValueByName("房屋类型", HouseRes.SuiteType);
+            string houseType = hcm.GetValueByName("房屋类型", HouseRes.SuiteType);
             string floor, totalfloor;
             GetFloor(HouseRes, out floor, out totalfloor);
             string decoration = hcm.GetValueByName("装修", HouseRes.DecorateDegree);
@@ -243,7 +242,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 if (input.OuterHtml.Contains("name=type") || input.OuterHtml.Contains("name=\"type\""))
                 {
                     value = input.GetAttribute("value");
-                    if (shit.Equals(value))
+                    if (houseType.Equals(value))
                     {
                         input.SetAttribute("checked", "true");
                     }
@@ -320,7 +319,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
         private void SetSoldHouseInfo(WebBrowser web, HouseResInfo HouseRes, String UserName)
         {
             hcm = new HouseConfigManage(Path.Combine(Common.ConfigDir, "TFW_Config.xml"));
-            string shit = hcm.GetValueByName("房屋类型", HouseRes.SuiteType);
+            string houseType = hcm.GetValueByName("房屋类型", HouseRes.SuiteType);
             string floor, totalfloor;
             GetFloor(HouseRes, out floor, out totalfloor);
             string decoration = hcm.GetValueByName("装修", HouseRes.DecorateDegree);
@@ -336,7 +335,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 if (input.OuterHtml.Contains("name=type") || input.OuterHtml.Contains("name=\"type\""))
                 {
                     value = input.GetAttribute("value");
-                    if (shit.Equals(value))
+                    if (houseType.Equals(value))
                     {
                         input.SetAttribute("checked", "true");
                     }
@@ -435,7 +434,7 @@ namespace MELVITIA.Housing.Core.SiteOperation
                 "http://agent.taofang.com/resale/manage/list/onshelve"};
                 if (re.Contains("成功"))
                 {
-                    int num = 0;
+                    int refreshedCount = 0;
                     foreach (string url in urls)
                     {
                         string text = hh.GetDataFromUrl(url);
@@ -444,9 +443,9 @@ namespace MELVITIA.Housing.Core.SiteOperation
                         string ids = "";
                         foreach (Match m in mc)
                         {
-                            string st = m.Value.Replace("<span class=\"houseid\" style=\"display:none\">(", "").Replace(")", "");
-                            if (st == "") continue;
-                            ids = ids + "&ids=" + st;
+                            string houseId = m.Value.Replace("<span class=\"houseid\" style=\"display:none\">(", "").Replace(")", "");
+                            if (houseId == "") continue;
+                            ids = ids + "&ids=" + houseId;
                         }
                         string query = @"http://agent.taofang.com/rent/manage/booking?filter=onshelve&labels=&vcrUrl={0}&fromQuery=estateid%3D%26areaid%3D%26priceid%3D%26layoutid%3D%26houseid%3D%26%26sortType%3D0%26start%3D0";
                         if (url.Contains("resale"))
@@ -454,13 +453,13 @@ namespace MELVITIA.Housing.Core.SiteOperation
                             query = @"http://agent.taofang.com/resale/manage/booking?filter=onshelve&labels=&vcrUrl={0}&fromQuery=estateid%3D%26areaid%3D%26priceid%3D%26layoutid%3D%26houseid%3D%26%26sortType%3D0%26start%3D0";
                         }
                         if (ids == "") continue;
-                        string s = hh.GetDataFromUrl(string.Format(query, ids));
-                        if (!s.Contains("刷新失败了，两次刷新之间至少间隔5分钟。"))
+                        string reply = hh.GetDataFromUrl(string.Format(query, ids));
+                        if (!reply.Contains("刷新失败了，两次刷新之间至少间隔5分钟。"))
                         {
-                            num++;
+                            refreshedCount++;
                         }
                     }
-                    if (num > 0) return "刷新成功";
+                    if (refreshedCount > 0) return "刷新成功";
                     return "刷新失败，两次刷新之间至少间隔5分钟。";
                 }
                 return "登录失败";
@@ -475,12 +474,12 @@ namespace MELVITIA.Housing.Core.SiteOperation
         {
             string customData = @"forward=&referer=&username={0}&password={1}&verifycode=&btnSubmit={2}";
             string request = string.Format(customData, HttpUtility.UrlEncode(userName, Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode(passWord, Encoding.GetEncoding("utf-8")), HttpUtility.UrlEncode("登陆", Encoding.GetEncoding("utf-8")));
-            string responseData2 = hh.PostDataToUrl(request, "http://passport.taofang.com/agent/login/do");
-            if (responseData2.Contains("errinfo"))
+            string loginReply = hh.PostDataToUrl(request, "http://passport.taofang.com/agent/login/do");
+            if (loginReply.Contains("errinfo"))
             {
-                responseData2 = Common.GetHtmlString(responseData2, "errinfo=", "\"");
-                responseData2 = HttpUtility.UrlDecode(responseData2);
-                return responseData2;
+                loginReply = Common.GetHtmlString(loginReply, "errinfo=", "\"");
+                loginReply = HttpUtility.UrlDecode(loginReply);
+                return loginReply;
             }
 
             return "成功";
